@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class FirstLevelTutorialFourth : ITutorialState
+{
+    private UISwipeArrow swipeArrow;
+
+    public void OnEnter()
+    {
+        Match3Grid.Instance.GotMatch += OnMatch;
+        Match3Grid.Instance.RoundComplete += RoundComplete;
+        Match3Grid.Instance.GridInput.LockDownGrid(Match3Grid.Instance.grid[0][5], DragDirection.RIGHT,
+            Match3Grid.Instance.grid[1][5], DragDirection.LEFT);
+        swipeArrow = TutorialManager.Instance.AddSwipeArrow(Match3Grid.Instance.grid[0][5], DragDirection.RIGHT);
+        TutorialManager.Instance.HighlightTiles(new List<M3BaseTile>
+        {
+            Match3Grid.Instance.grid[1][4],
+            Match3Grid.Instance.grid[1][5],
+            Match3Grid.Instance.grid[1][6],
+            Match3Grid.Instance.grid[0][5],
+        });
+        
+        UIIngame.Instance.UiTutorialPanel.TutorialDialogTop.Show(null, LocalizationManager.GetString("tutorial_one_dialogue_4"), TutorialAvatarImages.Ellie, true);
+    }
+
+    private void RoundComplete()
+    {
+        Match3Grid.Instance.GridInput.UnlockGrid();
+        TutorialManager.Instance.CurrentState = new FirstLevelTutorialFifthState();
+    }
+
+    private void OnMatch(DragDirection lastDirection, List<M3BaseTile> matches)
+    {
+        TutorialManager.Instance.RemoveHighlight();
+        UIIngame.Instance.UiTutorialPanel.TutorialDialogTop.Hide();
+
+        if (swipeArrow != null)
+        {
+            GameObject.Destroy(swipeArrow.gameObject);
+        }
+    }
+
+    public void Next()
+    {
+    }
+
+    public void OnExit()
+    {
+        Match3Grid.Instance.GotMatch -= OnMatch;
+        Match3Grid.Instance.RoundComplete -= RoundComplete;
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class IM3Animation : MonoBehaviour
+{
+    public abstract void StartAnimation(GameObject parent, EndAnimationDelegate onAnimationFinished, EndAnimationDelegate onEnd);
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class FovBossAnimationRelay : MonoBehaviour {
+	public void DoTeleport()
+	{
+		GetComponentInParent<FOVBoss>().SetNewPosition();
+	}
+}

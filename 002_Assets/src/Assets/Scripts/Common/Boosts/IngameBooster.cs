@@ -1,0 +1,5 @@
+public class IngameBooster
+{
+	public IngameBoosts BoostType;
+	public int Amount;
+}

@@ -1,0 +1,138 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(Image))]
+public class IngredientUI : MonoBehaviour
+{
+	public int IngredientEnum;
+
+	private Ingredient ingredient;
+
+	public GameObject AskFriendButton;
+
+	public GameObject MovableIngredient;
+
+	public SecondaryMechanicUI SecondaryMechanicUI;
+
+	public Text Amount;
+
+	private int ingredientAmount;
+
+	private Dictionary<GameObject, int> dropCounts = new Dictionary<GameObject, int>();
+
+	public void Set(GameObject bowl)
+	{
+		ingredient = (Ingredient)IngredientEnum;
+		if (!dropCounts.ContainsKey(bowl))
+		{
+			dropCounts.Add(bowl, 0);
+		}
+		dropCounts[bowl] = 0;
+		Amount.text = string.Empty + SecondaryMechanicManager.GetAmountOfIngredient(ingredient);
+		if (SecondaryMechanicManager.GetAmountOfIngredient(ingredient) <= 0)
+		{
+			Amount.gameObject.SetActive(value: false);
+		}
+	}
+
+	public void Update()
+	{
+		if (ingredientAmount != SecondaryMechanicManager.GetAmountOfIngredient(ingredient))
+		{
+			ingredientAmount = SecondaryMechanicManager.GetAmountOfIngredient(ingredient);
+			UpdateAmount();
+		}
+	}
+
+	public void UpdateAmount()
+	{
+		int num = dropCounts.Sum((KeyValuePair<GameObject, int> d) => d.Value);
+		Amount.text = string.Empty + (SecondaryMechanicManager.GetAmountOfIngredient(ingredient) - num);
+		if (SecondaryMechanicManager.GetAmountOfIngredient(ingredient) - num <= 0)
+		{
+			AskFriendButton.SetActive(value: true);
+			Amount.gameObject.SetActive(value: false);
+		}
+		else
+		{
+			AskFriendButton.SetActive(value: false);
+			Amount.gameObject.SetActive(value: true);
+		}
+	}
+
+	public void OnDrag()
+	{
+		int num = dropCounts.Sum((KeyValuePair<GameObject, int> d) => d.Value);
+		if (SecondaryMechanicManager.GetAmountOfIngredient(ingredient) - num > 0)
+		{
+			SecondaryMechanicUI.ActiveIngredient = ingredient;
+			MovableIngredient.SetActive(value: true);
+			RectTransform component = MovableIngredient.GetComponent<RectTransform>();
+			Vector3 vector = WorldMapUI.Instance.UICamera.ScreenToWorldPoint(Input.mousePosition);
+			((Transform)component).position = new Vector3(vector.x, vector.y, ((Transform)component).position.z);
+		}
+	}
+
+	public void OnDragEnd()
+	{
+		if (SecondaryMechanicManager.GetAmountOfIngredient(ingredient) > 0)
+		{
+			StartCoroutine(OnDragEndCoroutine());
+		}
+	}
+
+	private IEnumerator OnDragEndCoroutine()
+	{
+		yield return new WaitForSeconds(0.1f);
+		RectTransform rect = MovableIngredient.GetComponent<RectTransform>();
+		((Transform)rect).position = new Vector3(0f, 0f, ((Transform)rect).position.z);
+		MovableIngredient.SetActive(value: false);
+		SecondaryMechanicUI.ActiveIngredient = Ingredient.None;
+	}
+
+	public void IngredientDropped(GameObject bowl)
+	{
+		StartCoroutine(IngredientDroppedCoroutine(bowl));
+	}
+
+	private IEnumerator IngredientDroppedCoroutine(GameObject bowl)
+	{
+		float dt = 0f;
+		RectTransform rect = MovableIngredient.GetComponent<RectTransform>();
+		float posX = ((Transform)rect).position.x;
+		float posY = ((Transform)rect).position.y;
+		while (dt <= 0.2f)
+		{
+			float num = dt / 0.2f;
+			float num2 = Mathf.Lerp(1f, 0f, num);
+			((Transform)rect).localScale = new Vector3(num2, num2, num2);
+			float x = Mathf.Lerp(posX, bowl.transform.position.x, num);
+			float y = Mathf.Lerp(posY, bowl.transform.position.y, num);
+			((Transform)rect).position = new Vector3(x, y, ((Transform)rect).position.z);
+			dt += Time.deltaTime;
+			yield return null;
+		}
+		dropCounts[bowl]++;
+		((Transform)rect).position = new Vector3(0f, 0f, ((Transform)rect).position.z);
+		((Transform)rect).localScale = Vector3.one;
+		MovableIngredient.SetActive(value: false);
+		UpdateAmount();
+	}
+
+	public void ClearDropCount(GameObject bowl)
+	{
+		dropCounts[bowl] = 0;
+	}
+
+	public void AskFriends()
+	{
+		int num = dropCounts.Sum((KeyValuePair<GameObject, int> d) => d.Value);
+		if (SecondaryMechanicManager.GetAmountOfIngredient(ingredient) - num <= 0)
+		{
+			SecondaryMechanicUI.AskFriends(ingredient);
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class OnAnimationRemoveRelay : MonoBehaviour
+{
+  public GameObject Receiver;
+
+  public void OnAnimationRemove()
+  {
+    Receiver.SendMessage("OnAnimationRemove");
+  }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UIQuitPopup : UIBasePopupMenu
+{
+    public void QuitButton()
+    {
+        Application.Quit();
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UICollectIngredientsPanel : MonoBehaviour {
+
+	public Text Amount;
+	private int numIngredients;
+	
+	public void AddIngredient()
+	{
+		++numIngredients;
+		Amount.text = "x" + numIngredients;
+	}
+}

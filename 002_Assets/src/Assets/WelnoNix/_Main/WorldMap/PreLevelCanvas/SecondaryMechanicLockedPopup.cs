@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SecondaryMechanicLockedPopup : UIBasePopupMenu {
+
+    public SecondaryMechanicLockedPopup() {
+    }
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class TwelfthLevelTutorialSecondStateBFlow : ITutorialState
+{
+    private UISwipeArrow swipeArrow;
+
+    public void OnEnter()
+    {
+        Match3Grid.Instance.GotMatch += OnMatch;
+        Match3Grid.Instance.RoundComplete += RoundComplete;
+        Match3Grid.Instance.GridInput.LockDownGrid(Match3Grid.Instance.grid[4][2], DragDirection.DOWN, Match3Grid.Instance.grid[4][3], DragDirection.UP);
+        swipeArrow = TutorialManager.Instance.AddSwipeArrow(Match3Grid.Instance.grid[4][2], DragDirection.DOWN);
+        TutorialManager.Instance.HighlightTiles(new List<M3BaseTile> { Match3Grid.Instance.grid[2][3], Match3Grid.Instance.grid[3][3], Match3Grid.Instance.grid[4][3], Match3Grid.Instance.grid[4][2] });
+        UIIngame.Instance.UiTutorialPanel.TutorialDialogBottom.Show(null, LocalizationManager.GetString("tutorial_twelve_dialogue_2_B_Flow"), TutorialAvatarImages.Ellie, true);
+    }
+
+    private void RoundComplete()
+    {
+        Match3Grid.Instance.GridInput.UnlockGrid();
+        TutorialManager.Instance.CurrentState = new TwelfthLevelTutorialThirdStateBFlow();
+    }
+
+    private void OnMatch(DragDirection lastDirection, List<M3BaseTile> matches)
+    {
+        TutorialManager.Instance.RemoveHighlight();
+        UIIngame.Instance.UiTutorialPanel.TutorialDialogBottom.Hide();
+        if (swipeArrow != null) Object.Destroy(swipeArrow.gameObject);
+    }
+
+    public void Next()
+    {
+
+    }
+
+    public void OnExit()
+    {
+        Match3Grid.Instance.GotMatch -= OnMatch;
+        Match3Grid.Instance.RoundComplete -= RoundComplete;
+    }
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class TwelfthLevelTutorialFourthState : ITutorialState {
+
+    private UISwipeArrow swipeArrow;
+
+    public void OnEnter() {
+        Match3Grid.Instance.GotMatch += OnMatch;
+        Match3Grid.Instance.RoundComplete += RoundComplete;
+        Match3Grid.Instance.GridInput.LockDownGrid(Match3Grid.Instance.grid[3][2], DragDirection.DOWN, Match3Grid.Instance.grid[3][3], DragDirection.UP);
+        swipeArrow = TutorialManager.Instance.AddSwipeArrow(Match3Grid.Instance.grid[3][2], DragDirection.DOWN);
+        TutorialManager.Instance.HighlightTiles(new List<M3BaseTile> { Match3Grid.Instance.grid[3][2], Match3Grid.Instance.grid[2][3], Match3Grid.Instance.grid[3][3], Match3Grid.Instance.grid[4][3] });
+        UIIngame.Instance.UiTutorialPanel.TutorialDialogTop.Show(null, LocalizationManager.GetString("tutorial_twelve_dialogue_4"), TutorialAvatarImages.Ellie, true);
+    }
+
+    private void RoundComplete() {
+        Match3Grid.Instance.GridInput.UnlockGrid();
+        TutorialManager.Instance.CurrentState = new TwelfthLevelTutorialFifthState();
+    }
+
+    private void OnMatch(DragDirection lastDirection, List<M3BaseTile> matches) {
+        TutorialManager.Instance.RemoveHighlight();
+        UIIngame.Instance.UiTutorialPanel.TutorialDialogTop.Hide();
+        if(swipeArrow != null) Object.Destroy(swipeArrow.gameObject);
+    }
+
+    public void Next() {
+
+    }
+
+    public void OnExit() {
+        Match3Grid.Instance.GotMatch -= OnMatch;
+        Match3Grid.Instance.RoundComplete -= RoundComplete;
+    }
+}

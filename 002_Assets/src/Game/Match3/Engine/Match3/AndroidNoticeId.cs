@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public struct AndroidNoticeId
+{
+    public NoticeType type;
+    public int id;
+}

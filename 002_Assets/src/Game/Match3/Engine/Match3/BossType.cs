@@ -1,0 +1,6 @@
+public enum BossType
+{
+	Bandit,
+	Lock,
+	Tutorial
+}

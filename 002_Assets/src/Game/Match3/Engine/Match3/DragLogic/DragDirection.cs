@@ -1,0 +1,16 @@
+public enum DragDirection
+{
+	NONE,
+	LEFT,
+	RIGHT, 
+	UP, 
+	DOWN
+}
+
+public enum AssignAction {
+	SPAWN, 
+	DRAG, 
+	GRAVITY, 
+	SHUFFLE, 
+	DIAGONAL
+}

@@ -1,0 +1,1 @@
+public enum FailGameReason { OutOfMoves, BanditEscaped }

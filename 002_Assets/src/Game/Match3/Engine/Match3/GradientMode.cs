@@ -1,0 +1,5 @@
+public enum GradientMode
+{
+	Global,
+	Local
+};

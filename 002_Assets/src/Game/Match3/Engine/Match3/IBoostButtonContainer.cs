@@ -1,0 +1,4 @@
+public interface IBoostButtonContainer
+{
+	bool OnClick();
+}

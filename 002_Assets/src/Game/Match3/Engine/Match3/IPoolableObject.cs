@@ -1,0 +1,4 @@
+public interface IPoolableObject
+{
+	void Reset();
+}

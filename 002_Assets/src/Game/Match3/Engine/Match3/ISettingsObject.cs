@@ -1,0 +1,6 @@
+using Newtonsoft.Json.Linq;
+
+public interface ISettingsObject
+{
+	void DeserializeSettings(JObject settings);
+}

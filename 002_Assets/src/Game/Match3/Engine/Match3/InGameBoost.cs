@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public enum IngameBoosts {
+	None,
+	Tap,
+	ExtraMoves,
+	Swap,
+	Cross,
+	ColorBomb,
+	CherryBomb,
+	TwoExtraMoves
+};

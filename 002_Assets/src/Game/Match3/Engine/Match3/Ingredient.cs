@@ -1,0 +1,5 @@
+public enum Ingredient {
+  ChocolateBar = 150,
+  Cherry = 151,
+  SugarBowl = 152,
+}

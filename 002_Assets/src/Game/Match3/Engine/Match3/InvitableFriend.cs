@@ -1,0 +1,6 @@
+public struct InvitableFriend
+{
+	public string Id;
+	public string Name;
+	public string PictureUrl;
+}

@@ -1,0 +1,10 @@
+public enum Match3GridState {
+  None,
+  WaitingForUserInput,
+  ResolvingUserInput,
+  ResolvingComputerInput,
+  Resolved,
+  Shuffle,
+  Paused,
+  BoosterUsed
+}

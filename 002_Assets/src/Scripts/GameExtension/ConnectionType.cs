@@ -1,0 +1,9 @@
+public enum ConnectionType {
+  Connected,
+
+  NotConnected,
+
+  NeedFacebook,
+
+  InvalidToken,
+}

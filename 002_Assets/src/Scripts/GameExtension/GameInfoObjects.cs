@@ -1,0 +1,1 @@
+public enum GameInfoType { GameWon, GameOver };

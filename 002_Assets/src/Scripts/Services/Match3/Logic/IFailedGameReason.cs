@@ -1,0 +1,8 @@
+using Facebook;
+
+public interface IFailedGameReason
+{
+	FailGameReason Reason { get; }
+	bool HasFailed();
+	void Continue();
+}

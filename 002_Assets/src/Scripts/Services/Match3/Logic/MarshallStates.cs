@@ -1,0 +1,4 @@
+public enum MarshallStates { 
+	Happy,
+	Sad
+}

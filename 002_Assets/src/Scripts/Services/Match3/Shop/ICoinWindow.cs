@@ -1,0 +1,7 @@
+using System.Collections;
+using UnityEngine;
+
+public interface ICoinWindow
+{
+	IEnumerator Buy(CoinPackContainer container, int amount, double cost);
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class EndGameStar : MonoBehaviour
+{
+
+    public GameObject Particles;
+    void OnDisable()
+    {
+        Particles.transform.SetParent(null);
+    }
+}

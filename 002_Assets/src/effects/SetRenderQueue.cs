@@ -1,0 +1,22 @@
+using UnityEngine;
+
+
+[AddComponentMenu("Rendering/SetRenderQueue")]
+public class SetRenderQueue : MonoBehaviour
+{
+    [SerializeField]
+    protected int[] m_queues = new int[] {
+        3000
+    };
+
+
+    protected void Awake()
+    {
+        var mats = renderer.sharedMaterials;
+
+        for (int i = 0; i < mats.Length && i < m_queues.Length; i++)
+        {
+            mats[i].renderQueue = m_queues[i];
+        }
+    }
+}
