@@ -262,8 +262,8 @@ public class EffectsHelper : MonoBehaviour
     public static void VisualLineBlast(
         Vector3 origin,
         List<Vector3> directions,
-        string particlePath,
-        float speed,
+        string particlePath = "LineBlastParticle",
+        float speed = 40f,
         float time = 2.5f
     )
     {

@@ -266,7 +266,7 @@ public class AchievementManager
         }
     }
 
-    public static void UnlockMinionAchivements(bool checkAll)
+    public static void UnlockMinionAchivements(bool checkAll = false)
     {
         int foughtMinions = UserPrefs.GetInt("FoughtMinions", 0);
 
@@ -302,7 +302,7 @@ public class AchievementManager
         }
     }
 
-    public static void UnlockBridgeAchivements(bool checkAll)
+    public static void UnlockBridgeAchivements(bool checkAll = false)
     {
         int bridges = UserPrefs.GetInt("BuiltBridges", 0);
 

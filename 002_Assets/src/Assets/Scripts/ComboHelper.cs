@@ -639,6 +639,51 @@ public static partial class ComboHelper
         CloseCombo(from, to);
 
     }
+
+    private static IEnumerator ColorBombComboAndColorBombCombo(M3BaseTile from, M3BaseTile to)
+    {
+        BasicMerge(from, to);
+
+        yield return new WaitForSeconds(0.15f);
+
+        GameObject charge = CFX_SpawnSystem.GetNextObject("RainbowColormatchParticle");
+        CBAudioManager.Instance.PlaySound("ingame_rainbow-rainbow", to.transform.position);
+
+        charge.transform.position = to.transform.position + Vector3.back * 5;
+
+        yield return new WaitForSeconds(1f);
+
+        // Every object on the board, one color after the other
+        List<M3BaseTile> rayImpactTiles = Match3Grid.Instance.grid.ToTileList()
+            .Where(t => t != from && t != to && t.currentObject != null && !t.currentObject.thisisdestroyed).ToList();
+
+        Match3Grid.Instance.GridActions++;
+
+        foreach (var colorTiles in rayImpactTiles.GroupBy(t => t.currentObject.color))
+        {
+            foreach (M3BaseTile t in colorTiles)
+            {
+                if (colorTiles.Key == M3Color.NONE || colorTiles.Key == M3Color.WILDCARD)
+                {
+                    OnNormalComboRayFinished(t);
+                    continue;
+                }
+
+                GameObject prefab = GameLibrary.Instance.GameObjects[GetColorBombRayFromColor(colorTiles.Key)];
+                GameObject ray = (GameObject)GameObject.Instantiate(prefab, to.transform.position + Vector3.back * 5, Quaternion.identity);
+                EffectsHelper.Instance.ColorBombRay(ray, ray.transform.position, t.transform.position + Vector3.back * 5, 0.4f, t, OnNormalComboRayFinished);
+            }
+            yield return new WaitForSeconds(0.15f);
+        }
+
+        yield return new WaitForSeconds(0.45f);
+
+        Match3Grid.Instance.GridActions--;
+
+        charge.SetActive(false);
+
+        CloseCombo(from, to);
+    }
     #endregion
 
     /*// <<<<< START OF COMBO LOGIC >>>>> //*/

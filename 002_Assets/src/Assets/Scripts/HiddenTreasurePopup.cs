@@ -315,7 +315,7 @@ public class HiddenTreasurePopup : MonoBehaviour
             var allIngredients = Enum.GetValues(typeof (Ingredient)) as Ingredient[];
             for (int i = 0; i < remaining; i++)
             {
-                ingredients.Add(allIngredients[UnityEngine.Random.Range(0, allIngredients.Length)]);
+                ingredients.Add(allIngredients[UnityEngine.Random.Range(1, allIngredients.Length)]); // [0] is Ingredient.None
             }
             Dictionary<Ingredient, int> ingredientsRewarded = new Dictionary<Ingredient, int>();
             while (remaining > 0)

@@ -14,7 +14,7 @@ public static class Hint
             {
                 if (x > 0 && grid[x][y].AllowSwitch(DragDirection.LEFT) && grid[x - 1][y].AllowSwitch(DragDirection.RIGHT))
                 {
-                    if (grid[x][y].currentObject.IsComboObject() && grid[x][y].currentObject.SpecialObject == SpecialObjectType.ColorBomb && grid[x - 1][y].currentObject.color != GameColor.NONE)
+                    if (grid[x][y].currentObject.IsComboObject() && grid[x][y].currentObject.SpecialObject == SpecialObjectType.ColorBomb && grid[x - 1][y].currentObject.color != M3Color.NONE)
                     {
                         var hint = new List<M3BaseTile>() { grid[x][y], grid[x - 1][y] };
                         hints.Add(hint);
@@ -41,7 +41,7 @@ public static class Hint
                 }
                 if (x < Match3Grid.Instance.MaxX - 1 && grid[x][y].AllowSwitch(DragDirection.RIGHT) && grid[x + 1][y].AllowSwitch(DragDirection.LEFT))
                 {
-                    if (grid[x][y].currentObject.IsComboObject() && grid[x][y].currentObject.SpecialObject == SpecialObjectType.ColorBomb && grid[x + 1][y].currentObject.color != GameColor.NONE)
+                    if (grid[x][y].currentObject.IsComboObject() && grid[x][y].currentObject.SpecialObject == SpecialObjectType.ColorBomb && grid[x + 1][y].currentObject.color != M3Color.NONE)
                     {
                         var hint = new List<M3BaseTile>() { grid[x][y], grid[x + 1][y] };
                         hints.Add(hint);
@@ -68,7 +68,7 @@ public static class Hint
                 }
                 if (y > 0 && grid[x][y].AllowSwitch(DragDirection.UP) && grid[x][y - 1].AllowSwitch(DragDirection.DOWN))
                 {
-                    if (grid[x][y].currentObject.IsComboObject() && grid[x][y].currentObject.SpecialObject == SpecialObjectType.ColorBomb && grid[x][y - 1].currentObject.color != GameColor.NONE)
+                    if (grid[x][y].currentObject.IsComboObject() && grid[x][y].currentObject.SpecialObject == SpecialObjectType.ColorBomb && grid[x][y - 1].currentObject.color != M3Color.NONE)
                     {
                         var hint = new List<M3BaseTile>() { grid[x][y], grid[x][y - 1] };
                         hints.Add(hint);
@@ -96,7 +96,7 @@ public static class Hint
                 }
                 if (y < Match3Grid.Instance.MaxY - 1 && grid[x][y].AllowSwitch(DragDirection.DOWN) && grid[x][y + 1].AllowSwitch(DragDirection.UP))
                 {
-                    if (grid[x][y].currentObject.IsComboObject() && grid[x][y].currentObject.SpecialObject == SpecialObjectType.ColorBomb && grid[x][y + 1].currentObject.color != GameColor.NONE)
+                    if (grid[x][y].currentObject.IsComboObject() && grid[x][y].currentObject.SpecialObject == SpecialObjectType.ColorBomb && grid[x][y + 1].currentObject.color != M3Color.NONE)
                     {
                         var hint = new List<M3BaseTile>() { grid[x][y], grid[x][y + 1] };
                         hints.Add(hint);

@@ -198,7 +198,7 @@ public class LevelService
 		AdventureFrameworkGrandWizard.Instance.FillUserInfo(userJson);
 	}
 
-	public static LevelHighscores GetHighscoresByLevel (int levelNumber, bool loadFacebook)
+	public static LevelHighscores GetHighscoresByLevel (int levelNumber, bool loadFacebook = false)
 	{	
 		if(ES2.Exists(savefile))
 		{

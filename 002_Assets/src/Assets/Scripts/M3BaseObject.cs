@@ -117,7 +117,7 @@ public class M3BaseObject : MonoBehaviour, IPoolableObject
         return color == obj.color;
     }
 
-    public virtual M3BaseObject Destruct(M3Color hitByColor, float scoreModifier)
+    public virtual M3BaseObject Destruct(M3Color hitByColor = M3Color.NONE, float scoreModifier = 1)
     {
         if (!gameObject.activeInHierarchy)
             return null;

@@ -84,7 +84,7 @@ public class M3BaseTile : MonoBehaviour
     {
         if (currentObject)
         {
-            M3BaseTile[] neighbours = Match3Grid.Instance.grid.GetNeighbours(this);
+            List<M3BaseTile> neighbours = Match3Grid.Instance.grid.GetNeighbours(this);
 
             foreach (M3BaseTile neighbour in neighbours)
             {
@@ -99,7 +99,7 @@ public class M3BaseTile : MonoBehaviour
 
     public virtual M3BaseObject OnMatch(DragDirection lastDirection, List<M3BaseTile> matches)
     {
-        M3BaseTile[] neighbours = Match3Grid.Instance.grid.GetNeighbours(this);
+        List<M3BaseTile> neighbours = Match3Grid.Instance.grid.GetNeighbours(this);
         foreach (M3BaseTile neighbour in neighbours)
         {
             if (neighbour != null) neighbour.OnNeighbourHit(M3Color.NONE);

@@ -651,7 +651,7 @@ public class Match3Grid : MonoBehaviour
     List<M3BaseTile> newMatches = new List<M3BaseTile>(20);
 	public List<M3BaseTile> HasMatch(M3BaseTile[][] grid, M3BaseTile t, int minMatches, bool dryRun = false)
 	{
-		if (t.currentObject == null || t.currentObject.color == M3BaseObject.Color.None || t.currentObject.gotMatched)
+		if (t.currentObject == null || t.currentObject.color == M3Color.NONE || t.currentObject.gotMatched)
 		{
             return new List<M3BaseTile>();
 		}

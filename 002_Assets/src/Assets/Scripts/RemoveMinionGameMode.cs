@@ -1,6 +1,7 @@
 using UnityEngine;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
+using UnityEngine.UI;
 
 public partial class RemoveMinionGameMode : MonoBehaviour, IGameSuccessObjective, IM3GameMode {
     int minionsToCollect;
@@ -46,6 +47,31 @@ public partial class RemoveMinionGameMode : MonoBehaviour, IGameSuccessObjective
 
     public bool IsCloseToCompleteObjective () {
         return false;
+    }
+
+    public void SetupFailedPanel (UIGameFailedEnding failedPanel) {
+        bool isScoreToLowTolose = !ScoreManager.Instance.IsObjectiveComplete();
+
+        var objective = isScoreToLowTolose ? failedPanel.GetCurrectGameObjective(2) : failedPanel.GetCurrectGameObjective(1);
+        if (isScoreToLowTolose) {
+            objective.Images[0].sprite = GameLibrary.Instance.Sprites["Star"];
+            objective.Texts[0].text = string.Empty;
+            objective.Checkmarks[0].gameObject.SetActive(false);
+        }
+
+        int i = isScoreToLowTolose ? 1 : 0;
+
+        objective.Images[i].sprite = GameLibrary.Instance.Sprites["Minion"];
+        (minionsToCollect < 1 ? objective.XMarks[i] : objective.Checkmarks[i]).SetActive(false);
+        objective.Texts[i].text = Mathf.Max(0, minionsToCollect).ToString();
+    }
+
+    public void SetupSuccsessPanel (UIGameSuccessPanel succsessPanel) {
+        succsessPanel.GetCurrectGameObjective(0);
+        Text text = succsessPanel.InformationPanel.GetComponentInChildren<Text>();
+        text.text = LocalizationManager.GetString("remove_minions_description");
+
+        succsessPanel.HappyMarshall.SetActive(true);
     }
 
     #endregion

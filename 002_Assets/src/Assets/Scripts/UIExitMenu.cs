@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts.Mechanics;
 using UnityEngine.UI;
 using System;
 

@@ -1,1 +1,1 @@
-public enum GameInfoType { GameWon, GameOver };
+public enum GameInfoType { GameWon, GameOver, OutOfTime };

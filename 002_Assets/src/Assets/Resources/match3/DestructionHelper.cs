@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using UnityEngine;
 using System.Collections.Generic;
@@ -13,11 +14,45 @@ public static partial class DestructionHelper
 	/// </summary>
 	/// <param name="obj">source object</param>
 	/// <param name="tiles">to blast tiles</param>
-	/// <param name="ignoreObject">object to ignore in destruction</param>
+	/// <param name="ignoreObj">object to ignore in destruction</param>
 	/// <param name="killObject">kill origin object</param>
-	public static void BlastTiles(M3BaseObject obj, List<M3BaseTile> tiles, M3BaseObject ignoreObject = null, bool killObject = true)
+	/// <param name="scorable">destroyed candies give score</param>
+	/// <param name="checkShake">shake the camera</param>
+	public static void BlastTiles(M3BaseObject obj, List<M3BaseTile> tiles, M3BaseObject ignoreObj = null, bool killObject = true, bool scorable = true, bool checkShake = false)
 	{
-		Match3Grid.Instance.StartCoroutine(BlastTilesCoroutine(obj, tiles.GetFromOrigin(obj.currentTile), ignoreObject, killObject));
+		Match3Grid.Instance.StartCoroutine(BlastTilesCoroutine(obj, tiles.GetFromOrigin(obj.currentTile), ignoreObj, killObject, scorable, checkShake));
+	}
+
+	private static IEnumerator BlastTilesCoroutine(M3BaseObject obj, List<List<M3BaseTile>> tilesByDistance, M3BaseObject ignoreObject, bool killObject, bool scorable, bool checkShake)
+	{
+		Match3Grid.Instance.GridActions++;
+
+		M3Color color = obj.color;
+		float scoreModifier = scorable ? Math.Max(ScoreManager.Instance.CurrentComboModifier, 1) : 0f;
+
+		if (checkShake)
+		{
+			Camera.main.GetComponent<Animator>().SetTrigger("camerashake_small");
+		}
+
+		if (killObject)
+		{
+			obj.Destruct(color, scoreModifier);
+		}
+
+		foreach (List<M3BaseTile> tileList in tilesByDistance)
+		{
+			foreach (M3BaseTile tile in tileList)
+			{
+				if (tile == null || (tile.currentObject != null && (tile.currentObject == obj || tile.currentObject == ignoreObject)))
+					continue;
+
+				tile.OnHit(color, scoreModifier);
+			}
+			yield return new WaitForSeconds(0.05f);
+		}
+
+		Match3Grid.Instance.GridActions--;
 	}
 
 	public static void ExplodeSurroundingObjects(M3BaseObject obj, M3BaseTile currentTile)

@@ -306,7 +306,7 @@ public class FOVBoss : MonoBehaviour, IBoss
 
         //Find an objecttile in the grid
         List<M3BaseTile> availableTiles =
-            (BossType == BossType.SpawnBandit) ?
+            (BossType == BossType.Bandit) ?
                 Match3Grid.Instance.grid.ToTileList().Where(t => t is BanditSpawner 
 			                                                 && t.currentObject != null 
 			                                                 && !(t.currentObject is Bandit) 
@@ -729,7 +729,7 @@ public class FOVBoss : MonoBehaviour, IBoss
 	{
 		candyKing.ToggleExclamation(false);
 		M3BaseTile tile = tileToSpawn;
-		if(BossType == BossType.SpawnBandit)
+		if(BossType == BossType.Bandit)
 		{
 			M3ObjectGenerator g = CandyBanditGame.Instance.GetGenerator();
 			M3BaseTile t = tile;

@@ -52,7 +52,7 @@ public class UIGemSeed : UIBasePopupMenu
         {
             Account.Instance.User.HaveGottenSeed(1);
             buying = false;
-            Assets.Account.BuyCoinsPopup.IsCountingUp = true;
+            BuyCoinsPopup.IsCountingUp = true;
             CBAudioManager.Instance.PlaySound("general_recieving-gems", 0f, 0.5f);
             if (purchaseCompleteCallback != null)
             {
@@ -85,7 +85,7 @@ public class UIGemSeed : UIBasePopupMenu
             yield return null;
         }
 
-        Assets.Account.BuyCoinsPopup.IsCountingUp = false;
+        BuyCoinsPopup.IsCountingUp = false;
 
         this.isAnimating = false;
         base.Close();

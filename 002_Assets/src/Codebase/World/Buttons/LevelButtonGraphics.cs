@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
+#if LEVEL_BUTTON_COLOURS // the game builds LEVEL_GRAPHICS.cs; this older copy stays out of the build
 public enum LEVEL_GRAPHICS
 {
     RED,
@@ -12,6 +13,7 @@ public enum LEVEL_GRAPHICS
     PURPLE,
     BOSS,
 };
+#endif
 
 [System.Serializable]
 public class LevelButtonMeshContainer

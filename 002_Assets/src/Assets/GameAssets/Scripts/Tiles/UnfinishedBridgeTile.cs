@@ -21,7 +21,7 @@ internal class UnfinishedBridgeTile : M3BaseTile
             UnderlyingTile = CreateTile(SpawnInfo);
             UnderlyingTile.allowObjects = false;
             UnderlyingTile.ForceNoBorder = true;
-            UnderlyingTile.HideBackground = false;
+            if (UnderlyingTile is BaseTile) ((BaseTile)UnderlyingTile).HideBackground = false;
 
             PlaceUnderlying(UnderlyingTile, x, y);
             BridgeHelper.AddTile(this);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts.Mechanics;
 
 /// <summary>
 /// Ingredient is the "thank you box" that a customer leaves when buying a cupcake.

@@ -10,7 +10,7 @@ public class M3AnimationTrigger : IM3Animation
 
     private EndAnimationDelegate animationEnded;
 
-    public override void StartAnimation(GameObject parent, EndAnimationDelegate onAnimationFinished, EndAnimationDelegate onEnd)
+    public override void StartAnimation(GameObject parent, EndAnimationDelegate onAnimationFinished = null, EndAnimationDelegate onEnd = null)
     {
         Animator.SetTrigger(TriggerName);
         animationEnded = onEnd;

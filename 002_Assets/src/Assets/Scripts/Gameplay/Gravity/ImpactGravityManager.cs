@@ -159,7 +159,7 @@ public class ImpactGravityManager : MonoBehaviour {
         impactEvents[tile.gridX].Add(e);   
     }
 
-    public bool SetNewGravityLine(M3BaseTile bottomTile, float? customDelay) {
+    public bool SetNewGravityLine(M3BaseTile bottomTile, float? customDelay = null) {
         float delay = customDelay == null ? curLineDelay : (float)customDelay;
 
 		GravityLine line = new GravityLine(bottomTile, delay, CurAnticipationOffset);

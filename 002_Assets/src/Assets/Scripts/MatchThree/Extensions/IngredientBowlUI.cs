@@ -246,7 +246,7 @@ public class IngredientBowlUI : MonoBehaviour
 	{
 		actionInProgress = true;
 		yield return new WaitForSeconds(0.3f);
-		CBAudioManager.Instance.PlaySound("bakery_bowl-full", ((Component)this).transform.position, 0f, 0.5f, 0f, loop: false, 128);
+		CBAudioManager.Instance.PlaySound("bakery_bowl-full", ((Component)this).transform.position, 0f, 0.5f, 0f, nonRandomOffset: false, 128);
 		float dt = 0f;
 		RectTransform EmptyBowlRect = EmptyBowl.GetComponent<RectTransform>();
 		RectTransform FilledBowlRect = FilledBowl.GetComponent<RectTransform>();

@@ -89,7 +89,7 @@ public class ScoreManager : MonoBehaviour, IGameSuccessObjective
 		}
 	}
 
-	public void AddScore(int score, Vector3 pos, M3Color clr)
+	public void AddScore(int score, Vector3 pos, M3Color clr = M3Color.NONE)
 	{
 		while (addedThisFrame.Contains(pos))
 		{

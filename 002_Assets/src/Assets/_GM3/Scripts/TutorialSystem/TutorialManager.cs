@@ -1,6 +1,7 @@
 #pragma warning disable 649
 using System.Collections.Generic;
 using UnityEngine;
+using Assets.Scripts.Mechanics;
 using System.Collections;
 
 public class TutorialManager : MonoBehaviour {

@@ -94,7 +94,7 @@ public class FacebookFacade : IFacebookFacade
         return new List<string>();
     }
 
-    public void SendAppRequest(List<string> friends, string message, FB.FacebookDelegate callback)
+    public void SendAppRequest(List<string> friends, string message, Facebook.FacebookDelegate callback)
     {
         FacebookWrapper.SendAppRequest(friends.ToArray(), message, callback);
     }

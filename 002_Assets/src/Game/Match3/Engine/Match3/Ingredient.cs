@@ -1,4 +1,5 @@
 public enum Ingredient {
+  None = 0,
   ChocolateBar = 150,
   Cherry = 151,
   SugarBowl = 152,

@@ -12,5 +12,6 @@ public enum AssignAction {
 	DRAG, 
 	GRAVITY, 
 	SHUFFLE, 
-	DIAGONAL
+	DIAGONAL,
+	NONE
 }

@@ -1,0 +1,6 @@
+// The outcome of a purchase through IShop.
+public enum ShopResult
+{
+	Success,
+	Failed
+}

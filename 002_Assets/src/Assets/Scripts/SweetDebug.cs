@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public static class SweetDebug
+{
+	public static void Assert(bool condition, string message)
+	{
+		if (!condition)
+		{
+			Debug.LogError("Assertion failed: " + message);
+		}
+	}
+}

@@ -1,0 +1,8 @@
+// Where a recipe is: not started, waiting for ingredients, baking, or done and waiting to be collected.
+public enum RecipeState
+{
+	None,
+	Idle,
+	Baking,
+	Finished
+}

@@ -1,0 +1,74 @@
+// The scene table of the player stand-in: the root objects and game components each scene holds, with the
+// references between them that the Unity scene files would have set.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Player
+{
+	public static class Scenes
+	{
+		static readonly Dictionary<string, Action> table = new Dictionary<string, Action>
+		{
+			{ "loadScreen", LoadScreen },
+		};
+
+		/// <summary>What a tap on a button does, as its scene wired it.</summary>
+		static readonly Dictionary<GameObject, Action> taps = new Dictionary<GameObject, Action>();
+
+		public static bool Build(string name)
+		{
+			Action build;
+			if (!table.TryGetValue(name, out build))
+			{
+				return false;
+			}
+			build();
+			return true;
+		}
+
+		public static bool Tap(GameObject go)
+		{
+			Action tap;
+			if (taps.TryGetValue(go, out tap))
+			{
+				tap();
+				return true;
+			}
+			return false;
+		}
+
+		public static void Wire(GameObject button, Action tap)
+		{
+			taps[button] = tap;
+		}
+
+		public static GameObject Obj(string name, GameObject parent = null)
+		{
+			var go = new GameObject(name);
+			if (parent != null)
+			{
+				go.transform.SetParent(parent.transform, false);
+			}
+			return go;
+		}
+
+		static void Camera()
+		{
+			Obj("Main Camera").AddComponent<UnityEngine.Camera>().transform.position = new Vector3(0f, 0f, -10f);
+		}
+
+		static void LoadScreen()
+		{
+			Camera();
+			var wizard = Obj("AdventureFrameworkGrandWizard");
+			wizard.AddComponent<LifeManager>();
+			wizard.AddComponent<AdventureFrameworkGrandWizard>();
+			var canvas = Obj("LoadingCanvas");
+			canvas.AddComponent<Canvas>();
+			Obj("LoadingIcon", canvas).AddComponent<LoadingIcon>();
+			Obj("InitMusic").AddComponent<InitMusic>();
+			Obj("PSDKWrapper").AddComponent<PSDKWrapper>();
+		}
+	}
+}
