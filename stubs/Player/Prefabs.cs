@@ -6,11 +6,66 @@ using UnityEngine;
 
 namespace Player
 {
-	public static class Prefabs
+	public static partial class Prefabs
 	{
-		static readonly Dictionary<string, Func<GameObject>> table = new Dictionary<string, Func<GameObject>>
+		static readonly Dictionary<string, Func<GameObject>> table = new Dictionary<string, Func<GameObject>>();
+
+		static Prefabs()
 		{
-		};
+			Start(table);
+			World(table);
+			Match3(table);
+		}
+
+		static partial void World(Dictionary<string, Func<GameObject>> table);
+
+		static partial void Match3(Dictionary<string, Func<GameObject>> table);
+
+		static void Start(Dictionary<string, Func<GameObject>> table)
+		{
+			table["MusicManager"] = () => Audio<CBMusicManager>("MusicManager", (m, source) => m.BaseSource = source);
+			table["AmbientManager"] = () => Audio<CBAmbientManager>("AmbientManager", (m, source) => m.BaseSource = source);
+			table["AudioManager"] = () => Audio<CBAudioManager>("AudioManager", (m, source) => { });
+			table["AsyncLevelLoader"] = () =>
+			{
+				var loader = Obj("AsyncLevelLoader").AddComponent<AsyncLevelLoader>();
+				loader.LoadIcon = Obj("LoadIcon", loader.gameObject);
+				Obj("Spinner", loader.LoadIcon).AddComponent<Animator>();
+				return loader.gameObject;
+			};
+			table["AsyncLoaderCanvas"] = () =>
+			{
+				var canvas = Obj("AsyncLoaderCanvas").AddComponent<LoadingCanvas>();
+				canvas.gameObject.AddComponent<Canvas>();
+				var screen = Obj("LoadingScreen", canvas.gameObject);
+				screen.AddComponent<Animator>();
+				screen.SetActive(false);
+				canvas.DefaultLoadingScreen = new[] { screen };
+				canvas.Match3SceneLoadingScreens = new List<GameObject> { screen };
+				return canvas.gameObject;
+			};
+			table["popups/ConnectionInfoCanvas"] = () => Popup<ConnectionInfo>("ConnectionInfoCanvas").gameObject;
+		}
+
+		static GameObject Obj(string name, GameObject parent = null)
+		{
+			return Scenes.Obj(name, parent);
+		}
+
+		/// <summary>A popup canvas holding its game component.</summary>
+		public static T Popup<T>(string name) where T : Component
+		{
+			var go = Obj(name);
+			go.AddComponent<Canvas>();
+			return go.AddComponent<T>();
+		}
+
+		static GameObject Audio<T>(string name, Action<T, AudioSource> setSource) where T : Component
+		{
+			var manager = Obj(name).AddComponent<T>();
+			setSource(manager, Obj("Source", manager.gameObject).AddComponent<AudioSource>());
+			return manager.gameObject;
+		}
 
 		public static GameObject Build(string path)
 		{

@@ -6,12 +6,20 @@ using UnityEngine;
 
 namespace Player
 {
-	public static class Scenes
+	public static partial class Scenes
 	{
-		static readonly Dictionary<string, Action> table = new Dictionary<string, Action>
+		static readonly Dictionary<string, Action> table = new Dictionary<string, Action>();
+
+		static Scenes()
 		{
-			{ "loadScreen", LoadScreen },
-		};
+			table["loadScreen"] = LoadScreen;
+			World(table);
+			Match3(table);
+		}
+
+		static partial void World(Dictionary<string, Action> table);
+
+		static partial void Match3(Dictionary<string, Action> table);
 
 		/// <summary>What a tap on a button does, as its scene wired it.</summary>
 		static readonly Dictionary<GameObject, Action> taps = new Dictionary<GameObject, Action>();
@@ -53,7 +61,7 @@ namespace Player
 			return go;
 		}
 
-		static void Camera()
+		public static void Camera()
 		{
 			Obj("Main Camera").AddComponent<UnityEngine.Camera>().transform.position = new Vector3(0f, 0f, -10f);
 		}

@@ -41,9 +41,24 @@ namespace UnityEngine
 			}
 		}
 
+		static int outsideWork;
+
+		/// <summary>Work outside the frame loop (a request to a server) that the next frame waits for, up to ten
+		/// seconds, so that a run in simulated time is repeatable.</summary>
+		public static void BeginOutsideWork()
+		{
+			System.Threading.Interlocked.Increment(ref outsideWork);
+		}
+
+		public static void EndOutsideWork()
+		{
+			System.Threading.Interlocked.Decrement(ref outsideWork);
+		}
+
 		/// <summary>Runs one frame.</summary>
 		public static void Frame()
 		{
+			System.Threading.SpinWait.SpinUntil(() => System.Threading.Volatile.Read(ref outsideWork) == 0, 10000);
 			inFrame = true;
 			float dt = FrameTime * Time.timeScale;
 			time += dt;

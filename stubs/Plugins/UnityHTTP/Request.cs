@@ -50,6 +50,7 @@ namespace HTTP
 		{
 			isDone = false;
 			response = null;
+			UnityEngine.Engine.BeginOutsideWork();
 			Task.Run(async () =>
 			{
 				Response answered = null;
@@ -84,6 +85,7 @@ namespace HTTP
 					}
 				}
 				ResponseCallbackDispatcher.Singleton.Enqueue(this, callback, answered, failure);
+				UnityEngine.Engine.EndOutsideWork();
 			});
 		}
 	}

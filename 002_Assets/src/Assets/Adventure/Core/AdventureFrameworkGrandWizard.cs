@@ -767,6 +767,7 @@ public class AdventureFrameworkGrandWizard : MonoBehaviour
         {
             PreLoadDone();
         }
+        AsyncLevelLoader.Instance.LoadLevel(sceneToLoad);
     }
 
     private void OnLevelWasLoaded(int level)
