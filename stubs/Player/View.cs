@@ -27,6 +27,7 @@ namespace Player
 					}
 				}
 			}
+			WorldView.DescribeWorld(sb);
 			Board.Describe(sb);
 			return sb.ToString();
 		}

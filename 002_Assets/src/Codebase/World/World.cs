@@ -17,6 +17,7 @@ public class World : MonoBehaviour
 
     public IEnumerator LoadLevelInfos(MonoBehaviour parent)
     {
+        worldNumber = WorldMediator.GetWorldForLevel(Buttons[0].LevelNumber);
         var sweetResources = new SweetResources();
         var sweetResource = sweetResources.LoadResource<TextAsset>(string.Format("JSON/Level/world_{0}", worldNumber));
 
@@ -32,7 +33,9 @@ public class World : MonoBehaviour
         {
             levelHasBandits.Add(jsonToken.Value<int>("level"), jsonToken.Value<bool>("banditsEnabled"));
             levelGameModes.Add(jsonToken.Value<int>("level"), jsonToken.Value<string>("mode"));
+            if (IsLevelBossLevel(jsonToken.Value<int>("level"))) WorldMediator.Instance.BossLevels.Add(jsonToken.Value<int>("level"));
         }
+        foreach (var button in Buttons) StartCoroutine(button.Load(this));
         IsLoaded = true;
     }
 

@@ -1,0 +1,124 @@
+// The world map scene (WorldScene) of the player stand-in: the map's canvas (WorldMapUI, PreLevelUI, the out-of-lives
+// and daily bonus popups), the first world's level buttons, the avatar and the candy king, with their references.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Player
+{
+	public static partial class Scenes
+	{
+		static partial void World(Dictionary<string, Action> table)
+		{
+			table["WorldScene"] = WorldScene;
+		}
+
+		static void WorldScene()
+		{
+			Camera();
+			// WorldContainer is internal to the game: its fields are set as the scene file would, by name.
+			var container = Obj("WorldContainer").AddComponent(typeof(World).Assembly.GetType("WorldContainer"));
+			SetField(container, "ScrollCamera", GameObject.Find("Main Camera"));
+			SetField(container, "LevelButtonGraphicsPrefab", Resources.Load<GameObject>("LevelButtonGraphics"));
+			var world = Obj("World_1", container.gameObject).AddComponent<World>();
+			world.Buttons = new List<LevelButton>();
+			((List<World>)container.GetType().GetField("Worlds").GetValue(container)).Add(world);
+			for (int level = 1; level <= 12; level++)
+			{
+				var button = Obj("LevelButton" + level, world.gameObject).AddComponent<LevelButton>();
+				button.LevelNumber = level;
+				button.transform.localPosition = new Vector3(level % 2 == 0 ? 0.8f : -0.8f, 0f, level * 0.9f);
+				world.Buttons.Add(button);
+				Wire(button.gameObject, () => TapLevel(button));
+			}
+			var avatar = Obj("WorldAvatar", container.gameObject).AddComponent<WorldAvatar>();
+			avatar.MoveCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+			avatar.Image = avatar.gameObject.AddComponent<FacebookFriendImage>();
+			Obj("CandyKingAvatar", container.gameObject).AddComponent<WorldCandyKingAvatar>();
+
+			var ui = Obj("WorldMapUI");
+			ui.AddComponent<Canvas>();
+			var mapUI = ui.AddComponent<WorldMapUI>();
+			mapUI.LifePanelButton = Obj("LifePanelButton", ui);
+			mapUI.LifePanelButton.AddComponent<UnityEngine.UI.Button>();
+			mapUI.PreLevelUI = PreLevel(ui);
+			mapUI.OutOfLivesUI = Obj("OutOfLivesUI", ui).AddComponent<OutOfLivesUI>();
+			DailyBonusPopup(ui);
+		}
+
+		static void SetField(object target, string field, object value)
+		{
+			target.GetType().GetField(field).SetValue(target, value);
+		}
+
+		/// <summary>A tap on a level button: the press and release that its graphics' collider relays.</summary>
+		static void TapLevel(LevelButton button)
+		{
+			var relay = button.GetComponentInChildren<LevelButtonGraphicsButtonRelay>();
+			if (relay == null)
+			{
+				return;
+			}
+			Engine.PointerDown(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+			Engine.Frame();
+			relay.SendMessage("OnMouseDown");
+			Engine.PointerUp();
+			relay.SendMessage("OnMouseUpAsButton");
+		}
+
+		/// <summary>The level info popup: stars, boosters, the high scores' place, the mode's icons, Play and close.</summary>
+		public static PreLevelUI PreLevel(GameObject parent)
+		{
+			var pre = Obj("PreLevelUI", parent).AddComponent<PreLevelUI>();
+			pre.gameObject.AddComponent<Animator>();
+			pre.Star1 = Star(pre, 1);
+			pre.Star2 = Star(pre, 2);
+			pre.Star3 = Star(pre, 3);
+			pre.Boosts = new PreLevelBoostContainer[3];
+			for (int i = 0; i < 3; i++)
+			{
+				var box = Obj("Boost" + (i + 1), pre.gameObject).AddComponent<PreLevelBoostContainer>();
+				var button = Obj("BoostButton" + (i + 1), box.gameObject).AddComponent<BoostButtonUI>();
+				button.gameObject.AddComponent<UnityEngine.UI.Button>();
+				button.BoosterIcon = Obj("BoosterIcon", button.gameObject).AddComponent<BoostIcon>();
+				var info = Obj("BoostInfo", button.gameObject);
+				info.SetActive(false);
+				button.BoostInfoUI = info.AddComponent<BoostInfoUI>();
+				box.boostButton = button;
+				pre.Boosts[i] = box;
+				Wire(button.gameObject, button.BtnClick);
+			}
+			pre.PlayButton = Obj("PlayButton", pre.gameObject);
+			Wire(pre.PlayButton, pre.Play);
+			// The close button, and the event at the end of the popup's "pre_level_out" animation.
+			Wire(Obj("CloseButton", pre.gameObject), () => { pre.Close(); pre.OnAnimationRemove(); });
+			return pre;
+		}
+
+		static PreLevelStar Star(PreLevelUI pre, int n)
+		{
+			return Obj("Star" + n, pre.gameObject).AddComponent<PreLevelStar>();
+		}
+
+		static void DailyBonusPopup(GameObject ui)
+		{
+			var bonus = Obj("DailyBonus", ui);
+			bonus.AddComponent<Animator>();
+			var daily = bonus.AddComponent<DailyBonus>();
+			daily.MainPanel = Obj("MainPanel", bonus);
+			daily.MainPanel.SetActive(false);
+			daily.BG = Obj("BG", bonus);
+			daily.BG.SetActive(false);
+			var wheel = Obj("Wheel", daily.MainPanel);
+			wheel.AddComponent<Animator>();
+			daily.Wheel = wheel.transform;
+			daily.PriceContainerBase = Obj("Price", wheel).AddComponent<SpinnerPriceContainer>();
+			daily.SpinEndCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+			daily.spinButtonText = Obj("SpinButton", daily.MainPanel).AddComponent<UnityEngine.UI.Text>();
+			daily.SpinButtonObject = daily.spinButtonText.gameObject;
+			daily.CloseButton = Obj("DailyBonusCloseButton", daily.MainPanel).AddComponent<UnityEngine.UI.Button>();
+			// The close button, and the event at the end of the popup's "menu_out" animation.
+			Wire(daily.CloseButton.gameObject, () => { daily.Close(); daily.OnAnimationRemove(); });
+		}
+	}
+}
