@@ -57,7 +57,14 @@ namespace Player
 		{
 			var go = Obj(name);
 			go.AddComponent<Canvas>();
-			return go.AddComponent<T>();
+			T popup = go.AddComponent<T>();
+			var menu = popup as UIBasePopupMenu;
+			if (menu != null)
+			{
+				menu.Animator = go.AddComponent<Animator>();
+				menu.Animator.Events = new[] { "menu_out:OnAnimationRemove" };
+			}
+			return popup;
 		}
 
 		static GameObject Audio<T>(string name, Action<T, AudioSource> setSource) where T : Component

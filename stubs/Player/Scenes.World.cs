@@ -74,6 +74,11 @@ namespace Player
 			pre.Star1 = Star(pre, 1);
 			pre.Star2 = Star(pre, 2);
 			pre.Star3 = Star(pre, 3);
+			pre.CollectCandyIcons = Icons(pre, "CollectCandyIcons");
+			pre.DefeatBossIcons = Icons(pre, "DefeatBossIcons");
+			pre.BuildBridgeIcons = Icons(pre, "BuildBridgeIcons");
+			pre.DigDugIcons = Icons(pre, "DigDugIcons");
+			pre.RemoveToffeeIcons = Icons(pre, "RemoveToffeeIcons");
 			pre.Boosts = new PreLevelBoostContainer[3];
 			for (int i = 0; i < 3; i++)
 			{
@@ -98,6 +103,14 @@ namespace Player
 		static PreLevelStar Star(PreLevelUI pre, int n)
 		{
 			return Obj("Star" + n, pre.gameObject).AddComponent<PreLevelStar>();
+		}
+
+		/// <summary>A mode's objective icons, hidden until the popup shows that mode.</summary>
+		static Transform Icons(PreLevelUI pre, string name)
+		{
+			GameObject icons = Obj(name, pre.gameObject);
+			icons.SetActive(false);
+			return icons.transform;
 		}
 
 		static void DailyBonusPopup(GameObject ui)

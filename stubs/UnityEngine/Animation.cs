@@ -34,11 +34,27 @@ namespace UnityEngine
 		public string LastTrigger;
 		[System.NonSerialized] public readonly Dictionary<string, object> Parameters = new Dictionary<string, object>();
 
-		public void Play(string stateName) { CurrentState = stateName; }
+		// The clips' animation events, as "state or trigger:Method": the message sent to this object when that clip
+		// ends, which here is the next frame.
+		public string[] Events = new string[0];
+
+		public void Play(string stateName) { CurrentState = stateName; Ended(stateName); }
 		public void SetBool(string name, bool value) { Parameters[name] = value; }
 		public void SetFloat(string name, float value) { Parameters[name] = value; }
 		// A trigger is consumed at once: the state it leads to has already finished.
-		public void SetTrigger(string name) { LastTrigger = name; }
+		public void SetTrigger(string name) { LastTrigger = name; Ended(name); }
+
+		void Ended(string clip)
+		{
+			foreach (string e in Events)
+			{
+				if (e.StartsWith(clip + ":"))
+				{
+					string method = e.Substring(clip.Length + 1);
+					Engine.Post(() => { if (this) gameObject.SendMessage(method, SendMessageOptions.DontRequireReceiver); });
+				}
+			}
+		}
 		public bool IsInTransition(int layerIndex) => false;
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { name = CurrentState };
 		public AnimationInfo[] GetCurrentAnimationClipState(int layerIndex) =>
