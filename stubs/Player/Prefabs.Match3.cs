@@ -49,7 +49,7 @@ namespace Player
 			var library = Obj("GameLibrary").AddComponent<GameLibrary>();
 			var objects = new List<GameObject>();
 			var sprites = new List<Sprite>();
-			foreach (string name in new[] { "Star", "booster_locked", "tap", "5moves", "swap", "cross", "Rainbow", "cherrybomb", "2moves" })
+			foreach (string name in new[] { "Star", "booster_locked", "tap", "5moves", "swap", "cross", "Rainbow", "cherrybomb", "2moves", "Friend_1", "Friend_2", "Friend_3", "Friend_4", "Friend_5", "ElliePortrait" })
 			{
 				sprites.Add(Resources.Load<Sprite>(name));
 			}

@@ -15,15 +15,8 @@ namespace Player
 			table["HighlightButton"] = () => new GameObject("HighlightButton");
 			table["HighScoreUser"] = () => new GameObject("HighScoreUser", typeof(FriendsHighScore).Assembly.GetType("HighScoreUser"));
 			table["popups/ConnectToFacebook"] = () => new GameObject("ConnectToFacebook", typeof(ConnectToFacebook));
-			table["popups/ConnectToFacebookCanvas"] = () => PopupCanvas("ConnectToFacebookCanvas").AddComponent<FacebookPromoPopup>().gameObject;
-			table["popups/FirstGemSeed"] = () => PopupCanvas("FirstGemSeed").AddComponent<UIGemSeed>().gameObject;
-		}
-
-		static GameObject PopupCanvas(string name)
-		{
-			var go = new GameObject(name);
-			go.AddComponent<Canvas>();
-			return go;
+			table["popups/ConnectToFacebookCanvas"] = () => Popup<FacebookPromoPopup>("ConnectToFacebookCanvas").gameObject;
+			table["popups/FirstGemSeed"] = () => Popup<UIGemSeed>("FirstGemSeed").gameObject;
 		}
 
 		/// <summary>A level button's look: the button mesh with its press relay, stars, bandit marks and number slots.</summary>

@@ -45,6 +45,8 @@ namespace Player
 				return canvas.gameObject;
 			};
 			table["popups/ConnectionInfoCanvas"] = () => Popup<ConnectionInfo>("ConnectionInfoCanvas").gameObject;
+			table["UIClippingObject"] = () => Obj("UIClippingObject");
+			table["UISwipeArrow"] = () => Obj("UISwipeArrow").AddComponent<UISwipeArrow>().gameObject;
 		}
 
 		static GameObject Obj(string name, GameObject parent = null)

@@ -70,7 +70,7 @@ namespace Player
 		public static PreLevelUI PreLevel(GameObject parent)
 		{
 			var pre = Obj("PreLevelUI", parent).AddComponent<PreLevelUI>();
-			pre.gameObject.AddComponent<Animator>();
+			pre.gameObject.AddComponent<Animator>().Events = new[] { "pre_level_out:OnAnimationRemove" };
 			pre.Star1 = Star(pre, 1);
 			pre.Star2 = Star(pre, 2);
 			pre.Star3 = Star(pre, 3);
@@ -95,8 +95,7 @@ namespace Player
 			}
 			pre.PlayButton = Obj("PlayButton", pre.gameObject);
 			Wire(pre.PlayButton, pre.Play);
-			// The close button, and the event at the end of the popup's "pre_level_out" animation.
-			Wire(Obj("CloseButton", pre.gameObject), () => { pre.Close(); pre.OnAnimationRemove(); });
+			Wire(Obj("CloseButton", pre.gameObject), pre.Close);
 			return pre;
 		}
 
@@ -116,7 +115,7 @@ namespace Player
 		static void DailyBonusPopup(GameObject ui)
 		{
 			var bonus = Obj("DailyBonus", ui);
-			bonus.AddComponent<Animator>();
+			bonus.AddComponent<Animator>().Events = new[] { "menu_out:OnAnimationRemove" };
 			var daily = bonus.AddComponent<DailyBonus>();
 			daily.MainPanel = Obj("MainPanel", bonus);
 			daily.MainPanel.SetActive(false);
@@ -130,8 +129,7 @@ namespace Player
 			daily.spinButtonText = Obj("SpinButton", daily.MainPanel).AddComponent<UnityEngine.UI.Text>();
 			daily.SpinButtonObject = daily.spinButtonText.gameObject;
 			daily.CloseButton = Obj("DailyBonusCloseButton", daily.MainPanel).AddComponent<UnityEngine.UI.Button>();
-			// The close button, and the event at the end of the popup's "menu_out" animation.
-			Wire(daily.CloseButton.gameObject, () => { daily.Close(); daily.OnAnimationRemove(); });
+			Wire(daily.CloseButton.gameObject, daily.Close);
 		}
 	}
 }
