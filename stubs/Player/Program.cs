@@ -10,8 +10,6 @@ namespace Player
 {
 	public static class Program
 	{
-		public const int ServerPort = 5080;
-
 		public static int Main(string[] args)
 		{
 			string data = args.Length > 1 && args[0] == "--data" ? args[1] : Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
@@ -19,7 +17,8 @@ namespace Player
 			Application.persistentDataPath = data;
 			Engine.Log += line => Console.WriteLine(line);
 			Backend.Server.Log += line => Console.WriteLine("[server] " + line);
-			using (var server = new Backend.Server(ServerPort, Path.Combine(data, "server.json")))
+			// The server stand-in listens where the game's settings point it (this machine).
+			using (var server = new Backend.Server(new Uri(AdventureSettings.Endpoint).Port, Path.Combine(data, "server.json")))
 			{
 				server.Start();
 				Engine.SceneBuilder = Scenes.Build;
