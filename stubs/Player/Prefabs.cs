@@ -15,11 +15,25 @@ namespace Player
 			Start(table);
 			World(table);
 			Match3(table);
+			Tutorials(table);
+			Modes(table);
+			Boosters(table);
+			LivesStore(table);
+			Facebook(table);
+			CraftingExtras(table);
 		}
 
 		static partial void World(Dictionary<string, Func<GameObject>> table);
 
 		static partial void Match3(Dictionary<string, Func<GameObject>> table);
+
+		// Each job's own prefab entries, in its own file (Prefabs.JOB.cs).
+		static partial void Tutorials(Dictionary<string, Func<GameObject>> table);
+		static partial void Modes(Dictionary<string, Func<GameObject>> table);
+		static partial void Boosters(Dictionary<string, Func<GameObject>> table);
+		static partial void LivesStore(Dictionary<string, Func<GameObject>> table);
+		static partial void Facebook(Dictionary<string, Func<GameObject>> table);
+		static partial void CraftingExtras(Dictionary<string, Func<GameObject>> table);
 
 		static void Start(Dictionary<string, Func<GameObject>> table)
 		{

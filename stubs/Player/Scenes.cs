@@ -21,6 +21,14 @@ namespace Player
 
 		static partial void Match3(Dictionary<string, Action> table);
 
+		// Each job's own objects in a scene built above, in its own file (Scenes.JOB.cs), by the scene's name.
+		static partial void Tutorials(string scene);
+		static partial void Modes(string scene);
+		static partial void Boosters(string scene);
+		static partial void LivesStore(string scene);
+		static partial void Facebook(string scene);
+		static partial void CraftingExtras(string scene);
+
 		/// <summary>What a tap on a button does, as its scene wired it.</summary>
 		static readonly Dictionary<GameObject, Action> taps = new Dictionary<GameObject, Action>();
 
@@ -32,6 +40,12 @@ namespace Player
 				return false;
 			}
 			build();
+			Tutorials(name);
+			Modes(name);
+			Boosters(name);
+			LivesStore(name);
+			Facebook(name);
+			CraftingExtras(name);
 			return true;
 		}
 
