@@ -1,0 +1,52 @@
+using Xunit;
+
+public class PlayTests
+{
+	// A new player on the map opens level 1, then the development build's debug panel switches to level 3 (a
+	// collect-candy level with no tutorial: 7x7, 10 moves, 15 red to collect).
+	const string ToLevelThree = "wait 15;click DailyBonusCloseButton;wait 1;click ConnectToFacebookCanvas(Clone) Close;wait 1;" +
+		"click LevelButton1;wait 1;click PlayButton;wait 3;click DebugButton;click DebugGUI OnBtnChangeLevel 2;wait 4;";
+
+	[Fact]
+	public void ALegalSwapMatchesScoresAndCostsAMoveAnIllegalOneCostsNothing()
+	{
+		string output = PlayerRun.Run(ToLevelThree + "screen;swipe 0 6 right;screen;swipe 2 0 down;screen");
+		string[] screens = output.Split("== scene Match3Scene");
+		Assert.Equal(4, screens.Length);
+		Assert.Contains("score 0  stars 0 (1000/10000/20000)  moves 10", screens[1]);
+		Assert.Contains("score 0  stars 0 (1000/10000/20000)  moves 10", screens[2]);
+		Assert.Contains("score 170  stars 0 (1000/10000/20000)  moves 9", screens[3]);
+		Assert.Contains("  O   G|  R   G   R   Y   Y", screens[3]);
+	}
+
+	[Fact]
+	public void WinningALevelShowsTheSuccessPanelUploadsTheScoreAndTheMapShowsItsStars()
+	{
+		string output = PlayerRun.Run(ToLevelThree + "swipe 2 0 down;swipe 2 0 down;swipe 2 0 down;swipe 4 1 right;swipe 2 2 right;" +
+			"swipe 1 2 down;swipe 4 2 down;swipe 4 0 down;swipe 5 1 down;swipe 4 4 down;wait 20;screen;click Next;wait 13;screen");
+		Assert.Contains("Header: Level 3 complete!", output);
+		Assert.Contains("score 8260  stars 1", output);
+		Assert.Contains("[server] POST /level/UpdateLevelScore/", output);
+		Assert.Contains("level 3  stars 1  open", output);
+		Assert.Contains("level 4  stars 0  current", output);
+		Assert.Contains("avatar at level 4", output);
+	}
+
+	[Fact]
+	public void OutOfMovesOpensTheFailedPanelsAndTheBackKeyGoesOnToTheEnding()
+	{
+		string output = PlayerRun.Run(ToLevelThree + "click DebugButton;click DebugGUI OnBtnOneMove;swipe 2 0 down;wait 12;screen;key escape;wait 1;screen");
+		Assert.Contains("[GameFailedRetryCanvas(Clone)]", output);
+		Assert.Contains("Header: Out of moves!", output);
+		Assert.Contains("HeaderLabel: Level 3 failed", output);
+		Assert.DoesNotContain("[server] POST /level/UpdateLevelScore/", output);
+	}
+
+	[Fact]
+	public void TheBackKeyDuringPlayOpensThePauseMenu()
+	{
+		string output = PlayerRun.Run(ToLevelThree + "key escape;wait 1;screen");
+		Assert.Contains("[PauseCanvas(Clone)]", output);
+		Assert.Contains("board 7x7 (Paused)", output);
+	}
+}
