@@ -49,4 +49,13 @@ public class PlayTests
 		Assert.Contains("[PauseCanvas(Clone)]", output);
 		Assert.Contains("board 7x7 (Paused)", output);
 	}
+
+	[Fact]
+	public void AHintShowsAMoveOnlyAfterTheIdleTime()
+	{
+		string output = PlayerRun.Run(ToLevelThree + "wait 3;screen;wait 5;screen");
+		string[] screens = output.Split("== scene Match3Scene");
+		Assert.DoesNotContain("hint ", screens[1]);
+		Assert.Contains("hint 4,4 4,5 3,3", screens[2]);
+	}
 }
