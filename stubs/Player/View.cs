@@ -29,6 +29,7 @@ namespace Player
 			}
 			WorldView.DescribeWorld(sb);
 			Board.Describe(sb);
+			Scenes.DescribeBoosters(sb);
 			return sb.ToString();
 		}
 

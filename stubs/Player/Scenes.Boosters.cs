@@ -1,0 +1,61 @@
+// The boosters' objects in the scene table: the four slots of the in-game boosters bar (UIBoosts), each tapped through
+// the booster button it holds, and the second world's first levels (13, 14), where the pre-game boosters unlock.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+	public static partial class Scenes
+	{
+		static partial void Boosters(string scene)
+		{
+			if (scene == "Match3Scene")
+			{
+				UIBoosts bar = GameObject.Find("UIIngame").GetComponent<UIIngame>().UIBoosts;
+				for (int i = 1; i <= 4; i++)
+				{
+					var slot = Add<UIBooster>("Booster" + i, bar.gameObject);
+					slot.BoosterButtonPrefab = Resources.Load<GameObject>("BoostButton");
+					bar.Boosters.Add(slot);
+					Wire(slot.gameObject, () =>
+					{
+						if (slot.BoosterButton != null && slot.BoosterButton.GetComponent<Button>().interactable)
+						{
+							slot.BoosterButton.BtnClick();
+						}
+					});
+				}
+			}
+			else if (scene == "WorldScene")
+			{
+				Component container = GameObject.Find("WorldContainer").GetComponent(typeof(World).Assembly.GetType("WorldContainer"));
+				var world = Obj("World_2", container.gameObject).AddComponent<World>();
+				world.Buttons = new List<LevelButton>();
+				((List<World>)container.GetType().GetField("Worlds").GetValue(container)).Add(world);
+				for (int level = 13; level <= 14; level++)
+				{
+					var button = Obj("LevelButton" + level, world.gameObject).AddComponent<LevelButton>();
+					button.LevelNumber = level;
+					button.transform.localPosition = new Vector3(level % 2 == 0 ? 0.8f : -0.8f, 0f, level * 0.9f);
+					world.Buttons.Add(button);
+					Wire(button.gameObject, () => TapLevel(button));
+				}
+			}
+		}
+
+		/// <summary>The in-game boosters bar as the player sees it: each slot's booster and amount, locked or chosen.</summary>
+		public static void DescribeBoosters(StringBuilder sb)
+		{
+			UIIngame ui = Application.loadedLevelName == "Match3Scene" ? UIIngame.Instance : null;
+			if (ui == null || !ui.UIBoosts.gameObject.activeInHierarchy || ui.UIBoosts.Boosters.All(b => b.BoosterButton == null))
+			{
+				return;
+			}
+			sb.AppendLine("boosters: " + string.Join("  ", ui.UIBoosts.Boosters.Where(b => b.IngameBoost != IngameBoosts.None).Select(b => b.name + " " + b.IngameBoost + " "
+				+ (b.IngameBoost.IsUnlocked() ? b.BoosterButton.Amount.text : "locked") + (b.isClicked ? "(on)" : ""))));
+		}
+	}
+}
