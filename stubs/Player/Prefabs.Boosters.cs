@@ -33,6 +33,8 @@ namespace Player
 			button.gameObject.AddComponent<Button>();
 			button.BoosterIcon = Obj("BoosterIcon", button.gameObject).AddComponent<BoostIcon>();
 			button.Amount = Obj("Amount", button.gameObject).AddComponent<Text>();
+			button.Checkmark = Obj("Checkmark", button.gameObject);
+			button.Checkmark.SetActive(false);
 			var info = Obj("BoostInfo", button.gameObject);
 			info.SetActive(false);
 			button.BoostInfoUI = info.AddComponent<BoostInfoUI>();

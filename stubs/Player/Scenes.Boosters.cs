@@ -1,5 +1,6 @@
 // The boosters' objects in the scene table: the four slots of the in-game boosters bar (UIBoosts), each tapped through
-// the booster button it holds, and the second world's first levels (13, 14), where the pre-game boosters unlock.
+// the booster button it holds, the pre-game boosters' checkmarks, and the second world's first levels (13, 14), where
+// the pre-game boosters unlock.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -12,6 +13,15 @@ namespace Player
 	{
 		static partial void Boosters(string scene)
 		{
+			// The pre-game boosters' checkmarks (level info popups of both scenes), shown only for a chosen booster.
+			foreach (PreLevelUI pre in Object.FindObjectsOfType<PreLevelUI>())
+			{
+				foreach (PreLevelBoostContainer box in pre.Boosts)
+				{
+					box.boostButton.Checkmark = Obj("Checkmark", box.boostButton.gameObject);
+					box.boostButton.Checkmark.SetActive(false);
+				}
+			}
 			if (scene == "Match3Scene")
 			{
 				UIBoosts bar = GameObject.Find("UIIngame").GetComponent<UIIngame>().UIBoosts;
