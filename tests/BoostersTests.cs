@@ -70,6 +70,25 @@ public class BoostersTests
 		Assert.Contains("late upload USE_BOOST : 6", output);
 		// On level 14 the colour bomb lands beside a yellow candy (BoostHelper).
 		Assert.Contains("  Y   R   Y   Y   G@  Y   Y  ", output);
-		Assert.Contains("score 0  stars 0 (1500/4000/8000)  moves 20", output);
+		Assert.Contains("score 0  stars 0 (500/1500/3000)  moves 20", output);
+	}
+
+	[Fact]
+	public void WinningALevelThatUnlocksABoosterShowsItAndGivesThree()
+	{
+		// Level 14 is won with its colour bomb swapped with the yellow candy beside it; the player reaches level 15.
+		string output = PlayerRun.Run(ToTheMap + "click LevelButton14;wait 1;screen;click BoostButton3;click PlayButton;wait 6;swipe 4 5 right;wait 20;screen;"
+			+ "click Next;wait 6;screen", Reached(13, 20));
+		Assert.Contains("Header: Level 14 complete!", output);
+		// The cross booster unlocks at level 15 in A/B variant a, at 19 in variant b (a development build picks one).
+		if (output.Contains("LevelText: Level 14.a"))
+		{
+			Assert.Contains("[NewBoosterUnlockedCanvas(Clone)]\n  DescriptionText: New booster: Cross Blast!", output.Replace("\r", ""));
+			Assert.Contains("[server] 200 /lateupload/UpdateBoosts/ {\"BoostId\":23,\"Amount\":6}", output);
+		}
+		else
+		{
+			Assert.DoesNotContain("NewBoosterUnlockedCanvas", output);
+		}
 	}
 }

@@ -1,5 +1,5 @@
 // The boosters' objects in the scene table: the four slots of the in-game boosters bar (UIBoosts), each tapped through
-// the booster button it holds, the pre-game boosters' checkmarks, and the second world's first levels (13, 14), where
+// the booster button it holds, the pre-game boosters' checkmarks, and the second world's first levels (13-15), where
 // the pre-game boosters unlock.
 using System.Collections.Generic;
 using System.Linq;
@@ -45,7 +45,7 @@ namespace Player
 				var world = Obj("World_2", container.gameObject).AddComponent<World>();
 				world.Buttons = new List<LevelButton>();
 				((List<World>)container.GetType().GetField("Worlds").GetValue(container)).Add(world);
-				for (int level = 13; level <= 14; level++)
+				for (int level = 13; level <= 15; level++)
 				{
 					var button = Obj("LevelButton" + level, world.gameObject).AddComponent<LevelButton>();
 					button.LevelNumber = level;
