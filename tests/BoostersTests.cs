@@ -36,6 +36,16 @@ public class BoostersTests
 	}
 
 	[Fact]
+	public void ATapOffTheBoardPutsTheChosenBoosterBackUnspent()
+	{
+		string output = PlayerRun.Run(PlayLevel3 + "click Booster1;screen;swipe 3 12 up;screen", Reached(9, 20));
+		Assert.Contains("boosters: Booster1 Tap 2(on)", output);
+		Assert.DoesNotContain("USE_BOOST", output);
+		Assert.Contains("score 0  stars 0 (1000/10000/20000)  moves 10", output);
+		Assert.Contains("boosters: Booster1 Tap 3  Booster2", output);
+	}
+
+	[Fact]
 	public void ABoosterAtZeroIsNotUsedButOffersToBuyItWithCoins()
 	{
 		string output = PlayerRun.Run(PlayLevel3 + "click Booster1;swipe 3 3 up;screen;click BoosterInfoCanvas(Clone) Buy;wait 1;screen;swipe 3 3 up;screen",
