@@ -15,6 +15,7 @@ namespace Player
 			table["loadScreen"] = LoadScreen;
 			World(table);
 			Match3(table);
+			CraftingExtras(table);
 		}
 
 		static partial void World(Dictionary<string, Action> table);
@@ -28,6 +29,7 @@ namespace Player
 		static partial void LivesStore(string scene);
 		static partial void Facebook(string scene);
 		static partial void CraftingExtras(string scene);
+		static partial void CraftingExtras(Dictionary<string, Action> table);
 
 		/// <summary>What a tap on a button does, as its scene wired it.</summary>
 		static readonly Dictionary<GameObject, Action> taps = new Dictionary<GameObject, Action>();

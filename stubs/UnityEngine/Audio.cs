@@ -18,7 +18,13 @@ namespace UnityEngine
 		[System.NonSerialized] float startAt, offset;
 
 		public void Play() { PlayDelayed(0f); }
-		public void PlayDelayed(float delay) { playing = clip != null; startAt = Time.time + delay; }
+		public void PlayDelayed(float delay)
+		{
+			playing = clip != null; startAt = Time.time + delay;
+			if (LogPlays && playing && volume > 0f && !mute) Debug.Log("sound: " + clip.name);
+		}
+		/// <summary>When on, each source that starts playing at a volume that is heard logs "sound: NAME".</summary>
+		public static bool LogPlays;
 		public void Stop() { playing = false; offset = 0f; }
 
 		float Rate => Mathf.Max(Mathf.Abs(pitch), 0.01f);
