@@ -13,6 +13,75 @@ namespace Player
 		static partial void CraftingExtras(Dictionary<string, Func<GameObject>> table)
 		{
 			table["SettingsCanvas"] = Settings;
+			table["popups/SecondaryMechanicLockedCanvas"] = () => Closable(Popup<SecondaryMechanicLockedPopup>("SecondaryMechanicLockedCanvas"));
+			table["popups/SecondaryMechanicCanvas"] = Bakery;
+			table["popups/RecipeCompleteCanvas"] = () =>
+			{
+				var done = Popup<RecipeCompleteUI>("RecipeCompleteCanvas");
+				done.Description = Obj("Description", done.gameObject).AddComponent<Text>();
+				return Closable(done);
+			};
+		}
+
+		static GameObject Closable(UIBasePopupMenu menu)
+		{
+			Tap(Obj("CloseButton", menu.gameObject), menu, "Close");
+			return menu.gameObject;
+		}
+
+		/// <summary>The bakery: the three ingredients (amounts, ask a friend), two bowls with their recipes, time left and price.</summary>
+		static GameObject Bakery()
+		{
+			var ui = Popup<SecondaryMechanicUI>("SecondaryMechanicCanvas");
+			GameObject go = ui.gameObject;
+			var ingredients = new List<IngredientUI>();
+			foreach (Ingredient kind in new[] { Ingredient.Cherry, Ingredient.ChocolateBar, Ingredient.SugarBowl })
+			{
+				var item = Obj(kind.ToString(), go);
+				item.AddComponent<Image>();
+				var ingredient = item.AddComponent<IngredientUI>();
+				ingredient.IngredientEnum = (int)kind;
+				ingredient.SecondaryMechanicUI = ui;
+				ingredient.Amount = Obj(kind + "Amount", item).AddComponent<Text>();
+				ingredient.AskFriendButton = HiddenChild(kind + "AskFriend", item);
+				Tap(ingredient.AskFriendButton, ingredient, "AskFriends");
+				ingredient.MovableIngredient = HiddenChild(kind + "Moving", item);
+				ingredients.Add(ingredient);
+			}
+			ui.Bowl1 = Bowl("Bowl1", ui, ingredients);
+			ui.Bowl2 = Bowl("Bowl2", ui, ingredients);
+			ui.recipeUI1 = ui.Bowl1.RecipeUI;
+			ui.recipeUI2 = ui.Bowl2.RecipeUI;
+			return Closable(ui);
+		}
+
+		static IngredientBowlUI Bowl(string name, SecondaryMechanicUI ui, List<IngredientUI> ingredients)
+		{
+			var bowl = Obj(name, ui.gameObject).AddComponent<IngredientBowlUI>();
+			bowl.SecondaryMechanicUI = ui;
+			bowl.Ingredients = ingredients;
+			var recipe = Obj(name + "Recipe", bowl.gameObject).AddComponent<RecipeUI>();
+			recipe.CollectedIngredients = new List<Ingredient>();
+			recipe.Sprites = new List<Sprite> { Resources.Load<Sprite>("Cherry"), Resources.Load<Sprite>("ChocolateBar"), Resources.Load<Sprite>("SugarBowl") };
+			recipe.IngredientRow1 = Row(recipe, 1);
+			recipe.IngredientRow2 = Row(recipe, 2);
+			recipe.IngredientRow3 = Row(recipe, 3);
+			bowl.RecipeUI = recipe;
+			bowl.ProgressContainer = Obj(name + "Progress", bowl.gameObject);
+			bowl.TimeLeft = Obj(name + "TimeLeft", bowl.ProgressContainer).AddComponent<Text>();
+			bowl.PriceObject = Obj(name + "Price", bowl.gameObject);
+			bowl.PriceText = Obj(name + "PriceText", bowl.PriceObject).AddComponent<Text>();
+			return bowl;
+		}
+
+		static List<Image> Row(RecipeUI recipe, int n)
+		{
+			var row = new List<Image>();
+			for (int i = 1; i <= 3; i++)
+			{
+				row.Add(Obj("Row" + n + "Item" + i, recipe.gameObject).AddComponent<Image>());
+			}
+			return row;
 		}
 
 		static GameObject Settings()

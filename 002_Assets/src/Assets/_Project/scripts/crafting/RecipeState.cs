@@ -2,7 +2,7 @@
 public enum RecipeState
 {
 	None,
-	Idle,
+	Idle = None,
 	Baking,
 	Finished
 }
