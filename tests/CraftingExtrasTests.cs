@@ -1,0 +1,112 @@
+using System.IO;
+using System.Text.Json.Nodes;
+using Xunit;
+
+public class CraftingTests
+{
+	const string ToTheMap = "wait 15;click DailyBonusCloseButton;wait 1;";
+
+	/// <summary>A player who has reached level 14 with three sugar bowls, the coin gift already taken.</summary>
+	static string PlayerAtTheBakery()
+	{
+		string data = PlayerRun.NewDataFolder();
+		PlayerRun.Run("wait 6", data);
+		Edit(Path.Combine(data, "server.json"), s =>
+		{
+			JsonNode user = s["Users"][0];
+			user["CurrentLevel"] = 14;
+			user["Boosts"]["152"] = 3;
+		});
+		Edit(Path.Combine(data, "PlayerPrefs.json"), p => p["Ints"]["HaveGottenSeed"] = 1);
+		return data;
+	}
+
+	static void Edit(string file, System.Action<JsonNode> edit)
+	{
+		JsonNode node = JsonNode.Parse(File.ReadAllText(file));
+		edit(node);
+		File.WriteAllText(file, node.ToJsonString());
+	}
+
+	[Fact]
+	public void ARecipeStartsWithItsIngredientsAndFinishesEarlyForCoins()
+	{
+		string output = PlayerRun.Run(ToTheMap + "click ConnectToFacebookCanvas(Clone) Connect;wait 3;"
+			+ "click BakeryIcon;wait 2;screen;"
+			+ "click SugarBowl OnDrag;click Bowl1 OnDrop;wait 1;click SugarBowl OnDrag;click Bowl1 OnDrop;wait 1;click SugarBowl OnDrag;click Bowl1 OnDrop;wait 3;screen;"
+			+ "click Bowl1 OnClick;wait 3;screen", PlayerAtTheBakery());
+		Assert.Contains("[SecondaryMechanicCanvas(Clone)]\n  SugarBowlAmount: 3", output);
+		Assert.Contains("[server] 200 /Crafting/CraftRecipie/ {\"RecipieId\":1002,\"TimeLeftUntilFinished\":3600}", output);
+		Assert.Contains("Bowl1TimeLeft: 00:59:5", output);
+		Assert.Contains("Bowl1PriceText: 5", output);
+		Assert.Contains("[server] 200 /Crafting/FinishRecipieV2/ {\"Coins\":15", output);
+		Assert.Contains("Description: Recipe complete: +2 Moves!", output);
+		Assert.Contains("{\"BoostId\":7,\"Amount\":2}", output);
+	}
+
+	[Fact]
+	public void ABowlStartsNothingWithoutAllItsIngredients()
+	{
+		// Bowl 2 needs two cherries as well: three sugar bowls and a cherry the player lacks start nothing.
+		string output = PlayerRun.Run(ToTheMap + "click ConnectToFacebookCanvas(Clone) Connect;wait 3;"
+			+ "click BakeryIcon;wait 2;click Cherry OnDrag;click Bowl2 OnDrop;"
+			+ "click SugarBowl OnDrag;click Bowl2 OnDrop;wait 1;click SugarBowl OnDrag;click Bowl2 OnDrop;wait 1;click SugarBowl OnDrag;click Bowl2 OnDrop;wait 3;screen", PlayerAtTheBakery());
+		Assert.Contains("sound: bakery_ingrediense-to-bowl", output);
+		Assert.DoesNotContain("CraftRecipie", output);
+		Assert.DoesNotContain("Bowl2TimeLeft", output);
+	}
+
+	[Fact]
+	public void TheBakeryIsLockedBeforeLevel14AndAsksForFacebookWithoutIt()
+	{
+		string output = PlayerRun.Run(ToTheMap + "click ConnectToFacebookCanvas(Clone) Close;wait 1;click BakeryIcon;click BakeryIconLocked;wait 1;screen");
+		Assert.Contains("no such object on screen: BakeryIcon", output);
+		Assert.Contains("[SecondaryMechanicLockedCanvas(Clone)]", output);
+
+		output = PlayerRun.Run(ToTheMap + "click ConnectToFacebookCanvas(Clone) Close;wait 1;click BakeryIcon;wait 2;screen", PlayerAtTheBakery());
+		Assert.DoesNotContain("[SecondaryMechanicCanvas(Clone)]", output);
+		Assert.Contains("[ConnectionInfoCanvas(Clone)]", output);
+	}
+}
+
+public class ExtrasTests
+{
+	const string ToTheMap = "wait 15;click DailyBonusCloseButton;wait 1;click ConnectToFacebookCanvas(Clone) Close;wait 1;";
+
+	[Fact]
+	public void TheDailyBonusIsClaimedOnceAndNotAgainTheSameDay()
+	{
+		string data = PlayerRun.NewDataFolder();
+		string first = PlayerRun.Run("wait 15;click SpinButton;wait 1;click SpinButton;wait 8;screen;click SpinButton;wait 2", data);
+		Assert.Contains("[server] 200 /User/ClaimDailyBonus/ {\"Day\":1,\"DailyBonus\":0}", first);
+		Assert.Contains("SpinButton: Claim", first);
+		Assert.Contains("WonText: You won", first);
+		string second = PlayerRun.Run("wait 15;screen", data);
+		Assert.Contains("\"DailyBonus\":0", second);
+		Assert.DoesNotContain("SpinButton", second);
+	}
+
+	[Fact]
+	public void SoundAndMusicSettingsAreKeptAcrossARestart()
+	{
+		string data = PlayerRun.NewDataFolder();
+		string first = PlayerRun.Run(ToTheMap + "click SettingsButton;wait 1;screen;click SoundToggle;click MusicToggle;wait 1", data);
+		Assert.Contains("SoundCheckmark: Sound on", first);
+		Assert.Contains("sound: music_worldmap", first);
+		string second = PlayerRun.Run("wait 15;click DailyBonusCloseButton;wait 1;click SettingsButton;wait 1;screen", data);
+		Assert.Contains("[SettingsCanvas(Clone)]", second);
+		Assert.DoesNotContain("SoundCheckmark", second);
+		Assert.DoesNotContain("MusicCheckmark", second);
+		Assert.DoesNotContain("sound: ", second);
+	}
+
+	[Fact]
+	public void TheBackKeyOnTheMapOpensTheQuitPopupButNotOverAnotherPopup()
+	{
+		string output = PlayerRun.Run("wait 15;key escape;wait 3;screen;" + "click DailyBonusCloseButton;wait 1;click ConnectToFacebookCanvas(Clone) Close;wait 1;key escape;wait 3;screen");
+		int second = output.LastIndexOf("== scene");
+		Assert.Contains("== scene WorldScene", output.Substring(0, second));
+		Assert.Contains("== scene MainMenu", output.Substring(second));
+		Assert.Contains("[QuitCanvas]", output.Substring(second));
+	}
+}
