@@ -54,6 +54,57 @@ namespace Player
 			panel.IconPlaceHolderLocked = Obj("BakeryIconLocked", panel.gameObject);
 			Wire(panel.IconPlaceHolder, panel.Open);
 			Wire(panel.IconPlaceHolderLocked, panel.OpenLockedPopup);
+
+			mapUI.HiddenTreasurePopup = HiddenTreasure(ui);
+		}
+
+		/// <summary>The hidden treasure chest: its cost, five prize slots, the prize that flies out, buy, claim and close.</summary>
+		static HiddenTreasurePopup HiddenTreasure(GameObject ui)
+		{
+			var go = Obj("HiddenTreasurePopup", ui);
+			go.AddComponent<Animator>();
+			var chest = go.AddComponent<HiddenTreasurePopup>();
+			chest.CostText = Obj("TreasureCost", go).AddComponent<Text>();
+			var flying = Obj("TreasurePrize", go);
+			flying.SetActive(false);
+			var clip = flying.AddComponent<Animator>();
+			clip.Events = new[] { "show:Destroy" };
+			flying.AddComponent<PlayOnEnable>().State = "show";
+			flying.AddComponent<TreasureItemContainer>().ItemText = Obj("PrizeText", flying).AddComponent<Text>();
+			chest.ItemContainerPrefab = flying;
+			chest.Slots = new TreasureItemContainer[5];
+			for (int i = 0; i < 5; i++)
+			{
+				var slot = Obj("TreasureSlot" + (i + 1), Obj("Slot" + (i + 1), go)).AddComponent<TreasureItemContainer>();
+				slot.ItemText = Obj("TreasureSlot" + (i + 1) + "Text", slot.gameObject).AddComponent<Text>();
+				chest.Slots[i] = slot;
+			}
+			chest.BuyButton = ChestButton("TreasureBuyButton", go, chest.Buy);
+			chest.ClaimButton = ChestButton("TreasureClaimButton", go, chest.ClaimAll);
+			chest.ClaimButton.SetActive(false);
+			chest.CloseButton = ChestButton("TreasureCloseButton", go, chest.Close);
+			go.SetActive(false);
+			return chest;
+		}
+
+		static GameObject ChestButton(string name, GameObject parent, Action tap)
+		{
+			GameObject button = Obj(name, parent);
+			button.AddComponent<Button>();
+			button.AddComponent<Animator>();
+			Wire(button, tap);
+			return button;
+		}
+	}
+
+	/// <summary>An animator's default clip, played each time its object is shown (its events then follow).</summary>
+	public class PlayOnEnable : MonoBehaviour
+	{
+		public string State;
+
+		void OnEnable()
+		{
+			GetComponent<Animator>().Play(State);
 		}
 	}
 }
