@@ -1,6 +1,6 @@
 // The crafting and extras objects of the player's scenes: on the world map the daily bonus wheel's spin button and
-// won panel, the settings button, the bakery panel (SecondaryMechanicPanel); the MainMenu scene that the map's back
-// key loads, with its quit popup.
+// won panel, the settings button, the bakery panel (SecondaryMechanicPanel), the hidden treasure chest; the board's
+// debug panel; the MainMenu scene that the map's back key loads, with its quit popup.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,6 +16,25 @@ namespace Player
 			{
 				WorldExtras();
 			}
+			if (scene == "Match3Scene")
+			{
+				DebugPanel();
+			}
+		}
+
+		/// <summary>The development build's debug panel on the board: a button opens it; level switch, bot, finish, close.</summary>
+		static void DebugPanel()
+		{
+			var canvas = Obj("DebugCanvas");
+			canvas.AddComponent<Canvas>();
+			var gui = Obj("DebugGUI", canvas).AddComponent<DebugGUI>();
+			Wire(Obj("DebugButton", canvas), gui.OnBtnOpen);
+			Wire(Obj("DebugNextLevel", gui.gameObject), () => gui.OnBtnChangeLevel(1));
+			Wire(Obj("DebugPrevLevel", gui.gameObject), () => gui.OnBtnChangeLevel(-1));
+			Wire(Obj("DebugBot", gui.gameObject), gui.OnBtnToggleBot);
+			Wire(Obj("DebugFinish", gui.gameObject), gui.OnBtnFinish);
+			Wire(Obj("DebugClose", gui.gameObject), gui.OnBtnClose);
+			gui.gameObject.SetActive(false);
 		}
 
 		static partial void CraftingExtras(Dictionary<string, Action> table)
