@@ -2,6 +2,17 @@ using System.IO;
 using System.Text.Json.Nodes;
 using Xunit;
 
+/// <summary>A player's saved state (the server's file, the player's prefs), changed as the game would have left it.</summary>
+static class Saved
+{
+	public static void Edit(string file, System.Action<JsonNode> edit)
+	{
+		JsonNode node = JsonNode.Parse(File.ReadAllText(file));
+		edit(node);
+		File.WriteAllText(file, node.ToJsonString());
+	}
+}
+
 public class CraftingTests
 {
 	const string ToTheMap = "wait 15;click DailyBonusCloseButton;wait 1;";
@@ -11,21 +22,14 @@ public class CraftingTests
 	{
 		string data = PlayerRun.NewDataFolder();
 		PlayerRun.Run("wait 6", data);
-		Edit(Path.Combine(data, "server.json"), s =>
+		Saved.Edit(Path.Combine(data, "server.json"), s =>
 		{
 			JsonNode user = s["Users"][0];
 			user["CurrentLevel"] = 14;
 			user["Boosts"]["152"] = 3;
 		});
-		Edit(Path.Combine(data, "PlayerPrefs.json"), p => p["Ints"]["HaveGottenSeed"] = 1);
+		Saved.Edit(Path.Combine(data, "PlayerPrefs.json"), p => p["Ints"]["HaveGottenSeed"] = 1);
 		return data;
-	}
-
-	static void Edit(string file, System.Action<JsonNode> edit)
-	{
-		JsonNode node = JsonNode.Parse(File.ReadAllText(file));
-		edit(node);
-		File.WriteAllText(file, node.ToJsonString());
 	}
 
 	[Fact]
@@ -87,17 +91,54 @@ public class ExtrasTests
 	}
 
 	[Fact]
-	public void SoundAndMusicSettingsAreKeptAcrossARestart()
+	public void SoundMusicAndNotificationSettingsAreKeptAcrossARestart()
 	{
 		string data = PlayerRun.NewDataFolder();
-		string first = PlayerRun.Run(ToTheMap + "click SettingsButton;wait 1;screen;click SoundToggle;click MusicToggle;wait 1", data);
+		string first = PlayerRun.Run(ToTheMap + "click SettingsButton;wait 1;screen;click SoundToggle;click MusicToggle;click NotificationToggle;wait 1", data);
 		Assert.Contains("SoundCheckmark: Sound on", first);
 		Assert.Contains("sound: music_worldmap", first);
+		Assert.Contains("Notification scheduled", first);
 		string second = PlayerRun.Run("wait 15;click DailyBonusCloseButton;wait 1;click SettingsButton;wait 1;screen", data);
 		Assert.Contains("[SettingsCanvas(Clone)]", second);
-		Assert.DoesNotContain("SoundCheckmark", second);
-		Assert.DoesNotContain("MusicCheckmark", second);
+		Assert.DoesNotContain("Checkmark", second);
 		Assert.DoesNotContain("sound: ", second);
+		Assert.DoesNotContain("Notification scheduled", second);
+	}
+
+	[Fact]
+	public void GooglePlaySignsInFromTheSettingsThenShowsTheAchievementsReported()
+	{
+		string output = PlayerRun.Run("wait 15;click DailyBonusCloseButton;wait 1;click ConnectToFacebookCanvas(Clone) Connect;wait 3;"
+			+ "click SettingsButton;wait 1;screen;click GooglePlay;wait 2;click SettingsButton;wait 1.5;screen;click GooglePlay");
+		Assert.Contains("GooglePlay: Connect to Game Center", output);
+		Assert.Contains("Social: achievement dev_achievement_facebookconnect progress 100", output);
+		Assert.Contains("reported achievement FacebookConnect True", output);
+		Assert.Contains("GooglePlay: Achievements", output);
+		Assert.Contains("Social: achievements UI (1 reported)", output);
+	}
+
+	[Fact]
+	public void TheHiddenTreasureOfTheBossLevelIsBoughtAndItsPrizesClaimed()
+	{
+		string data = PlayerRun.NewDataFolder();
+		PlayerRun.Run("wait 6", data);
+		// What the boss level leaves when its current level is won.
+		Saved.Edit(Path.Combine(data, "PlayerPrefs.json"), p => p["Ints"]["hiddenTreasureTrigger"] = 12);
+		string output = PlayerRun.Run("wait 3;screen;click TreasureBuyButton;wait 15;screen;click TreasureClaimButton;wait 3;screen", data);
+		Assert.Contains("sound: special_treasure-chest", output);
+		Assert.Contains("TreasureCost: 10", output);
+		Assert.Contains("TreasureSlot1Text: x10", output);
+		Assert.Contains("late upload WIN_BOOST : 22", output);
+		Assert.DoesNotContain("TreasureCost", output.Substring(output.LastIndexOf("== scene")));
+	}
+
+	[Fact]
+	public void TheDebugPanelSwitchesTheLevelOnTheBoard()
+	{
+		string output = PlayerRun.Run(ToTheMap + "click LevelButton1;wait 1;click PlayButton;wait 3;click DebugNextLevel;click DebugButton;click DebugNextLevel;wait 3;screen");
+		Assert.Contains("no such object on screen: DebugNextLevel", output);
+		Assert.Contains("Metrics: level_started 2", output);
+		Assert.Contains("LevelText: Level 2", output);
 	}
 
 	[Fact]
