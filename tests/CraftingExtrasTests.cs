@@ -18,7 +18,7 @@ public class CraftingTests
 	const string ToTheMap = "wait 15;click DailyBonusCloseButton;wait 1;";
 
 	/// <summary>A player who has reached level 14 with three sugar bowls, the coin gift already taken.</summary>
-	static string PlayerAtTheBakery()
+	static string PlayerAtTheBakery(string firstRecipeDone = null)
 	{
 		string data = PlayerRun.NewDataFolder();
 		PlayerRun.Run("wait 6", data);
@@ -27,6 +27,9 @@ public class CraftingTests
 			JsonNode user = s["Users"][0];
 			user["CurrentLevel"] = 14;
 			user["Boosts"]["152"] = 3;
+			// The two recipe slots, the first one put in the oven long ago when a time is given.
+			user["Recipes"] = JsonNode.Parse("[{\"Id\":1002,\"Type\":1,\"Finish\":" + (firstRecipeDone == null ? "null" : "\"" + firstRecipeDone + "\"") + "},{\"Id\":1003,\"Type\":2,\"Finish\":null}]");
+			s["NextId"] = 1004;
 		});
 		Saved.Edit(Path.Combine(data, "PlayerPrefs.json"), p => p["Ints"]["HaveGottenSeed"] = 1);
 		return data;
@@ -44,6 +47,15 @@ public class CraftingTests
 		Assert.Contains("Bowl1TimeLeft: 00:59:5", output);
 		Assert.Contains("Bowl1PriceText: 5", output);
 		Assert.Contains("[server] 200 /Crafting/FinishRecipieV2/ {\"Coins\":15", output);
+		Assert.Contains("Description: Recipe complete: +2 Moves!", output);
+		Assert.Contains("{\"BoostId\":7,\"Amount\":2}", output);
+	}
+
+	[Fact]
+	public void ARecipeWhoseTimeIsUpIsCollectedWhenTheBakeryOpens()
+	{
+		string output = PlayerRun.Run(ToTheMap + "click ConnectToFacebookCanvas(Clone) Connect;wait 3;click BakeryIcon;wait 3;screen", PlayerAtTheBakery("2020-01-01T00:00:00Z"));
+		Assert.Contains("[server] 200 /Crafting/CollectRecipie/ {\"Coins\":20", output);
 		Assert.Contains("Description: Recipe complete: +2 Moves!", output);
 		Assert.Contains("{\"BoostId\":7,\"Amount\":2}", output);
 	}
