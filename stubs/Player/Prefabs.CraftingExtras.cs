@@ -15,6 +15,15 @@ namespace Player
 			table["SettingsCanvas"] = Settings;
 			table["popups/SecondaryMechanicLockedCanvas"] = () => Closable(Popup<SecondaryMechanicLockedPopup>("SecondaryMechanicLockedCanvas"));
 			table["popups/SecondaryMechanicCanvas"] = Bakery;
+			table["popups/AskFriendsForIngredientCanvas"] = () =>
+			{
+				var ask = Popup<AskFriendsForIngredientUI>("AskFriendsForIngredientCanvas");
+				ask.FriendSelectorPrefab = Resources.Load<FriendSelectorUI>("FriendSelector");
+				ask.FriendSelectorContainer = Obj("FriendSelectorContainer", ask.gameObject).transform;
+				ask.IngredientText = Obj("AskedIngredient", ask.gameObject).AddComponent<Text>();
+				Tap(Obj("AskButton", ask.gameObject), ask, "Ask");
+				return Closable(ask);
+			};
 			table["popups/RecipeCompleteCanvas"] = () =>
 			{
 				var done = Popup<RecipeCompleteUI>("RecipeCompleteCanvas");
@@ -43,7 +52,7 @@ namespace Player
 				ingredient.IngredientEnum = (int)kind;
 				ingredient.SecondaryMechanicUI = ui;
 				ingredient.Amount = Obj(kind + "Amount", item).AddComponent<Text>();
-				ingredient.AskFriendButton = HiddenChild(kind + "AskFriend", item);
+				ingredient.AskFriendButton = Obj(kind + "AskFriend", item);
 				Tap(ingredient.AskFriendButton, ingredient, "AskFriends");
 				ingredient.MovableIngredient = HiddenChild(kind + "Moving", item);
 				ingredients.Add(ingredient);

@@ -66,7 +66,7 @@ namespace Player
 			daily.PriceContainerBase.WonPanelText = Obj("WonText", daily.WonPanel).AddComponent<Text>();
 
 			var panel = Obj("SecondaryMechanicsPanel", ui).AddComponent<SecondaryMechanicPanel>();
-			mapUI.SecondaryMechanicsPanel = panel.gameObject;
+			mapUI.SecondaryMechanicsPanel = mapUI.SecondaryMechanicsButton = panel.gameObject;
 			panel.NotificationText = Obj("BakeryNotice", panel.gameObject).AddComponent<Text>();
 			panel.Notification = panel.NotificationText.transform;
 			panel.IconPlaceHolder = Obj("BakeryIcon", panel.gameObject);
