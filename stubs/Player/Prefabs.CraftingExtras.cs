@@ -1,8 +1,8 @@
 // The crafting and extras prefabs of the player stand-in: the settings popup, the bakery (SecondaryMechanicCanvas with
-// its bowls, recipes and ingredients), the bakery's locked and recipe-complete popups.
+// its bowls, recipes and ingredients), the bakery's locked, ask-a-friend and recipe-complete popups; the prefab
+// buttons' events (TapRelay).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
