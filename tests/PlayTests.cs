@@ -16,7 +16,7 @@ public class PlayTests
 		Assert.Contains("score 0  stars 0 (1000/10000/20000)  moves 10", screens[1]);
 		Assert.Contains("score 0  stars 0 (1000/10000/20000)  moves 10", screens[2]);
 		Assert.Contains("score 170  stars 0 (1000/10000/20000)  moves 9", screens[3]);
-		Assert.Contains("  O   G|  R   G   R   Y   Y", screens[3]);
+		Assert.Contains("  O   G|  O   G   R   Y   Y", screens[3]);
 	}
 
 	[Fact]

@@ -26,7 +26,8 @@ namespace Player
 				Engine.LoadScene("loadScreen");
 				Engine.Frame();
 				string line;
-				while ((line = Console.ReadLine()) != null)
+				// Until quit, the end of the input, or the game's own Application.Quit.
+				while (Application.isPlaying && (line = Console.ReadLine()) != null)
 				{
 					if (!Command(line.Trim()))
 					{

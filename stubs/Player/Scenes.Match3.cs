@@ -38,10 +38,6 @@ namespace Player
 			uiCamera.transform.position = new Vector3(0f, 0f, -10f);
 			Ingame(uiCamera);
 			PreGamePanel();
-			// The development build's debug panel, opened by its button.
-			var debug = Obj("DebugGUI").AddComponent<DebugGUI>();
-			debug.gameObject.SetActive(false);
-			Wire(Obj("DebugButton"), debug.OnBtnOpen);
 		}
 
 		static T Add<T>(string name, GameObject parent) where T : Component
