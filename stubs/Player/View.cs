@@ -28,6 +28,7 @@ namespace Player
 				}
 			}
 			WorldView.DescribeWorld(sb);
+			Scenes.DescribeFacebook(sb);
 			Board.Describe(sb);
 			return sb.ToString();
 		}

@@ -30,7 +30,8 @@ public class UserDetails
 			return;
 		}
 		UserId = (long)Number(json, "UserId", UserId);
-		Name = Text(json, "Name", Name);
+		// A player the server knows by no name keeps the one Facebook gave.
+		Name = Text(json, "Name", string.Empty) == string.Empty ? Name : Text(json, "Name", Name);
 		FacebookId = Text(json, "FacebookId", FacebookId);
 		ABVariant = Text(json, "ABVariant", ABVariant);
 		AndroidPushToken = Text(json, "AndroidPushToken", AndroidPushToken);
