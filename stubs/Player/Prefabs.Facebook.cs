@@ -30,10 +30,11 @@ namespace Player
 			table["popups/NewFriends"] = () =>
 			{
 				var popup = Popup<NewFriendsUI>("NewFriends");
-				popup.text = Obj("Coins", popup.gameObject).AddComponent<Text>();
+				popup.text = Obj("NewFriendsCoins", popup.gameObject).AddComponent<Text>();
 				popup.claimButton = Obj("ClaimButton", popup.gameObject);
 				return popup.gameObject;
 			};
+			table["effects/GemTrail"] = () => Obj("GemTrail");
 			// The gift items' icons in the game's sprite library.
 			Func<GameObject> library = table["GameLibrary"];
 			table["GameLibrary"] = () =>
