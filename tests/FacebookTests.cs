@@ -68,7 +68,19 @@ public class FacebookFriendsTests
 	}
 
 	[Fact]
-	public void FriendsWhoJoinedBringTheirRewardOnce()
+	public void AnAcceptedLifeFromAFriendArrives()
+	{
+		// Sam already plays with 3 lives, the last one lost just now; Anna sent him a life.
+		string sam = "{\"UserId\":1040,\"Token\":\"t-sam\",\"FacebookId\":\"100000000000001\",\"Name\":\"Sam Player\",\"Lives\":3,\"LifeTime\":\"" + System.DateTime.UtcNow.ToString("o") + "\"},";
+		string data = FacebookWorld.DataWith(FacebookWorld.Friends.Replace("\"Users\":[", "\"Users\":[" + sam) + ",\"Gifts\":[{\"GiftId\":901,\"From\":1050,\"To\":1040,\"GiftType\":2,\"GiftValue\":1}]");
+		string output = PlayerRun.Run(FacebookWorld.Connect + "click GiftingPanel;wait 1;screen;click GiftingItem(Clone) Accept;wait 2", data);
+		Assert.Contains("gift item: Anna Bak. sent you a gift!  [accept]", output);
+		Assert.Contains("200 /Social/AcceptGift/ {\"GiftId\":901,\"GiftType\":2,\"GiftValue\":1}", output);
+		Assert.Contains("\"Lives\":4", output.Substring(output.IndexOf("> click GiftingItem(Clone) Accept")));
+	}
+
+	[Fact]
+	public void FriendsWhoJoinedBringACoinReward()
 	{
 		// Sam already plays (two levels done) on another device; at connect Anna and Ben are new playing friends.
 		string sam = "{\"UserId\":1040,\"Token\":\"t-sam\",\"FacebookId\":\"100000000000001\",\"Name\":\"Sam Player\",\"CurrentLevel\":2},";
