@@ -1,5 +1,5 @@
 // The Facebook part of the prefab table: a friend's picture on the map, the invite entry of the high score list, the
-// invite and gifting popups with their friend selector and gift items, the new-friends reward popup.
+// invite and gifting popups with their friend selector and gift items, the new-friends reward popup, the friend-beaten popup.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -47,8 +47,27 @@ namespace Player
 					sprites.Add(Resources.Load<Sprite>(name));
 				}
 				lib.SpriteArray = sprites.ToArray();
+				lib.PopupArray = new List<GameObject>(lib.PopupArray) { FriendBeatenCanvas() }.ToArray();
 				return go;
 			};
+		}
+
+		/// <summary>The popup after a level where the player's score passed a friend's: both pictures, texts, Share and Close.</summary>
+		static GameObject FriendBeatenCanvas()
+		{
+			var beaten = Obj("FriendBeatenCanvas").AddComponent<FriendBeaten>();
+			beaten.gameObject.AddComponent<Canvas>();
+			beaten.BeatFriendAnimator = beaten.gameObject.AddComponent<Animator>();
+			beaten.BeatFriendAnimator.Events = new[] { "Close:OnAnimationRemove" };
+			beaten.HeaderText = Obj("HeaderText", beaten.gameObject).AddComponent<Text>();
+			beaten.Text = Obj("Text", beaten.gameObject).AddComponent<Text>();
+			beaten.ShareText = Obj("ShareText", beaten.gameObject).AddComponent<Text>();
+			beaten.PlayerPortrait = Obj("PlayerPortrait", beaten.gameObject).AddComponent<Image>();
+			beaten.FriendPortrait = Obj("FriendPortrait", beaten.gameObject).AddComponent<Image>();
+			beaten.CloseButton = Obj("CloseButton", beaten.gameObject).AddComponent<Button>();
+			beaten.ShareButton = Obj("ShareButton", beaten.gameObject).AddComponent<Button>();
+			beaten.FacebookIcon = Obj("FacebookIcon", beaten.gameObject);
+			return beaten.gameObject;
 		}
 
 		/// <summary>The friend list with a check box for each friend (FriendItem, copied per friend), the filter tabs and "all".</summary>
