@@ -20,7 +20,7 @@ namespace Player
 			var panel = Obj("GiftingPanel", GameObject.Find("WorldMapUI")).AddComponent<GiftingPanel>();
 			panel.Notify = Obj("Notify", panel.gameObject);
 			panel.Notify.AddComponent<Animator>();
-			panel.notifyText = Obj("Count", panel.Notify).AddComponent<Text>();
+			panel.notifyText = Obj("GiftsCount", panel.Notify).AddComponent<Text>();
 			Wire(panel.gameObject, panel.Open);
 			// The coin counter that the new-friends reward flies its coins to (if no other part of the map made it).
 			var mapUI = GameObject.Find("WorldMapUI").GetComponent<WorldMapUI>();

@@ -31,7 +31,8 @@ public class UserDetails
 		}
 		UserId = (long)Number(json, "UserId", UserId);
 		// A player the server knows by no name keeps the one Facebook gave.
-		Name = Text(json, "Name", string.Empty) == string.Empty ? Name : Text(json, "Name", Name);
+		string name = Text(json, "Name", string.Empty);
+		Name = name.Length > 0 ? name : Name;
 		FacebookId = Text(json, "FacebookId", FacebookId);
 		ABVariant = Text(json, "ABVariant", ABVariant);
 		AndroidPushToken = Text(json, "AndroidPushToken", AndroidPushToken);
