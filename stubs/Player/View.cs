@@ -28,6 +28,7 @@ namespace Player
 				}
 			}
 			WorldView.DescribeWorld(sb);
+			Scenes.DescribeFacebook(sb);
 			Board.Describe(sb);
 			Scenes.DescribeBoosters(sb);
 			return sb.ToString();

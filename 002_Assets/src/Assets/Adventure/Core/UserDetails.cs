@@ -30,7 +30,9 @@ public class UserDetails
 			return;
 		}
 		UserId = (long)Number(json, "UserId", UserId);
-		Name = Text(json, "Name", Name);
+		// A player the server knows by no name keeps the one Facebook gave.
+		string name = Text(json, "Name", string.Empty);
+		Name = name.Length > 0 ? name : Name;
 		FacebookId = Text(json, "FacebookId", FacebookId);
 		ABVariant = Text(json, "ABVariant", ABVariant);
 		AndroidPushToken = Text(json, "AndroidPushToken", AndroidPushToken);
