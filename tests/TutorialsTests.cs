@@ -20,7 +20,9 @@ public class TutorialsTests
 		Assert.Equal(5, s.Length);
 		Assert.Contains("Text: Swap two candies to make a row of three.", s[0]);
 		Assert.Contains("moves 20", s[0]);
+		Assert.Contains("SwipeArrow: swipe 4 4 up", s[0]);
 		Assert.Contains("Text: Great! Now make another match.", s[1]);
+		Assert.Contains("SwipeArrow: swipe 0 3 right", s[1]);
 		Assert.Contains("moves 19", s[1]);
 		Assert.Contains("Text: You've got it! Now finish the level.", s[2]);
 		Assert.Contains("(Paused)", s[2]);
@@ -54,6 +56,7 @@ public class TutorialsTests
 		// Tapped away, the dialog gives way to the swap it asks for; another swap is refused.
 		Assert.Contains("Text: Match five in a row to make a rainbow candy!", s[1]);
 		Assert.Contains("moves 18", s[1]);
+		Assert.Contains("SwipeArrow: swipe 2 2 up", s[1]);
 		Assert.Contains("Text: Great! Keep collecting the candies you need.", s[2]);
 		Assert.Contains("collect blue 9, yellow 12", s[2]);
 		Assert.DoesNotContain("Great! Keep collecting", s[3]);

@@ -1,6 +1,7 @@
-// The tutorials' objects in the scene table: the in-game tutorial panel's dialogs (text, avatar, next arrow);
-// a tap on a dialog is a tap on the screen.
+// The tutorials' objects in the scene table: the in-game tutorial panel's dialogs (text, avatar, next arrow),
+// a tap on a dialog is a tap on the screen; the swipe arrow a state shows, put in words.
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -25,6 +26,7 @@ namespace Player
 			panel.TutorialDialogBottom = Dialog("TutorialDialogBottom", panel);
 			panel.TutorialDialogBottom2 = Dialog("TutorialDialogBottom2", panel);
 			panel.TutorialDialogModifiable = Dialog("TutorialDialogModifiable", panel);
+			Add<Text>("SwipeArrow", panel.gameObject).gameObject.AddComponent<SwipeArrowText>();
 		}
 
 		/// <summary>A hidden dialog: its text and avatars; a tap on it is a tap anywhere on the screen, which is what it waits for.</summary>
@@ -41,6 +43,23 @@ namespace Player
 			Engine.PointerDown(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
 			Engine.Frame();
 			Engine.PointerUp();
+		}
+	}
+
+	/// <summary>What the tutorial's swipe arrow shows: the cell it points from and its direction, as the swipe command takes them.</summary>
+	public class SwipeArrowText : MonoBehaviour
+	{
+		void LateUpdate()
+		{
+			UISwipeArrow arrow = transform.parent.GetComponentInChildren<UISwipeArrow>();
+			M3BaseTile tile = Match3Grid.Instance.GridInput.allowedTileOne;
+			string text = "";
+			if (arrow != null && tile != null)
+			{
+				float z = arrow.transform.localEulerAngles.z;
+				text = "swipe " + tile.gridX + " " + tile.gridY + " " + (z > 45f && z < 135f ? "up" : z > 135f && z < 225f ? "left" : z > 225f && z < 315f ? "down" : "right");
+			}
+			GetComponent<Text>().text = text;
 		}
 	}
 }
