@@ -16,7 +16,7 @@ public class TutorialsTests
 	public void ANewPlayerPlaysTheFirstLevelsTutorialToItsEndAndThenWinsTheLevel()
 	{
 		string[] s = Screens(PlayerRun.Run(ToLevelOne + "screen;swipe 4 4 up;screen;swipe 0 3 right;swipe 1 3 down;swipe 0 5 right;swipe 5 3 up;swipe 5 4 up;screen;"
-			+ "wait 2;click TutorialDialogTop;wait 1;screen;swipe 5 3 up;wait 30;screen"));
+			+ "wait 2;click TutorialDialogTop;wait 1;screen;swipe 5 4 left;wait 30;screen"));
 		Assert.Equal(5, s.Length);
 		Assert.Contains("Text: Swap two candies to make a row of three.", s[0]);
 		Assert.Contains("moves 20", s[0]);
@@ -48,7 +48,7 @@ public class TutorialsTests
 	[Fact]
 	public void TheSecondLevelsTutorialShowsTheTargetsThenAsksForItsSwap()
 	{
-		string[] s = Screens(PlayerRun.Run(ToLevelOne + TutorialSwipes + "wait 2;click TutorialDialogTop;wait 1;swipe 5 3 up;wait 30;click Next;wait 8;click PlayButton;wait 3;screen;"
+		string[] s = Screens(PlayerRun.Run(ToLevelOne + TutorialSwipes + "wait 2;click TutorialDialogTop;wait 1;swipe 5 4 left;wait 30;click Next;wait 8;click PlayButton;wait 3;screen;"
 			+ "wait 2;click TutorialDialogTopRight;wait 1;swipe 5 3 up;screen;swipe 2 2 up;screen;wait 2;click TutorialDialogTopRight;wait 1;screen"));
 		Assert.Contains("LevelText: Level 2", s[0]);
 		Assert.Contains("Text: These are the candies you need this time.", s[0]);
