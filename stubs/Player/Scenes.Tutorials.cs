@@ -38,7 +38,7 @@ namespace Player
 			return dialog;
 		}
 
-		public static void TapScreen()
+		static void TapScreen()
 		{
 			Engine.PointerDown(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
 			Engine.Frame();
