@@ -16,6 +16,10 @@ public class LifeManager : MonoBehaviour
 
 	private static string baseUrl = "life/";
 
+	// Lives come back in game time: the clock starts at the process's start and moves with Time.time.
+	private static readonly DateTime clockStart = DateTime.UtcNow;
+	private static DateTime UtcNow { get { return clockStart.AddSeconds(Time.time); } }
+
 	public static LifeManager Instance
 	{
 		get
@@ -48,17 +52,17 @@ public class LifeManager : MonoBehaviour
 	public TimeSpan TimeUntilNextLife
 	{
 		get {
-			if (DateTime.UtcNow >= nextLifeAt)
+			if (UtcNow >= nextLifeAt)
 			{
 				return new TimeSpan(0, 0, 0);
 			}
-			return nextLifeAt - DateTime.UtcNow;
+			return nextLifeAt - UtcNow;
 		}
 	}
 
 	public TimeSpan TimeLeftOfUnlimitedLife()
 	{
-		return unlimitedLifeUntil - DateTime.UtcNow;
+		return unlimitedLifeUntil - UtcNow;
 	}
 
 	void Start()
@@ -66,11 +70,11 @@ public class LifeManager : MonoBehaviour
 		currentLives = UserPrefs.GetInt("CurrentLives", maxLives); 
 		nextLifeAt = UserPrefs.HasKey("NextLifeAt") 
 			? DateTime.Parse(UserPrefs.GetString("NextLifeAt"), CultureInfo.InvariantCulture) 
-			: DateTime.UtcNow.AddMinutes(minutesBetweenLives);
+			: UtcNow.AddMinutes(minutesBetweenLives);
 
 		unlimitedLifeUntil = UserPrefs.HasKey("UnlimitedLifeUntil") 
 			? DateTime.Parse(UserPrefs.GetString("UnlimitedLifeUntil"), CultureInfo.InvariantCulture) 
-			: DateTime.UtcNow;
+			: UtcNow;
 
 		instance = this;
 	}
@@ -92,7 +96,7 @@ public class LifeManager : MonoBehaviour
 		//start the timer if player was at max lives
 		if (currentLives == maxLives)
 		{
-			UpdateNextLifeTime(DateTime.UtcNow.AddMinutes(minutesBetweenLives));
+			UpdateNextLifeTime(UtcNow.AddMinutes(minutesBetweenLives));
 		}
 
 		currentLives = Math.Max(0, currentLives - amount);
@@ -109,10 +113,10 @@ public class LifeManager : MonoBehaviour
 		}
 
 		//Give new lives depending on how much time has passed
-		if (DateTime.UtcNow >= nextLifeAt) {
+		if (UtcNow >= nextLifeAt) {
 			AddLife(amount: 1, sendToServer: false);
 			double minutesUnused = 0;
-			int livesGiven = GetNumberOfLivesFromTimeSpan(this.nextLifeAt, DateTime.UtcNow, out minutesUnused);
+			int livesGiven = GetNumberOfLivesFromTimeSpan(this.nextLifeAt, UtcNow, out minutesUnused);
 
 			if (livesGiven > 0)
 			{
@@ -121,13 +125,13 @@ public class LifeManager : MonoBehaviour
 
 			if (currentLives < maxLives)
 			{
-				UpdateNextLifeTime(DateTime.UtcNow.AddMinutes(minutesBetweenLives - minutesUnused));
+				UpdateNextLifeTime(UtcNow.AddMinutes(minutesBetweenLives - minutesUnused));
 			}
 		}
 
 		//check to see if next lifetime is too far in the future.
-        if ((nextLifeAt - DateTime.UtcNow).TotalMinutes > minutesBetweenLives) {
-			UpdateNextLifeTime(DateTime.UtcNow.AddMinutes(minutesBetweenLives));
+        if ((nextLifeAt - UtcNow).TotalMinutes > minutesBetweenLives) {
+			UpdateNextLifeTime(UtcNow.AddMinutes(minutesBetweenLives));
 		}
 	}
 
@@ -174,12 +178,12 @@ public class LifeManager : MonoBehaviour
 
 	public bool HasUnlimitedLife()
 	{
-		return unlimitedLifeUntil >= DateTime.UtcNow;
+		return unlimitedLifeUntil >= UtcNow;
 	}
 
 	public void SetUnlimitedLifeMinutes(int minutes)
 	{
-		unlimitedLifeUntil = DateTime.UtcNow.AddMinutes(minutes);
+		unlimitedLifeUntil = UtcNow.AddMinutes(minutes);
 		UserPrefs.SetString("UnlimitedLifeUntil", unlimitedLifeUntil.ToString(CultureInfo.InvariantCulture));
 		UserPrefs.Save();
 
