@@ -1,5 +1,5 @@
-// The coin store's prefabs for the player stand-in: the first-time offer, the buy-coins popup and its coin pack,
-// and the gem trail that a granted or bought pack flies to the coins panel.
+// The coin store's and lives' prefabs for the player stand-in: the first-time offer, the buy-coins popup and its coin
+// pack, the gem trail that a granted or bought pack flies to the coins panel, and the ask-friends-for-a-life popup.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,6 +27,27 @@ namespace Player
 				return popup.gameObject;
 			};
 			table["effects/GemTrail"] = () => Obj("GemTrail");
+			table["popups/AskFriendsForLifeCanvas"] = () =>
+			{
+				var ask = Popup<AskFriendsForLifeUI>("AskFriendsForLifeCanvas");
+				ask.FriendSelectorContainer = Obj("FriendSelectorContainer", ask.gameObject).transform;
+				ask.FriendSelectorPrefab = FriendSelector();
+				return ask.gameObject;
+			};
+		}
+
+		/// <summary>A list of friends to choose from, all chosen at first; its friend item is the hidden template.</summary>
+		static FriendSelectorUI FriendSelector()
+		{
+			var selector = Obj("FriendSelector").AddComponent<FriendSelectorUI>();
+			selector.FriendContainer = Obj("FriendContainer", selector.gameObject).transform;
+			selector.ToggleAllGameObject = Obj("ToggleAll", selector.gameObject).AddComponent<Toggle>();
+			selector.ToggleAllGameObject.isOn = true;
+			var item = Obj("Friend", selector.gameObject).AddComponent<FriendSelectorItemUI>();
+			item.Checkbox = Obj("Checkbox", item.gameObject).AddComponent<Toggle>();
+			item.Name = Obj("Name", item.gameObject).AddComponent<Text>();
+			selector.FriendItem = item;
+			return selector;
 		}
 
 		/// <summary>One coin pack of the store: amount, price, its marks and where its gems fly from.</summary>

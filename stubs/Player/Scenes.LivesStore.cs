@@ -1,5 +1,6 @@
-// Lives and the coin store on the world map: the life panel (lives and the time to the next one), the coins panel
-// with its buy-coins button, and the out-of-lives popup's buttons and texts.
+// Lives and the coin store in the scenes: on the world map the life panel (lives and the time to the next one) and
+// the coins panel with its buy-coins button; in both scenes the out-of-lives popup's buttons, texts and coins panel.
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,25 +10,39 @@ namespace Player
 	{
 		static partial void LivesStore(string scene)
 		{
+			if (scene == "Match3Scene")
+			{
+				OutOfLives(GameObject.Find("UIIngame").GetComponent<UIIngame>().OutOfLivesUI);
+			}
 			if (scene != "WorldScene")
 			{
 				return;
 			}
 			var mapUI = GameObject.Find("WorldMapUI").GetComponent<WorldMapUI>();
-			GameObject ui = mapUI.gameObject;
-
 			var lifePanel = mapUI.LifePanelButton.AddComponent<LifePanel>();
 			lifePanel.NumberOfLives = Obj("Lives", mapUI.LifePanelButton).AddComponent<Text>();
 			lifePanel.LifeCounter = Obj("NextLife", mapUI.LifePanelButton).AddComponent<Text>();
 			var lifeButton = mapUI.LifePanelButton.GetComponent<Button>();
 			Wire(mapUI.LifePanelButton, () => { if (lifeButton.interactable) mapUI.ShowLifePopup(); });
+			mapUI.CoinsPanel = Coins(mapUI.gameObject, mapUI.ShowCoinsPopup);
+			OutOfLives(mapUI.OutOfLivesUI);
+		}
 
-			mapUI.CoinsPanel = Obj("CoinsPanel", ui);
-			mapUI.CoinsPanel.AddComponent<CoinsPanel>().Amount = Obj("Coins", mapUI.CoinsPanel).AddComponent<Text>();
-			var coinsButton = Obj("CoinsButton", mapUI.CoinsPanel).AddComponent<Button>();
-			Wire(coinsButton.gameObject, () => { if (coinsButton.interactable) mapUI.ShowCoinsPopup(); });
+		/// <summary>A coins panel: the player's coins and its button (that opens the store, where the scene wires it).</summary>
+		static GameObject Coins(GameObject parent, Action tap)
+		{
+			GameObject panel = Obj("CoinsPanel", parent);
+			panel.AddComponent<CoinsPanel>().Amount = Obj("Coins", panel).AddComponent<Text>();
+			var button = Obj("CoinsButton", panel).AddComponent<Button>();
+			if (tap != null)
+			{
+				Wire(button.gameObject, () => { if (button.interactable) tap(); });
+			}
+			return panel;
+		}
 
-			OutOfLivesUI outOfLives = mapUI.OutOfLivesUI;
+		static void OutOfLives(OutOfLivesUI outOfLives)
+		{
 			GameObject popup = outOfLives.gameObject;
 			popup.AddComponent<Animator>().Events = new[] { "menu_out:OnAnimationRemove" };
 			outOfLives.PriceText = Obj("RefillPrice", popup).AddComponent<Text>();
@@ -38,6 +53,8 @@ namespace Player
 			Wire(outOfLives.ConnectToFacebookButton, outOfLives.ConnectToFacebook);
 			Wire(Obj("RefillButton", popup), outOfLives.Refill);
 			Wire(Obj("OutOfLivesCloseButton", popup), outOfLives.Close);
+			// In a level the popup shows the coins (the store's gems fly to them); on the map it hides them.
+			outOfLives.CoinsPanel = Coins(popup, null);
 		}
 	}
 }
