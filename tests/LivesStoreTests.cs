@@ -1,0 +1,104 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class LivesStoreTests
+{
+	public const string ToTheMap = "wait 15;click DailyBonusCloseButton;wait 1;click ConnectToFacebookCanvas(Clone) Close;wait 1;";
+	// Level 1 started from the map (a life spent) and left through the pause menu.
+	public const string PlayAndLeave = "click LevelButton1;wait 1;click PlayButton;wait 3;click PauseButton;wait 1;" +
+		"click PauseCanvas(Clone) ShowExitMenu;wait 1;click ExitCanvas(Clone) Confirm;wait 6;";
+
+	public static string[] Screens(string output)
+	{
+		return output.Split("== scene ").Skip(1).ToArray();
+	}
+
+	[Fact]
+	public void StartingALevelSpendsALifeAndWaitingBringsItBack()
+	{
+		string output = PlayerRun.Run(ToTheMap + "click LifePanelButton;wait 1;screen;" + PlayAndLeave + "screen;wait 1200;screen");
+		string[] screens = Screens(output);
+		// Full lives: the life panel's button does nothing.
+		Assert.Contains("Lives: 5", screens[0]);
+		Assert.Contains("NextLife:  Full", screens[0]);
+		Assert.DoesNotContain("RefillPrice", screens[0]);
+		Assert.Contains("Lives: 4", screens[1]);
+		Assert.Matches(new Regex(@"NextLife: 19:\d\d"), screens[1]);
+		// The full-lives notification is scheduled when the life is spent.
+		Assert.Matches(new Regex("Notification scheduled for .*: Your lives are full again"), output);
+		Assert.Contains("Lives: 5", screens[2]);
+		Assert.Contains("NextLife:  Full", screens[2]);
+	}
+
+	[Fact]
+	public void TheCoinsPopupListsThePacksAndAPurchaseAnswersUnpaidWithNoCoinsAdded()
+	{
+		string output = PlayerRun.Run(ToTheMap + "click CoinsButton;wait 1;screen;click FirstTimeOfferCanvas(Clone) Close True;wait 2;screen;" +
+			"click CoinPack(Clone) Buy;wait 2;screen");
+		string[] screens = Screens(output);
+		Assert.Contains("Offer: First purchase: double coins!", screens[0]);
+		Assert.Contains("HeaderText: Bonus Coins", screens[1]);
+		Assert.Contains("Price: 0.99 USD", screens[1]);
+		Assert.Contains("Price: 39.99 USD", screens[1]);
+		Assert.Contains("Amount: <color=yellow>x</color>510", screens[1]);
+		Assert.Contains("Buying :candybandit.coins.510", output);
+		Assert.Contains("Google billing: purchase of candybandit.coins.510 not paid", output);
+		Assert.DoesNotContain("/shop/PurchaseCoins", output);
+		Assert.Contains("Coins: 20", screens[2]);
+	}
+}
+
+public class LivesStoreRuleTests
+{
+	const string ToTheMap = LivesStoreTests.ToTheMap, PlayAndLeave = LivesStoreTests.PlayAndLeave;
+	// The life panel (lives not full) opens the out-of-lives popup; its refill button buys full lives.
+	const string Refill = "click LifePanelButton;wait 1;click RefillButton;wait 2;";
+
+	static string[] Screens(string output)
+	{
+		return LivesStoreTests.Screens(output);
+	}
+
+	[Fact]
+	public void WithNoLivesALevelDoesNotStartAndOutOfLivesOpens()
+	{
+		string output = PlayerRun.Run(ToTheMap + string.Concat(Enumerable.Repeat(PlayAndLeave, 5)) + "click LevelButton1;wait 3;screen");
+		string last = Screens(output).Last();
+		Assert.StartsWith("WorldScene", last);
+		Assert.Contains("Lives: 0", last);
+		Assert.Contains("RefillPrice: 9", last);
+		Assert.DoesNotContain("prelevel:", last);
+		Assert.Equal(5, Regex.Matches(output, "level_started").Count);
+	}
+
+	[Fact]
+	public void ARefillCostsNineCoinsAndTooFewCoinsOfferTheStore()
+	{
+		string[] screens = Screens(PlayerRun.Run(ToTheMap + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen"));
+		Assert.Contains("Lives: 5", screens[0]);
+		Assert.Contains("Coins: 11", screens[0]);
+		Assert.Contains("Lives: 5", screens[1]);
+		Assert.Contains("Coins: 2", screens[1]);
+		Assert.Contains("Lives: 4", screens[2]);
+		Assert.Contains("Coins: 2", screens[2]);
+		Assert.Contains("Offer: First purchase: double coins!", screens[2]);
+	}
+
+	[Fact]
+	public void LivesComeBackOneAtATimeAndStopAtTheMax()
+	{
+		string[] screens = Screens(PlayerRun.Run(ToTheMap + PlayAndLeave + PlayAndLeave + "screen;wait 1200;screen;wait 2400;screen"));
+		Assert.Contains("Lives: 3", screens[0]);
+		Assert.Contains("Lives: 4", screens[1]);
+		Assert.Contains("Lives: 5", screens[2]);
+	}
+
+	[Fact]
+	public void UnlimitedLifeTimeSpendsNoLife()
+	{
+		string[] screens = Screens(PlayerRun.Run(ToTheMap + "click AdventureFrameworkGrandWizard SetUnlimitedLifeMinutes 30;" + PlayAndLeave + "screen"));
+		Assert.Contains("Lives: 5", screens[0]);
+		Assert.Matches(new Regex(@"NextLife: 29:\d\d"), screens[0]);
+	}
+}
