@@ -27,6 +27,20 @@ namespace Player
 				return popup.gameObject;
 			};
 			table["effects/GemTrail"] = () => Obj("GemTrail");
+			// The level's failed panels (Prefabs.Match3) show the coins that their store's gems fly to.
+			Func<GameObject> retry = table["popups/GameFailedRetryCanvas"], ending = table["popups/GameFailedEndingCanvas"];
+			table["popups/GameFailedRetryCanvas"] = () =>
+			{
+				GameObject go = retry();
+				go.GetComponent<UIGameFailedPanel>().CoinsPanel = Scenes.Coins(go, null);
+				return go;
+			};
+			table["popups/GameFailedEndingCanvas"] = () =>
+			{
+				GameObject go = ending();
+				go.GetComponent<UIGameFailedEnding>().CoinsPanel = Scenes.Coins(go, null);
+				return go;
+			};
 			table["popups/AskFriendsForLifeCanvas"] = () =>
 			{
 				var ask = Popup<AskFriendsForLifeUI>("AskFriendsForLifeCanvas");

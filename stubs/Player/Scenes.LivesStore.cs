@@ -29,7 +29,7 @@ namespace Player
 		}
 
 		/// <summary>A coins panel: the player's coins and its button (that opens the store, where the scene wires it).</summary>
-		static GameObject Coins(GameObject parent, Action tap)
+		internal static GameObject Coins(GameObject parent, Action tap)
 		{
 			GameObject panel = Obj("CoinsPanel", parent);
 			panel.AddComponent<CoinsPanel>().Amount = Obj("Coins", panel).AddComponent<Text>();
