@@ -86,6 +86,16 @@ public class LivesStoreRuleTests
 	}
 
 	[Fact]
+	public void CoinsSpentReachTheServerAtTheNextSignIn()
+	{
+		string data = PlayerRun.NewDataFolder();
+		PlayerRun.Run(ToTheMap + PlayAndLeave + Refill, data);
+		string output = PlayerRun.Run("wait 15;screen", data);
+		Assert.Matches(new Regex(@"POST /lateupload/ConsumeCoins/ .*Amount=9\b"), output);
+		Assert.Contains("Coins: 11", Screens(output)[0]);
+	}
+
+	[Fact]
 	public void LivesComeBackOneAtATimeAndStopAtTheMax()
 	{
 		string[] screens = Screens(PlayerRun.Run(ToTheMap + PlayAndLeave + PlayAndLeave + "screen;wait 1200;screen;wait 2400;screen"));
