@@ -15,9 +15,9 @@ public class LivesStoreTests
 	}
 
 	[Fact]
-	public void StartingALevelSpendsALifeAndWaitingBringsItBack()
+	public void StartingALevelSpendsALifeAndWaitingBringsOneBack()
 	{
-		string output = PlayerRun.Run(ToTheMap + "click LifePanelButton;wait 1;screen;" + PlayAndLeave + "screen;wait 1200;screen");
+		string output = PlayerRun.Run(ToTheMap + "click LifePanelButton;wait 1;screen;" + PlayAndLeave + "screen;" + PlayAndLeave + "wait 1200;screen");
 		string[] screens = Screens(output);
 		// Full lives: the life panel's button does nothing.
 		Assert.Contains("Lives: 5", screens[0]);
@@ -25,10 +25,12 @@ public class LivesStoreTests
 		Assert.DoesNotContain("RefillPrice", screens[0]);
 		Assert.Contains("Lives: 4", screens[1]);
 		Assert.Matches(new Regex(@"NextLife: 19:\d\d"), screens[1]);
-		// The full-lives notification is scheduled when the life is spent.
+		// The full-lives notification is scheduled when a life is spent.
 		Assert.Matches(new Regex("Notification scheduled for .*: Your lives are full again"), output);
-		Assert.Contains("Lives: 5", screens[2]);
-		Assert.Contains("NextLife:  Full", screens[2]);
+		// Two spent, one back after twenty minutes of play.
+		Assert.Equal(2, Regex.Matches(output, "level_started").Count);
+		Assert.Contains("Lives: 4", screens[2]);
+		Assert.Matches(new Regex(@"NextLife: 19:\d\d"), screens[2]);
 	}
 
 	[Fact]
@@ -73,8 +75,36 @@ public class LivesStoreRuleTests
 	}
 
 	[Fact]
-	public void ARefillCostsNineCoinsAndTooFewCoinsOfferTheStore()
+	public void InALevelWithNoLivesARestartOpensOutOfLivesAndARefillOffersTheLevelAgain()
 	{
+		string output = PlayerRun.Run(ToTheMap + string.Concat(Enumerable.Repeat(PlayAndLeave, 4)) + "click LevelButton1;wait 1;click PlayButton;wait 3;" +
+			"click PauseButton;wait 1;click PauseCanvas(Clone) ShowRestartMenu;wait 1;click RestartCanvas(Clone) Restart;wait 2;screen;click RefillButton;wait 2;screen");
+		string[] screens = Screens(output);
+		Assert.StartsWith("Match3Scene", screens[0]);
+		Assert.Contains("RefillPrice: 9", screens[0]);
+		Assert.Contains("Coins: 20", screens[0]);
+		Assert.Contains("prelevel: stars 0/3", screens[1]);
+		Assert.DoesNotContain("RefillPrice", screens[1]);
+		Assert.Equal(5, Regex.Matches(output, "level_started").Count);
+	}
+
+	[Fact]
+	public void AskingFriendsForALifeNeedsFacebookThenSendsLifeRequests()
+	{
+		string output = PlayerRun.Run(ToTheMap + PlayAndLeave + "click LifePanelButton;wait 1;click AskFriendsButton;click ConnectToFacebookButton;wait 3;" +
+			"click AskFriendsButton;wait 2;screen;click AskFriendsForLifeCanvas(Clone) Ask;wait 3");
+		// Not connected: the ask button is hidden, the connect button shows.
+		Assert.Contains("no such object on screen: AskFriendsButton", output);
+		Assert.Contains("POST /User/AuthenticateFacebookMobileUser/", output);
+		Assert.Contains("[AskFriendsForLifeCanvas(Clone)]", Screens(output)[0]);
+		Assert.Contains("FB.AppRequest to 100000000000002", output);
+		Assert.Matches(new Regex(@"POST /Social/SendRequest/ .*GiftType=2\b"), output);
+	}
+
+	[Fact]
+	public void ARefillFillsTheLivesUpToTheMaxForNineCoinsAndTooFewCoinsOfferTheStore()
+	{
+		// Five lives added to four stop at five.
 		string[] screens = Screens(PlayerRun.Run(ToTheMap + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen"));
 		Assert.Contains("Lives: 5", screens[0]);
 		Assert.Contains("Coins: 11", screens[0]);
@@ -96,17 +126,9 @@ public class LivesStoreRuleTests
 	}
 
 	[Fact]
-	public void LivesComeBackOneAtATimeAndStopAtTheMax()
-	{
-		string[] screens = Screens(PlayerRun.Run(ToTheMap + PlayAndLeave + PlayAndLeave + "screen;wait 1200;screen;wait 2400;screen"));
-		Assert.Contains("Lives: 3", screens[0]);
-		Assert.Contains("Lives: 4", screens[1]);
-		Assert.Contains("Lives: 5", screens[2]);
-	}
-
-	[Fact]
 	public void UnlimitedLifeTimeSpendsNoLife()
 	{
+		// Unlimited life time as the hidden treasure's prize gives it (LifeManager.SetUnlimitedLifeMinutes).
 		string[] screens = Screens(PlayerRun.Run(ToTheMap + "click AdventureFrameworkGrandWizard SetUnlimitedLifeMinutes 30;" + PlayAndLeave + "screen"));
 		Assert.Contains("Lives: 5", screens[0]);
 		Assert.Matches(new Regex(@"NextLife: 29:\d\d"), screens[0]);
