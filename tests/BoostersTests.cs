@@ -87,7 +87,7 @@ public class BoostersTests
 	public void WinningALevelThatUnlocksABoosterShowsItAndGivesThree()
 	{
 		// Level 14 is won with its colour bomb swapped with the yellow candy beside it; the player reaches level 15.
-		string output = PlayerRun.Run(ToTheMap + "click LevelButton14;wait 1;screen;click BoostButton3;click PlayButton;wait 6;swipe 4 5 right;wait 20;screen;"
+		string output = PlayerRun.Run(ToTheMap + "click LevelButton14;wait 1;screen;click BoostButton3;click PlayButton;wait 6;swipe 4 5 right;wait 30;screen;"
 			+ "click Next;wait 6;screen", Reached(13, 20));
 		Assert.Contains("Header: Level 14 complete!", output);
 		// The cross booster unlocks at level 15 in A/B variant a, at 19 in variant b (a development build picks one).

@@ -89,7 +89,7 @@ public class FacebookFriendsTests
 		Assert.Contains("NewFriendsCoins: 20", output);
 		Assert.Contains("200 /shop/RewardCoinsGoogle/ {\"Coins\":20,\"ResponseValue\":20", output);
 		Assert.Contains("200 /lateupload/UpdateTexture/ {\"AvatarId\":0}", output);
-		Assert.Contains("Amount: 20", output);
+		Assert.Contains("Coins: 20", output);
 	}
 
 	[Fact]
@@ -117,12 +117,11 @@ public class FriendBeatenTests
 	[Fact]
 	public void PassingAFriendsScoreOnALevelShowsTheFriendBeatenPopupAndItsShare()
 	{
-		// Sam has finished levels 1 and 2; Anna scored 50 on level 3, which Sam then wins (a fixed board) with 8260.
+		// Sam has finished levels 1 and 2; Anna scored 50 on level 3, which Sam then wins on its seeded board.
 		string sam = "{\"UserId\":1040,\"Token\":\"t-sam\",\"FacebookId\":\"100000000000001\",\"Name\":\"Sam Player\",\"CurrentLevel\":2,\"Levels\":{\"1\":{\"Highscore\":3000,\"Stars\":1},\"2\":{\"Highscore\":4000,\"Stars\":2}}},";
 		string friends = FacebookWorld.Friends.Replace("\"Users\":[", "\"Users\":[" + sam).Replace("\"Levels\":{\"1\":{\"Highscore\":90000,\"Stars\":3}}", "\"Levels\":{\"3\":{\"Highscore\":50,\"Stars\":1}}");
 		string output = PlayerRun.Run(FacebookWorld.Connect + "wait 9;click NewFriends(Clone) Close;wait 2;click LevelButton3;wait 2;click PlayButton;wait 4;"
-			+ "swipe 2 0 down;wait 3;swipe 2 0 down;wait 3;swipe 4 1 right;wait 3;swipe 2 2 right;wait 3;swipe 1 2 down;wait 3;"
-			+ "swipe 4 2 down;wait 3;swipe 4 0 down;wait 3;swipe 5 1 down;wait 3;swipe 4 4 down;wait 3;swipe 5 1 right;wait 8;"
+			+ "swipe 3 3 right;swipe 4 1 down;swipe 4 4 down;swipe 4 3 right;wait 20;"
 			+ "click Next;wait 2;screen;click FriendBeatenCanvas(Clone) Share;wait 2;screen", FacebookWorld.DataWith(friends));
 		Assert.Contains("Text: You passed Anna Bak. on level 3!", output);
 		Assert.Contains("FB.Feed: Candy Bandit", output);

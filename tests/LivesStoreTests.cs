@@ -92,7 +92,7 @@ public class LivesStoreRuleTests
 	public void AskingFriendsForALifeNeedsFacebookThenSendsLifeRequests()
 	{
 		string output = PlayerRun.Run(ToTheMap + PlayAndLeave + "click LifePanelButton;wait 1;click AskFriendsButton;click ConnectToFacebookButton;wait 3;" +
-			"click AskFriendsButton;wait 2;screen;click AskFriendsForLifeCanvas(Clone) Ask;wait 3");
+			"click AskFriendsButton;wait 2;screen;click AskFriendsForLifeCanvas(Clone) Ask;wait 3", FacebookWorld.DataWith(FacebookWorld.Friends));
 		// Not connected: the ask button is hidden, the connect button shows.
 		Assert.Contains("no such object on screen: AskFriendsButton", output);
 		Assert.Contains("POST /User/AuthenticateFacebookMobileUser/", output);

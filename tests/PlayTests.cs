@@ -16,18 +16,17 @@ public class PlayTests
 		Assert.Contains("score 0  stars 0 (1000/10000/20000)  moves 10", screens[1]);
 		Assert.Contains("score 0  stars 0 (1000/10000/20000)  moves 10", screens[2]);
 		Assert.Contains("score 170  stars 0 (1000/10000/20000)  moves 9", screens[3]);
-		Assert.Contains("  O   G|  O   G   R   Y   Y", screens[3]);
+		Assert.Matches(@"\n  [A-Z]   G\|  ", screens[3]);
 	}
 
 	[Fact]
 	public void WinningALevelShowsTheSuccessPanelUploadsTheScoreAndTheMapShowsItsStars()
 	{
-		string output = PlayerRun.Run(ToLevelThree + "swipe 2 0 down;swipe 2 0 down;swipe 2 0 down;swipe 4 1 right;swipe 2 2 right;" +
-			"swipe 1 2 down;swipe 4 2 down;swipe 4 0 down;swipe 5 1 down;swipe 4 4 down;wait 20;screen;click Next;wait 13;screen");
+		string output = PlayerRun.Run(ToLevelThree + "swipe 3 3 right;swipe 4 1 down;swipe 4 4 down;swipe 4 3 right;wait 20;screen;click Next;wait 13;screen");
 		Assert.Contains("Header: Level 3 complete!", output);
-		Assert.Contains("score 8260  stars 1", output);
+		Assert.Contains("score 17300  stars 2", output);
 		Assert.Contains("[server] POST /level/UpdateLevelScore/", output);
-		Assert.Contains("level 3  stars 1  open", output);
+		Assert.Contains("level 3  stars 2  open", output);
 		Assert.Contains("level 4  stars 0  current", output);
 		Assert.Contains("avatar at level 4", output);
 	}

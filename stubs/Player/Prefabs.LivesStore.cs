@@ -45,22 +45,16 @@ namespace Player
 			{
 				var ask = Popup<AskFriendsForLifeUI>("AskFriendsForLifeCanvas");
 				ask.FriendSelectorContainer = Obj("FriendSelectorContainer", ask.gameObject).transform;
-				ask.FriendSelectorPrefab = FriendSelector();
+				ask.FriendSelectorPrefab = AllFriendsSelector();
 				return ask.gameObject;
 			};
 		}
 
-		/// <summary>A list of friends to choose from, all chosen at first; its friend item is the hidden template.</summary>
-		static FriendSelectorUI FriendSelector()
+		/// <summary>The list of friends to choose from, all chosen at first.</summary>
+		static FriendSelectorUI AllFriendsSelector()
 		{
-			var selector = Obj("FriendSelector").AddComponent<FriendSelectorUI>();
-			selector.FriendContainer = Obj("FriendContainer", selector.gameObject).transform;
-			selector.ToggleAllGameObject = Obj("ToggleAll", selector.gameObject).AddComponent<Toggle>();
+			var selector = FriendSelector().GetComponent<FriendSelectorUI>();
 			selector.ToggleAllGameObject.isOn = true;
-			var item = Obj("Friend", selector.gameObject).AddComponent<FriendSelectorItemUI>();
-			item.Checkbox = Obj("Checkbox", item.gameObject).AddComponent<Toggle>();
-			item.Name = Obj("Name", item.gameObject).AddComponent<Text>();
-			selector.FriendItem = item;
 			return selector;
 		}
 

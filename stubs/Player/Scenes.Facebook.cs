@@ -22,16 +22,6 @@ namespace Player
 			panel.Notify.AddComponent<Animator>();
 			panel.notifyText = Obj("GiftsCount", panel.Notify).AddComponent<Text>();
 			Wire(panel.gameObject, panel.Open);
-			// The coin counter that the new-friends reward flies its coins to (if no other part of the map made it).
-			var mapUI = GameObject.Find("WorldMapUI").GetComponent<WorldMapUI>();
-			if (mapUI.CoinsPanel == null)
-			{
-				var coins = Obj("CoinsPanel", mapUI.gameObject).AddComponent<CoinsPanel>();
-				coins.gameObject.AddComponent<Button>();
-				coins.Amount = Obj("Amount", coins.gameObject).AddComponent<Text>();
-				coins.Amount.text = "0";
-				mapUI.CoinsPanel = coins.gameObject;
-			}
 		}
 
 		public static void DescribeFacebook(StringBuilder sb)
