@@ -21,6 +21,11 @@ namespace Player
 				if (root.GetComponent<Canvas>() != null || texts.Count > 0)
 				{
 					sb.AppendLine("[" + root.name + "]");
+					// Popups opened inside another canvas.
+					foreach (Canvas inner in root.GetComponentsInChildren<Canvas>().Where(c => c.gameObject != root))
+					{
+						sb.AppendLine("  [" + inner.name + "]");
+					}
 					foreach (string t in texts)
 					{
 						sb.AppendLine("  " + t);
