@@ -54,6 +54,7 @@ namespace Player
 			{
 				sb.AppendLine("collect " + string.Join(", ", collect.collectList.Select(c => (c.IsColor ? c.Color.ToString().ToLower() : c.SpecialObjectType.ToString()) + " " + c.ToCollect)));
 			}
+			Scenes.ModeLines(sb, grid);
 		}
 
 		static string Token(M3BaseTile tile)
@@ -75,8 +76,11 @@ namespace Player
 				else if (o is ColorBomb) sb.Append('@');
 				else if (o is CandyBag) sb.Append('$');
 				else if (o is IncreaseScore) sb.Append('^');
+				else if (o is Bandit) sb.Append('m');
+				else if (o is BridgePart) sb.Append('=');
 			}
-			if (tile.IsLocked) sb.Append('L');
+			if (Scenes.ModeMark(tile) is string mark) sb.Append(mark);
+			else if (tile.IsLocked) sb.Append('L');
 			else if (!tile.AllowsObjects()) sb.Append('#');
 			else if (!(tile is BaseTile)) sb.Append(tile.GetType().Name[0]);
 			return sb.ToString();

@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// The game modes, each from the world map of a player who has finished the levels before it: the data folder holds
+/// that player's server state and device prefs before the start, as a returning player's device and account would.
+/// </summary>
+public class ModesTests
+{
+	static string PlayerAtLevel(int level)
+	{
+		string data = PlayerRun.NewDataFolder();
+		string now = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
+		string levels = string.Join(",", Enumerable.Range(1, level - 1).Select(l => "\"" + l + "\":{\"Highscore\":3000,\"Stars\":3}"));
+		File.WriteAllText(Path.Combine(data, "server.json"), "{\"Users\":[{\"UserId\":1001,\"Token\":\"t1\",\"DeviceId\":\"dev1\",\"CurrentLevel\":" + (level - 1)
+			+ ",\"LifeTime\":\"" + now + "\",\"LastClaim\":\"" + now + "\",\"DailyBonusDay\":1,\"Levels\":{" + levels + "}}]}");
+		File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"Ints\":{\"HaveGottenSeed\":1,\"ConnectToFacebookPromoHasShown\":1},\"Strings\":{\"MobileId\":\"dev1\",\"UserId\":\"1001\"}}");
+		return data;
+	}
+
+	static string Play(int level, string commands)
+	{
+		return PlayerRun.Run("wait 12;click LevelButton" + level + ";wait 1;click PlayButton;wait 3;screen;" + commands, PlayerAtLevel(level));
+	}
+
+	[Fact]
+	public void LocksOpenWhenTheirCandyIsMatchedAndTheLevelIsWonWhenNoneIsLeft()
+	{
+		string output = Play(6, "swipe 0 0 right;screen;swipe 2 1 right");
+		Assert.Contains("LocksLeft: x3", output);
+		Assert.Contains("  O   B   OL  OL  R   O   G", output);
+		Assert.Contains("LocksLeft: x1", output);
+		Assert.Contains("  B   G   O   O   R   O   G", output);
+		Assert.Contains("Metrics: level_complete 6", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void BreakingABlockerLetsTheDigReachTheEndAndWins()
+	{
+		string output = Play(8, "swipe 0 3 right;screen");
+		Assert.Contains("DigEndsLeft: 1", output);
+		Assert.Contains("  BS  R~  B~  BX1 Yd  Yd  RE", output);
+		Assert.Contains("  OS  R~  G~  O~  Y~  Y~  Re", output);
+		Assert.Contains("Metrics: level_complete 8", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void AMatchBesideToffeeClearsItAndCountsDownTheTarget()
+	{
+		string output = Play(9, "swipe 6 4 down;screen");
+		Assert.Contains("  Y   R   .T2 .T2 .T2 B   B", output);
+		Assert.Contains("numLeft: 3", output);
+		Assert.Contains("  Y   R   .T2 .T2 R   O   B", output);
+		Assert.Contains("numLeft: 2", output);
+	}
+
+	[Fact]
+	public void BanditsAreCaughtByMatchesAndOneThatClimbsOutLosesTheLevel()
+	{
+		string output = Play(11, "swipe 2 0 right;swipe 3 1 right;screen;swipe 2 0 down;swipe 2 1 right;swipe 1 1 right;swipe 3 1 down;swipe 1 0 down;swipe 2 0 right;swipe 1 0 right;screen");
+		Assert.Contains("  Y   Rm  B   Bm  G   Ym  B", output);
+		Assert.Contains("MinionsLeft: x3", output);
+		Assert.Contains("MinionsLeft: x2", output);
+		Assert.Contains("Metrics: level_failed 11", output);
+		Assert.Contains("Header: A bandit escaped!", output);
+		Assert.Contains("  R   B   R   Y   G   Ym  B", output);
+	}
+
+	[Fact]
+	public void TheBossLevelPlacesTheBossWithItsHealthAndDangerousColours()
+	{
+		string output = Play(12, "");
+		Assert.Contains("board 8x7", output);
+		Assert.Contains("  O   B   Y   B   G   B   O   .K", output);
+		Assert.Contains("boss TutorialBoss health 3/3  colours red blue", output);
+	}
+}
