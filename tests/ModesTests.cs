@@ -28,8 +28,9 @@ public class ModesTests
 	[Fact]
 	public void LocksOpenWhenTheirCandyIsMatchedAndTheLevelIsWonWhenNoneIsLeft()
 	{
-		string output = Play(6, "swipe 0 0 right;screen;swipe 2 1 right");
+		string output = Play(6, "swipe 2 0 down;screen;swipe 0 0 right;screen;swipe 2 1 right");
 		Assert.Contains("LocksLeft: x3", output);
+		Assert.DoesNotContain("moves 19", output.Substring(0, output.IndexOf("> swipe 0 0 right")));
 		Assert.Contains("  O   B   OL  OL  R   O   G", output);
 		Assert.Contains("LocksLeft: x1", output);
 		Assert.Contains("  B   G   O   O   R   O   G", output);
@@ -75,7 +76,32 @@ public class ModesTests
 	{
 		string output = Play(12, "");
 		Assert.Contains("board 8x7", output);
-		Assert.Contains("  O   B   Y   B   G   B   O   .K", output);
-		Assert.Contains("boss TutorialBoss health 3/3  colours red blue", output);
+		Assert.Contains("boss TutorialBoss health 3/3  colours red blue  sees", output);
+	}
+
+	[Fact]
+	public void TheLanternBossIsHurtByItsColoursAndLocksACandyWhenItSeesAMove()
+	{
+		string output = Play(16, "swipe 0 1 down;wait 3;screen");
+		Assert.Contains("boss FOVBoss health 30/30  colours red blue  sees 6,2 5,2 4,2 3,2 2,2 1,2 0,2 6,3", output);
+		Assert.Contains("boss FOVBoss health 27/30", output);
+		Assert.Contains("  R   GL  B   O   G   B   G   B", output);
+	}
+
+	[Fact]
+	public void TheDoubleBossWatchesWithTwoLanterns()
+	{
+		string output = Play(20, "");
+		Assert.Contains("boss DoubleFOVBoss health 8/8  colours yellow green  sees 1,4 2,4 3,4 4,4 5,4 6,4 1,5 2,5 3,5 4,5 5,5 6,5 1,2", output);
+		Assert.Contains("  .K  G   R   B   R   R   B   .k", output);
+	}
+
+	[Fact]
+	public void AMoveThatClearsNoChocolateLetsItSpread()
+	{
+		string output = Play(18, "swipe 1 0 right;screen");
+		Assert.Contains("  .C  .C  O   G   R   .C  .C", output);
+		Assert.Contains("  .C  .C  O   G   .C  .C  .C", output);
+		Assert.Contains("ChocolateLeft: x4", output);
 	}
 }

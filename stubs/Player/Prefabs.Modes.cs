@@ -30,7 +30,28 @@ namespace Player
 			table["tiles/boss"] = () => Tile<BossTile>("boss", false, t => t.DirectionDetermination = BossTile.LookDirectionDetermination.BestFit);
 			table["tiles/bridge"] = () => Tile<BridgeTile>("bridge", true);
 			table["tiles/unfinishedbridge"] = () => Tile<UnfinishedBridgeTile>("unfinishedbridge", false);
-			table["objects/bosses/TutorialBoss"] = () => Boss<TutorialBoss>("TutorialBoss");
+			table["tiles/chocolate"] = () => Tile<ChocoTile>("chocolate", false, t => t.DamageAnimation = Trigger(t.gameObject));
+			table["objects/bosses/TutorialBoss"] = () => Boss<TutorialBoss>("TutorialBoss").gameObject;
+			table["objects/bosses/FOVBoss"] = () => Boss<FOVBoss>("FOVBoss").gameObject;
+			table["objects/bosses/DoubleFOVBoss"] = () =>
+			{
+				// The second guard: its own lantern, containers, marks and animator, as the first one's.
+				var boss = Boss<DoubleFOVBoss>("DoubleFOVBoss");
+				GameObject b = Obj("GuardB", boss.gameObject);
+				boss.AnimatorB = b.AddComponent<Animator>();
+				boss.BaseTransformB = b.transform;
+				boss.LightHolderB = Obj("LightHolderB", b).transform;
+				boss.LightB = Obj("LightB", boss.LightHolderB.gameObject).transform;
+				Obj("Beam", boss.LightB.gameObject);
+				boss.BubbleContainerB = Obj("BubbleContainerB", b).transform;
+				boss.ObjectContainerB = Obj("ObjectContainerB", b).transform;
+				boss.NextPositionMarkAb = Obj("NextPositionMarkAb", b);
+				boss.NextPositionMarkBb = Obj("NextPositionMarkBb", b);
+				boss.NextPositionMarkAb.SetActive(false);
+				boss.NextPositionMarkBb.SetActive(false);
+				boss.FieldOfViewB = new List<M3BaseTile>();
+				return boss.gameObject;
+			};
 			table["characters/CandyKing"] = () =>
 			{
 				var king = Obj("CandyKing").AddComponent<CandyKing>();
@@ -94,7 +115,7 @@ namespace Player
 		}
 
 		/// <summary>A lantern boss: its light, containers, marks of its next place, and the animator it triggers.</summary>
-		static GameObject Boss<T>(string name) where T : FOVBoss
+		static T Boss<T>(string name) where T : FOVBoss
 		{
 			var boss = Obj(name).AddComponent<T>();
 			boss.Animator = boss.gameObject.AddComponent<Animator>();
@@ -107,7 +128,7 @@ namespace Player
 			boss.NextPositionMarkB = Obj("NextPositionMarkB", boss.gameObject);
 			boss.NextPositionMarkA.SetActive(false);
 			boss.NextPositionMarkB.SetActive(false);
-			return boss.gameObject;
+			return boss;
 		}
 	}
 }

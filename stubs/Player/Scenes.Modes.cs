@@ -1,5 +1,6 @@
 // The game modes' part of the Match3Scene: the mode panels' counters under names a player can read, and how the
 // board shows each mode's tiles, objects and state (dig path, toffee layers, bandits, boss health).
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -11,6 +12,10 @@ namespace Player
 	{
 		static partial void Modes(string scene)
 		{
+			if (scene == "WorldScene")
+			{
+				SecondWorld();
+			}
 			if (scene != "Match3Scene")
 			{
 				return;
@@ -23,8 +28,25 @@ namespace Player
 			ui.UIChocoPanel.NumLeftText = Add<Text>("ChocolateLeft", ui.UIChocoPanel.gameObject);
 		}
 
+		/// <summary>The second world's level buttons (13-24), after the first world's, as its level infos list them.</summary>
+		static void SecondWorld()
+		{
+			Component container = GameObject.Find("WorldContainer").GetComponents<Component>().First(c => c.GetType().Name == "WorldContainer");
+			var world = Obj("World_2", container.gameObject).AddComponent<World>();
+			world.Buttons = new List<LevelButton>();
+			((List<World>)container.GetType().GetField("Worlds").GetValue(container)).Add(world);
+			for (int level = 13; level <= 24; level++)
+			{
+				var button = Obj("LevelButton" + level, world.gameObject).AddComponent<LevelButton>();
+				button.LevelNumber = level;
+				button.transform.localPosition = new Vector3(level % 2 == 0 ? 0.8f : -0.8f, 0f, level * 0.9f);
+				world.Buttons.Add(button);
+				Wire(button.gameObject, () => TapLevel(button));
+			}
+		}
+
 		/// <summary>A mode tile's mark on the board: S/E start and end of the dig (e once dug to), d a dig tile not dug yet, ~ dug, X a blocker with
-		/// its health, T a toffee with its layers, K a boss tile (k where the lantern looks); null for other tiles.</summary>
+		/// its health, T a toffee with its layers, C chocolate, k a boss tile (K where a lantern stands); null for other tiles.</summary>
 		public static string ModeMark(M3BaseTile tile)
 		{
 			switch (tile)
@@ -32,18 +54,20 @@ namespace Player
 			case DigDugTile dig: return dig.IsStartTile ? "S" : dig.IsEndTile ? (dig.IsConnected ? "e" : "E") : dig.IsConnected ? "~" : "d";
 			case DigDugBlocker blocker: return "X" + blocker.HealthPoints;
 			case ToffeeTile toffee: return "T" + toffee.HP;
-			case BossTile boss: return "K";
+			case BossTile boss: return boss.Boss != null ? "K" : "k";
+			case ChocoTile choco: return "C";
 			}
 			return null;
 		}
 
-		/// <summary>The mode's state below the board: boss health, bandits left to catch.</summary>
+		/// <summary>The boss's state below the board: its health, the colours that hurt it, the cells its lanterns light.</summary>
 		public static void ModeLines(StringBuilder sb, Match3Grid grid)
 		{
 			FOVBoss boss = Object.FindObjectOfType<FOVBoss>();
 			if (boss != null)
 			{
-				sb.AppendLine("boss " + boss.Name + " health " + boss.CurrentHealth + "/" + boss.MaxHealth + "  colours " + string.Join(" ", boss.DangerousColors.Select(c => c.ToString().ToLower())));
+				sb.AppendLine("boss " + boss.Name + " health " + boss.CurrentHealth + "/" + boss.MaxHealth + "  colours " + string.Join(" ", boss.DangerousColors.Select(c => c.ToString().ToLower()))
+					+ "  sees " + string.Join(" ", boss.FieldOfView.Concat((boss as DoubleFOVBoss)?.FieldOfViewB ?? new List<M3BaseTile>()).Select(t => t.gridX + "," + t.gridY)));
 			}
 		}
 	}
