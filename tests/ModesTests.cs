@@ -104,4 +104,16 @@ public class ModesTests
 		Assert.Contains("  .C  .C  O   G   .C  .C  .C", output);
 		Assert.Contains("ChocolateLeft: x4", output);
 	}
+
+	[Fact]
+	public void CandiesFallThroughATeleportAndASpawnPointDropsItsQueuedCandies()
+	{
+		string output = Play(22, "swipe 0 4 up;screen;swipe 4 0 down;screen");
+		Assert.Contains("  B   Y   Y   B   B   .P  O", output);
+		Assert.Contains("  G   B   B)  Y   R   Y   G", output);
+		// the blue at the teleport's way out was matched: the candy in its place can only have come through the teleport
+		Assert.Contains("  G   O   R)  Y   R   Y   G", output);
+		// the first of the spawn point's queue: a red exploding candy
+		Assert.Contains("  R   G   G   B|  O   R*  O", output);
+	}
 }

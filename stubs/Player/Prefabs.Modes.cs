@@ -1,5 +1,6 @@
-// The game modes' part of the prefab table: the tiles of each mode (lock, dig, blocker, toffee, boss, bridge), the
-// bosses, the candy king of the avatar panel, and the mode objects the GameLibrary hands out (bandits, bridge parts).
+// The game modes' part of the prefab table: the tiles of each mode (lock, dig, blocker, toffee, chocolate, boss, bridge,
+// teleports, spawn points), the bosses, the candy king of the avatar panel, and the mode objects the GameLibrary hands
+// out (bandits, bridge parts).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -31,6 +32,9 @@ namespace Player
 			table["tiles/bridge"] = () => Tile<BridgeTile>("bridge", true);
 			table["tiles/unfinishedbridge"] = () => Tile<UnfinishedBridgeTile>("unfinishedbridge", false);
 			table["tiles/chocolate"] = () => Tile<ChocoTile>("chocolate", false, t => t.DamageAnimation = Trigger(t.gameObject));
+			table["tiles/teleportIn"] = () => Tile<TeleportIn>("teleportIn", false);
+			table["tiles/teleportOut"] = () => Tile<TeleportOut>("teleportOut", true);
+			table["tiles/spawnpoint"] = () => Tile<SpawnPointTile>("spawnpoint", false);
 			table["objects/bosses/TutorialBoss"] = () => Boss<TutorialBoss>("TutorialBoss").gameObject;
 			table["objects/bosses/FOVBoss"] = () => Boss<FOVBoss>("FOVBoss").gameObject;
 			table["objects/bosses/DoubleFOVBoss"] = () =>

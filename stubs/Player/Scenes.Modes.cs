@@ -46,7 +46,8 @@ namespace Player
 		}
 
 		/// <summary>A mode tile's mark on the board: S/E start and end of the dig (e once dug to), d a dig tile not dug yet, ~ dug, X a blocker with
-		/// its health, T a toffee with its layers, C chocolate, k a boss tile (K where a lantern stands); null for other tiles.</summary>
+		/// its health, T a toffee with its layers, C chocolate, k a boss tile (K where a lantern stands),
+		/// ( a teleport in, ) its way out, P a spawn point; null for other tiles.</summary>
 		public static string ModeMark(M3BaseTile tile)
 		{
 			switch (tile)
@@ -56,6 +57,9 @@ namespace Player
 			case ToffeeTile toffee: return "T" + toffee.HP;
 			case BossTile boss: return boss.Boss != null ? "K" : "k";
 			case ChocoTile choco: return "C";
+			case TeleportIn teleport: return "(";
+			case TeleportOut teleport: return ")";
+			case SpawnPointTile spawn: return "P";
 			}
 			return null;
 		}
