@@ -116,4 +116,14 @@ public class ModesTests
 		// the first of the spawn point's queue: a red exploding candy
 		Assert.Contains("  R   G   G   B|  O   R*  O", output);
 	}
+
+	[Fact]
+	public void BridgePartsComeDownAsTheCandiesBelowThemAreMatched()
+	{
+		string output = Play(23, "swipe 5 0 down;screen");
+		Assert.Contains("BridgePartsLeft: 3", output);
+		Assert.Contains("  B   .=  B   O   .=  R   Y   .=  O", output);
+		Assert.Contains("  Gb  Bb  Yb  Rb  Bb  Yb  .u  .u  .u", output);
+		Assert.Contains("  Y   G   R   B   O   G   R*  .=  B", output);
+	}
 }

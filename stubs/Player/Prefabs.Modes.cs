@@ -70,7 +70,7 @@ namespace Player
 				var lib = go.GetComponent<GameLibrary>();
 				var objects = new List<GameObject>(lib.GameObjectArray);
 				objects.Add(Candy<Bandit>("Bandit", M3Color.RED));
-				objects.Add(Candy<BridgePart>("BridgePart", M3Color.NONE, p => p.allowShuffle = false));
+				objects.Add(Candy<BridgePart>("BridgePart", M3Color.NONE, p => p.allowShuffle = p.isSpawning = false));
 				lib.GameObjectArray = objects.ToArray();
 				var sprites = new List<Sprite>(lib.SpriteArray);
 				foreach (string name in new[] { "Lock", "Minion", "DigDug_Pipe_07", "Toffee_02", "Rainbowbridge_Part", "Chocolate" })
