@@ -97,12 +97,24 @@ public class ModesTests
 	}
 
 	[Fact]
-	public void AMoveThatClearsNoChocolateLetsItSpread()
+	public void MatchesBesideChocolateClearItAndTheLevelIsWonWhenNoneIsLeft()
 	{
-		string output = Play(18, "swipe 1 0 right;screen");
-		Assert.Contains("  .C  .C  O   G   R   .C  .C", output);
-		Assert.Contains("  .C  .C  O   G   .C  .C  .C", output);
-		Assert.Contains("ChocolateLeft: x4", output);
+		string output = Play(18, "swipe 1 0 down;screen;swipe 4 4 down;screen");
+		Assert.Contains("  O   .C  O   G   R   B   Y", output);
+		Assert.Contains("ChocolateLeft: x1", output);
+		Assert.Contains("ChocolateLeft: x0", output);
+		Assert.Contains("Metrics: level_complete 18", output);
+	}
+
+	[Fact]
+	public void ChocolateSpreadsAfterEachMoveThatClearsNoneAndOutOfMovesTheLevelIsLost()
+	{
+		string output = Play(18, "swipe 3 0 down;swipe 2 0 down;swipe 2 0 right;swipe 1 0 right;swipe 1 0 down;swipe 2 0 right;screen;"
+			+ "click GameFailedRetryCanvas(Clone) Close;wait 2;screen");
+		Assert.Contains("  O   .C  .C  G   .C  .C  .C", output);
+		Assert.Contains("Header: Out of moves!", output);
+		Assert.Contains("Description: Remove all cotton candy", output);
+		Assert.Contains("HeaderLabel: Level 18 failed", output);
 	}
 
 	[Fact]
