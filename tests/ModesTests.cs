@@ -83,9 +83,30 @@ public class ModesTests
 	public void TheLanternBossIsHurtByItsColoursAndLocksACandyWhenItSeesAMove()
 	{
 		string output = Play(16, "swipe 0 1 down;wait 3;screen");
-		Assert.Contains("boss FOVBoss health 30/30  colours red blue  sees 6,2 5,2 4,2 3,2 2,2 1,2 0,2 6,3", output);
-		Assert.Contains("boss FOVBoss health 27/30", output);
+		Assert.Contains("boss FOVBoss health 25/25  colours red blue  sees 6,2 5,2 4,2 3,2 2,2 1,2 0,2 6,3", output);
+		Assert.Contains("boss FOVBoss health 22/25", output);
 		Assert.Contains("  R   GL  B   O   G   B   G   B", output);
+	}
+
+	[Fact]
+	public void TheLanternBossIsBeatenByItsColoursAndMovesItsLanternEveryFiveMoves()
+	{
+		string output = Play(16, "swipe 4 0 down;swipe 0 0 right;swipe 1 0 right;swipe 1 0 right;swipe 3 0 down;screen;swipe 1 0 right;wait 2;screen");
+		Assert.Contains("boss FOVBoss health 2/25  colours red blue  sees 6,2 5,2", output);
+		Assert.Contains("boss FOVBoss health 0/25  colours red blue  sees 6,4 5,4", output);
+		Assert.Contains("Metrics: level_complete 16", output);
+	}
+
+	[Fact]
+	public void TheBossStillStandingWhenTheMovesRunOutLosesTheLevel()
+	{
+		string output = Play(16, "swipe 4 0 down;swipe 3 1 right;swipe 4 0 right;swipe 3 2 down;swipe 0 2 right;swipe 3 0 down;swipe 3 1 down;swipe 3 2 down;swipe 2 4 right;wait 2;screen;"
+			+ "click GameFailedRetryCanvas(Clone) Close;wait 2;screen");
+		Assert.Contains("Header: Out of moves!", output);
+		Assert.Contains("Description: The boss is still standing.", output);
+		Assert.Contains("boss FOVBoss health 8/25", output);
+		Assert.Contains("HeaderLabel: Level 16 failed", output);
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]

@@ -116,7 +116,7 @@ namespace Player
 			panel.ThreeObjectives = FailedObjective("ThreeObjectives", go, 3);
 			panel.FourObjectives = FailedObjective("FourObjectives", go, 4);
 			panel.FiveObjectives = FailedObjective("FiveObjectives", go, 5);
-			panel.BossWon = FailedObjective("BossWon", go, 1);
+			panel.BossWon = FailedObjective("BossWon", go, 3);
 			return go;
 		}
 

@@ -58,8 +58,10 @@ namespace Player
 			};
 			table["characters/CandyKing"] = () =>
 			{
+				// The king's clips tell the boss when its attack and its lantern move happen.
 				var king = Obj("CandyKing").AddComponent<CandyKing>();
 				king.anim = king.gameObject.AddComponent<Animator>();
+				king.anim.Events = new[] { "Attack:DoAttack", "MoveLantern:MoveLantern" };
 				return king.gameObject;
 			};
 			table["effects/BossDamageObj"] = () => Obj("BossDamageObj").AddComponent<SpriteRenderer>().gameObject;
@@ -69,6 +71,15 @@ namespace Player
 				GameObject go = library();
 				var lib = go.GetComponent<GameLibrary>();
 				var objects = new List<GameObject>(lib.GameObjectArray);
+				// A candy bag's own Start never starts the spawn animation that would end its spawning (bags come from
+				// the spawn points of levels past 13).
+				foreach (GameObject o in objects)
+				{
+					if (o.GetComponent<CandyBag>() is CandyBag bag)
+					{
+						bag.isSpawning = false;
+					}
+				}
 				objects.Add(Candy<Bandit>("Bandit", M3Color.RED));
 				objects.Add(Candy<BridgePart>("BridgePart", M3Color.NONE, p => p.allowShuffle = p.isSpawning = false));
 				lib.GameObjectArray = objects.ToArray();
@@ -123,6 +134,9 @@ namespace Player
 		{
 			var boss = Obj(name).AddComponent<T>();
 			boss.Animator = boss.gameObject.AddComponent<Animator>();
+			// The lantern's "switch" clip moves the boss to its next place.
+			boss.Animator.Events = new[] { "switch:DoTeleport" };
+			boss.gameObject.AddComponent<FovBossAnimationRelay>();
 			boss.LightHolder = Obj("LightHolder", boss.gameObject).transform;
 			boss.Light = Obj("Light", boss.LightHolder.gameObject).transform;
 			Obj("Beam", boss.Light.gameObject);
