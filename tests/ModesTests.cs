@@ -60,6 +60,16 @@ public class ModesTests
 	}
 
 	[Fact]
+	public void CatchingEveryBanditWinsTheLevel()
+	{
+		string output = Play(11, "swipe 3 5 right;swipe 3 1 down;swipe 1 4 down;swipe 0 2 right;screen;swipe 4 4 right;swipe 3 0 right;swipe 4 0 down;swipe 3 0 right;screen");
+		Assert.Contains("MinionsLeft: x1", output);
+		Assert.Contains("MinionsLeft: x0", output);
+		Assert.Contains("Metrics: level_complete 11", output);
+		Assert.DoesNotContain("escaped", output);
+	}
+
+	[Fact]
 	public void BanditsAreCaughtByMatchesAndOneThatClimbsOutLosesTheLevel()
 	{
 		string output = Play(11, "swipe 2 0 right;swipe 3 1 right;screen;swipe 2 0 down;swipe 2 1 right;swipe 1 1 right;swipe 3 1 down;swipe 1 0 down;swipe 2 0 right;swipe 1 0 right;screen");
@@ -115,6 +125,14 @@ public class ModesTests
 		string output = Play(20, "");
 		Assert.Contains("boss DoubleFOVBoss health 8/8  colours yellow green  sees 1,4 2,4 3,4 4,4 5,4 6,4 1,5 2,5 3,5 4,5 5,5 6,5 1,2", output);
 		Assert.Contains("  .K  G   R   B   R   R   B   .k", output);
+	}
+
+	[Fact]
+	public void TheDoubleBossIsBeatenByItsColours()
+	{
+		string output = Play(20, "swipe 5 0 right;screen;swipe 5 0 right;swipe 3 0 down");
+		Assert.Contains("boss DoubleFOVBoss health 2/8", output);
+		Assert.Contains("Metrics: level_complete 20", output);
 	}
 
 	[Fact]
