@@ -60,6 +60,16 @@ public class ModesTests
 	}
 
 	[Fact]
+	public void ToffeeLeftWhenTheMovesRunOutLosesTheLevel()
+	{
+		string output = Play(9, "swipe 6 4 down;swipe 2 2 right;swipe 0 3 down;swipe 0 2 right;swipe 0 3 down;swipe 1 4 down;swipe 0 5 right;swipe 2 0 right;swipe 0 0 down;swipe 2 0 right;swipe 2 0 down;swipe 1 0 down;swipe 3 0 down;swipe 3 0 right;swipe 3 1 right;swipe 0 0 down;swipe 2 2 down;swipe 5 1 right;swipe 5 0 down;swipe 1 1 right;screen");
+		Assert.Contains("Metrics: level_failed 9", output);
+		Assert.Contains("Header: So close!", output);
+		Assert.Contains("numLeft: 1", output);
+		Assert.Contains(".T1", output);
+	}
+
+	[Fact]
 	public void CatchingEveryBanditWinsTheLevel()
 	{
 		string output = Play(11, "swipe 3 5 right;swipe 3 1 down;swipe 1 4 down;swipe 0 2 right;screen;swipe 4 4 right;swipe 3 0 right;swipe 4 0 down;swipe 3 0 right;screen");
