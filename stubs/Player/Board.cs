@@ -54,7 +54,7 @@ namespace Player
 			{
 				sb.AppendLine("collect " + string.Join(", ", collect.collectList.Select(c => (c.IsColor ? c.Color.ToString().ToLower() : c.SpecialObjectType.ToString()) + " " + c.ToCollect)));
 			}
-			Scenes.ModeLines(sb, grid);
+			Scenes.ModeLines(sb);
 		}
 
 		static string Token(M3BaseTile tile)

@@ -45,9 +45,10 @@ namespace Player
 			}
 		}
 
-		/// <summary>A mode tile's mark on the board: S/E start and end of the dig (e once dug to), d a dig tile not dug yet, ~ dug, X a blocker with
-		/// its health, T a toffee with its layers, C chocolate, k a boss tile (K where a lantern stands),
-		/// ( a teleport in, ) its way out, P a spawn point, b a bridge, u a bridge not built yet; null for other tiles.</summary>
+		/// <summary>A mode tile's mark on the board: S/E start and end of the dig (e once dug to), d a dig tile not dug
+		/// yet, ~ dug, X a blocker with its health, T a toffee with its layers, C chocolate, k a boss tile (K where a
+		/// lantern stands), ( a teleport in, ) its way out, P a spawn point, b a bridge, u a bridge not built yet; null
+		/// for other tiles.</summary>
 		public static string ModeMark(M3BaseTile tile)
 		{
 			switch (tile)
@@ -67,7 +68,7 @@ namespace Player
 		}
 
 		/// <summary>The boss's state below the board: its health, the colours that hurt it, the cells its lanterns light.</summary>
-		public static void ModeLines(StringBuilder sb, Match3Grid grid)
+		public static void ModeLines(StringBuilder sb)
 		{
 			FOVBoss boss = Object.FindObjectOfType<FOVBoss>();
 			if (boss != null)
