@@ -138,6 +138,14 @@ public class ModesTests
 	}
 
 	[Fact]
+	public void TheBanditBossSendsABanditFromASpawnerWhenItSeesAMove()
+	{
+		string output = Play(20, "swipe 2 2 right;wait 3;screen");
+		Assert.Contains("  R   O   Ys  G   Y   Bs  O   O", output);
+		Assert.Contains("  R   O   Ys  G   Y   Bms O   O", output);
+	}
+
+	[Fact]
 	public void TheDoubleBossIsBeatenByItsColours()
 	{
 		string output = Play(20, "swipe 5 0 right;screen;swipe 5 0 right;swipe 3 0 down");

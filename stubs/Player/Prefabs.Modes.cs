@@ -1,5 +1,5 @@
 // The game modes' part of the prefab table: the tiles of each mode (lock, dig, blocker, toffee, chocolate, boss, bridge,
-// teleports, spawn points), the bosses, the candy king of the avatar panel, and the mode objects the GameLibrary hands
+// teleports, spawn points, bandit spawners), the bosses, the candy king of the avatar panel, and the mode objects the GameLibrary hands
 // out (bandits, bridge parts).
 using System;
 using System.Collections.Generic;
@@ -35,6 +35,7 @@ namespace Player
 			table["tiles/teleportIn"] = () => Tile<TeleportIn>("teleportIn", false);
 			table["tiles/teleportOut"] = () => Tile<TeleportOut>("teleportOut", true);
 			table["tiles/spawnpoint"] = () => Tile<SpawnPointTile>("spawnpoint", false);
+			table["tiles/banditspawner"] = () => Tile<BanditSpawner>("banditspawner", true);
 			table["objects/bosses/TutorialBoss"] = () => Boss<TutorialBoss>("TutorialBoss").gameObject;
 			table["objects/bosses/FOVBoss"] = () => Boss<FOVBoss>("FOVBoss").gameObject;
 			table["objects/bosses/DoubleFOVBoss"] = () =>

@@ -47,8 +47,8 @@ namespace Player
 
 		/// <summary>A mode tile's mark on the board: S/E start and end of the dig (e once dug to), d a dig tile not dug
 		/// yet, ~ dug, X a blocker with its health, T a toffee with its layers, C chocolate, k a boss tile (K where a
-		/// lantern stands), ( a teleport in, ) its way out, P a spawn point, b a bridge, u a bridge not built yet; null
-		/// for other tiles.</summary>
+		/// lantern stands), ( a teleport in, ) its way out, P a spawn point, b a bridge, u a bridge not built yet, s a
+		/// bandit spawner; null for other tiles.</summary>
 		public static string ModeMark(M3BaseTile tile)
 		{
 			switch (tile)
@@ -63,6 +63,7 @@ namespace Player
 			case SpawnPointTile spawn: return "P";
 			case BridgeTile bridge: return "b";
 			case UnfinishedBridgeTile unfinished: return "u";
+			case BanditSpawner spawner: return "s";
 			}
 			return null;
 		}
