@@ -187,12 +187,12 @@ public class ModesTests
 	}
 
 	[Fact]
-	public void BridgePartsComeDownAsTheCandiesBelowThemAreMatched()
+	public void ABridgePartBroughtDownOverTheGapBuildsTheNextPieceOfTheBridge()
 	{
-		string output = Play(23, "swipe 5 0 down;screen");
-		Assert.Contains("BridgePartsLeft: 3", output);
-		Assert.Contains("  B   .=  B   O   .=  R   Y   .=  O", output);
+		string output = Play(23, "swipe 5 0 down;swipe 2 1 down;swipe 2 1 down;swipe 1 1 down;swipe 4 1 down;swipe 3 0 right;swipe 3 0 down;swipe 2 2 down;"
+			+ "swipe 0 2 down;swipe 4 2 right;swipe 2 1 right;swipe 2 1 down;swipe 1 1 down;swipe 4 1 down;screen;swipe 1 4 right;screen");
+		Assert.Contains("  B   .=  R   G   .=  R   R   .=  O", output);
 		Assert.Contains("  Gb  Bb  Yb  Rb  Bb  Yb  .u  .u  .u", output);
-		Assert.Contains("  Y   G   R   B   O   G   R*  .=  B", output);
+		Assert.Contains("  Gb  Bb  Ob  Rb  Bb  Yb  Gb  .u  .u", output);
 	}
 }
