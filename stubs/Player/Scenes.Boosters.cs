@@ -39,21 +39,6 @@ namespace Player
 					});
 				}
 			}
-			else if (scene == "WorldScene")
-			{
-				Component container = GameObject.Find("WorldContainer").GetComponent(typeof(World).Assembly.GetType("WorldContainer"));
-				var world = Obj("World_2", container.gameObject).AddComponent<World>();
-				world.Buttons = new List<LevelButton>();
-				((List<World>)container.GetType().GetField("Worlds").GetValue(container)).Add(world);
-				for (int level = 13; level <= 15; level++)
-				{
-					var button = Obj("LevelButton" + level, world.gameObject).AddComponent<LevelButton>();
-					button.LevelNumber = level;
-					button.transform.localPosition = new Vector3(level % 2 == 0 ? 0.8f : -0.8f, 0f, level * 0.9f);
-					world.Buttons.Add(button);
-					Wire(button.gameObject, () => TapLevel(button));
-				}
-			}
 		}
 
 		/// <summary>The in-game boosters bar as the player sees it: each slot's booster and amount, locked or chosen.</summary>

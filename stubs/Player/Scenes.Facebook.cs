@@ -15,8 +15,7 @@ namespace Player
 			{
 				return;
 			}
-			var container = GameObject.Find("WorldContainer").GetComponent(typeof(World).Assembly.GetType("WorldContainer"));
-			SetField(container, "FriendWorldImagePrefab", Resources.Load<GameObject>("WorldFacebookImage"));
+			GameObject.Find("WorldContainer").GetComponent<WorldContainer>().FriendWorldImagePrefab = Resources.Load<GameObject>("WorldFacebookImage");
 			var panel = Obj("GiftingPanel", GameObject.Find("WorldMapUI")).AddComponent<GiftingPanel>();
 			panel.Notify = Obj("Notify", panel.gameObject);
 			panel.Notify.AddComponent<Animator>();

@@ -16,21 +16,11 @@ namespace Player
 		static void WorldScene()
 		{
 			Camera();
-			// WorldContainer is internal to the game: its fields are set as the scene file would, by name.
-			var container = Obj("WorldContainer").AddComponent(typeof(World).Assembly.GetType("WorldContainer"));
-			SetField(container, "ScrollCamera", GameObject.Find("Main Camera"));
-			SetField(container, "LevelButtonGraphicsPrefab", Resources.Load<GameObject>("LevelButtonGraphics"));
-			var world = Obj("World_1", container.gameObject).AddComponent<World>();
-			world.Buttons = new List<LevelButton>();
-			((List<World>)container.GetType().GetField("Worlds").GetValue(container)).Add(world);
-			for (int level = 1; level <= 12; level++)
-			{
-				var button = Obj("LevelButton" + level, world.gameObject).AddComponent<LevelButton>();
-				button.LevelNumber = level;
-				button.transform.localPosition = new Vector3(level % 2 == 0 ? 0.8f : -0.8f, 0f, level * 0.9f);
-				world.Buttons.Add(button);
-				Wire(button.gameObject, () => TapLevel(button));
-			}
+			var container = Obj("WorldContainer").AddComponent<WorldContainer>();
+			container.ScrollCamera = GameObject.Find("Main Camera");
+			container.LevelButtonGraphicsPrefab = Resources.Load<GameObject>("LevelButtonGraphics");
+			LevelButtons(container, 1, 1, 12);
+			LevelButtons(container, 2, 13, 24);
 			var avatar = Obj("WorldAvatar", container.gameObject).AddComponent<WorldAvatar>();
 			avatar.MoveCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
 			avatar.Image = avatar.gameObject.AddComponent<FacebookFriendImage>();
@@ -46,9 +36,20 @@ namespace Player
 			DailyBonusPopup(ui);
 		}
 
-		static void SetField(object target, string field, object value)
+		/// <summary>A world of the map with its level buttons, as its level infos list them.</summary>
+		static void LevelButtons(WorldContainer container, int number, int first, int last)
 		{
-			target.GetType().GetField(field).SetValue(target, value);
+			var world = Obj("World_" + number, container.gameObject).AddComponent<World>();
+			world.Buttons = new List<LevelButton>();
+			container.Worlds.Add(world);
+			for (int level = first; level <= last; level++)
+			{
+				var button = Obj("LevelButton" + level, world.gameObject).AddComponent<LevelButton>();
+				button.LevelNumber = level;
+				button.transform.localPosition = new Vector3(level % 2 == 0 ? 0.8f : -0.8f, 0f, level * 0.9f);
+				world.Buttons.Add(button);
+				Wire(button.gameObject, () => TapLevel(button));
+			}
 		}
 
 		/// <summary>A tap on a level button: the press and release that its graphics' collider relays.</summary>
