@@ -57,4 +57,15 @@ public class PlayTests
 		Assert.DoesNotContain("hint ", screens[1]);
 		Assert.Contains("hint 4,4 4,5 3,3", screens[2]);
 	}
+
+	[Fact]
+	public void FiveInARowMakesAColourBombThatClearsTheColourItIsSwappedWith()
+	{
+		string output = PlayerRun.Run(ToLevelThree + "swipe 3 3 right;swipe 2 2 down;screen;swipe 4 1 left;screen");
+		string[] screens = output.Split("== scene Match3Scene");
+		Assert.Contains("  Y   Y   O   R   .@  O   Y", screens[1]);
+		Assert.Contains("collect red 8", screens[1]);
+		Assert.Contains("collect red 2", screens[2]);
+		Assert.Contains("moves 7", screens[2]);
+	}
 }
