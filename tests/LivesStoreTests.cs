@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -132,5 +134,35 @@ public class LivesStoreRuleTests
 		string[] screens = Screens(PlayerRun.Run(ToTheMap + "click AdventureFrameworkGrandWizard SetUnlimitedLifeMinutes 30;" + PlayAndLeave + "screen"));
 		Assert.Contains("Lives: 5", screens[0]);
 		Assert.Matches(new Regex(@"NextLife: 29:\d\d"), screens[0]);
+	}
+}
+
+public class PaidPurchaseTests
+{
+	// The billing stand-in answers unpaid; only this test's own call, in the test's process, lets the next purchase pay.
+	[Fact]
+	public void APurchaseThatPaysIsVerifiedByTheServerAndItsCoinsAdded()
+	{
+		GoogleIAB.TestPaysNext();
+		var input = new StringReader((LivesStoreTests.ToTheMap + "click CoinsButton;wait 1;click FirstTimeOfferCanvas(Clone) Close True;wait 2;" +
+			"click CoinPack(Clone) Buy;wait 5;screen;quit").Replace(";", "\n"));
+		var output = new StringWriter();
+		TextReader stdin = Console.In;
+		TextWriter stdout = Console.Out;
+		Console.SetIn(input);
+		Console.SetOut(output);
+		try
+		{
+			Player.Program.Main(new[] { "--data", PlayerRun.NewDataFolder() });
+		}
+		finally
+		{
+			Console.SetIn(stdin);
+			Console.SetOut(stdout);
+		}
+		string text = output.ToString();
+		Assert.Contains("[server] 200 /shop/PurchaseCoinsGoogle/", text);
+		Assert.Contains("coin_pack_purchased", text);
+		Assert.Contains("Coins: 530", text);
 	}
 }
