@@ -42,8 +42,17 @@ internal class AskFriendsForIngredientUI : UIBasePopupMenu
 			return;
 		}
 		requestSent = true;
-		string message = LocalizationManager.GetFormattedString("facebook_ask_ingredient_message", LocalizationManager.GetString(IngredientKey()));
-		Assets.Account.Account.Instance.Gifting.SendGiftRequests(friends, message, (int)ingredient, success => Close());
+		Assets.Account.Account.Instance.Gifting.SendGiftRequests(friends, Message(), GiftType(), success => Close());
+	}
+
+	protected virtual string Message()
+	{
+		return LocalizationManager.GetFormattedString("facebook_ask_ingredient_message", LocalizationManager.GetString(IngredientKey()));
+	}
+
+	protected virtual int GiftType()
+	{
+		return (int)ingredient;
 	}
 
 	private string IngredientKey()
