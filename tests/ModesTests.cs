@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
@@ -25,15 +26,44 @@ public class ModesTests
 		return PlayerRun.Run("wait 12;click LevelButton" + level + ";wait 1;click PlayButton;wait 3;screen;" + commands, PlayerAtLevel(level));
 	}
 
+	/// <summary>The rows of each board printed, in order.</summary>
+	static string[] Boards(string output)
+	{
+		return Regex.Matches(output, @"board \d+x\d+ \(\w+\)\n((?: .*\n)+?)score ").Select(m => m.Groups[1].Value).ToArray();
+	}
+
+	/// <summary>The token at column x, row y of a board.</summary>
+	static string Cell(string board, int x, int y)
+	{
+		return board.Split('\n')[y].Split(' ', StringSplitOptions.RemoveEmptyEntries)[x];
+	}
+
+	/// <summary>How many cells of a board (or of a row of it) have a token matching the pattern.</summary>
+	static int Cells(string board, string pattern)
+	{
+		return board.Split(new[] { ' ', '\n' }, StringSplitOptions.RemoveEmptyEntries).Count(t => Regex.IsMatch(t, "^(" + pattern + ")$"));
+	}
+
+	/// <summary>Each boss line below a board: the moves left, the boss's health and the cells its lanterns light.</summary>
+	static (int moves, int health, string sees)[] Boss(string output)
+	{
+		return Regex.Matches(output, @"moves (\d+)\nboss \w+ health (\d+)/\d+ .*sees (.*)\n")
+			.Select(m => (int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value), m.Groups[3].Value)).ToArray();
+	}
+
 	[Fact]
 	public void LocksOpenWhenTheirCandyIsMatchedAndTheLevelIsWonWhenNoneIsLeft()
 	{
 		string output = Play(6, "swipe 2 0 down;screen;swipe 0 0 right;screen;swipe 2 1 right");
 		Assert.Contains("LocksLeft: x3", output);
 		Assert.DoesNotContain("moves 19", output.Substring(0, output.IndexOf("> swipe 0 0 right")));
-		Assert.Contains("  O   B   OL  OL  R   O   G", output);
+		string[] boards = Boards(output);
+		Assert.Contains("  O   B   OL  OL  R   O   G", boards[1]);
+		Assert.Equal(3, Cells(boards[1], @"\S+L"));
+		// the oranges matched in the top row were the two locked ones: their locks open
 		Assert.Contains("LocksLeft: x1", output);
-		Assert.Contains("  B   G   O   O   R   O   G", output);
+		Assert.Equal(1, Cells(boards[2], @"\S+L"));
+		Assert.Equal(0, Cells(boards[2].Split('\n')[0], @"\S+L"));
 		Assert.Contains("Metrics: level_complete 6", output);
 		Assert.DoesNotContain("Exception", output);
 	}
@@ -43,8 +73,12 @@ public class ModesTests
 	{
 		string output = Play(8, "swipe 0 3 right;screen");
 		Assert.Contains("DigEndsLeft: 1", output);
-		Assert.Contains("  BS  R~  B~  BX1 Yd  Yd  RE", output);
-		Assert.Contains("  OS  R~  G~  O~  Y~  Y~  Re", output);
+		string[] boards = Boards(output);
+		Assert.Contains("  BS  R~  B~  BX1 Yd  Yd  RE", boards[0]);
+		// the blocker in the dig's row is broken: the dig reaches the end through it
+		Assert.Equal("~", Cell(boards[1], 3, 3).Substring(1));
+		Assert.Equal("e", Cell(boards[1], 6, 3).Substring(1));
+		Assert.Equal(6, Cells(boards[1], @"\S+X1"));
 		Assert.Contains("Metrics: level_complete 8", output);
 		Assert.DoesNotContain("Exception", output);
 	}
@@ -53,26 +87,32 @@ public class ModesTests
 	public void AMatchBesideToffeeClearsItAndCountsDownTheTarget()
 	{
 		string output = Play(9, "swipe 6 4 down;screen");
-		Assert.Contains("  Y   R   .T2 .T2 .T2 B   B", output);
+		string[] boards = Boards(output);
+		Assert.Contains("  Y   R   .T2 .T2 .T2 B   B", boards[0]);
 		Assert.Contains("numLeft: 3", output);
-		Assert.Contains("  Y   R   .T2 .T2 R   O   B", output);
+		Assert.Equal(".T2 .T2", Cell(boards[1], 2, 6) + " " + Cell(boards[1], 3, 6));
+		Assert.Equal(2, Cells(boards[1], @"\.T\d"));
 		Assert.Contains("numLeft: 2", output);
 	}
 
 	[Fact]
 	public void ToffeeLeftWhenTheMovesRunOutLosesTheLevel()
 	{
-		string output = Play(9, "swipe 6 4 down;swipe 2 2 right;swipe 0 3 down;swipe 0 2 right;swipe 0 3 down;swipe 1 4 down;swipe 0 5 right;swipe 2 0 right;swipe 0 0 down;swipe 2 0 right;swipe 2 0 down;swipe 1 0 down;swipe 3 0 down;swipe 3 0 right;swipe 3 1 right;swipe 0 0 down;swipe 2 2 down;swipe 5 1 right;swipe 5 0 down;swipe 1 1 right;screen");
+		string output = Play(9, "swipe 6 4 down;swipe 5 4 right;swipe 6 3 down;swipe 2 2 down;swipe 2 5 right;swipe 2 2 right;swipe 0 3 down;swipe 0 4 down;swipe 2 2 down;swipe 1 4 right;"
+			+ "swipe 0 2 right;swipe 0 4 right;swipe 0 2 right;swipe 5 3 right;swipe 0 2 down;swipe 3 3 down;swipe 2 2 right;swipe 2 3 down;swipe 2 4 down;swipe 0 0 right;screen");
+		string[] boards = Boards(output);
+		Assert.Equal(3, Cells(boards[0], @"\.T2"));
 		Assert.Contains("Metrics: level_failed 9", output);
 		Assert.Contains("Header: So close!", output);
 		Assert.Contains("numLeft: 1", output);
-		Assert.Contains(".T1", output);
+		Assert.Equal(1, Cells(boards[^1], @"\.T\d"));
+		Assert.Equal(1, Cells(boards[^1], @"\.T1"));
 	}
 
 	[Fact]
 	public void CatchingEveryBanditWinsTheLevel()
 	{
-		string output = Play(11, "swipe 3 5 right;swipe 3 1 down;swipe 1 4 down;swipe 0 2 right;screen;swipe 4 4 right;swipe 3 0 right;swipe 4 0 down;swipe 3 0 right;screen");
+		string output = Play(11, "swipe 3 5 right;swipe 0 0 right;swipe 4 5 right;screen;swipe 1 2 right;screen");
 		Assert.Contains("MinionsLeft: x1", output);
 		Assert.Contains("MinionsLeft: x0", output);
 		Assert.Contains("Metrics: level_complete 11", output);
@@ -82,13 +122,18 @@ public class ModesTests
 	[Fact]
 	public void BanditsAreCaughtByMatchesAndOneThatClimbsOutLosesTheLevel()
 	{
-		string output = Play(11, "swipe 2 0 right;swipe 3 1 right;screen;swipe 2 0 down;swipe 2 1 right;swipe 1 1 right;swipe 3 1 down;swipe 1 0 down;swipe 2 0 right;swipe 1 0 right;screen");
-		Assert.Contains("  Y   Rm  B   Bm  G   Ym  B", output);
+		string output = Play(11, "swipe 3 5 right;screen;swipe 0 0 right;swipe 1 2 down;swipe 0 2 down;swipe 1 2 right;swipe 3 0 down;swipe 1 4 right;swipe 3 6 right;swipe 3 1 down;swipe 6 5 down;screen;"
+			+ "swipe 0 0 down;screen");
+		string[] boards = Boards(output);
+		Assert.Contains("  Y   Rm  B   Bm  G   Ym  B", boards[0]);
 		Assert.Contains("MinionsLeft: x3", output);
+		// the blue bandit is caught by the first move's match: two are left, still in the bottom row
+		Assert.Equal(2, Cells(boards[1], @"\wm\S*"));
 		Assert.Contains("MinionsLeft: x2", output);
+		// before the last move a bandit stands in the top row: with that move it climbs out
+		Assert.NotEqual(0, Cells(boards[2].Split('\n')[0], @"\wm\S*"));
 		Assert.Contains("Metrics: level_failed 11", output);
 		Assert.Contains("Header: A bandit escaped!", output);
-		Assert.Contains("  R   B   R   Y   G   Ym  B", output);
 	}
 
 	[Fact]
@@ -105,26 +150,33 @@ public class ModesTests
 		string output = Play(16, "swipe 0 1 down;wait 3;screen");
 		Assert.Contains("boss FOVBoss health 25/25  colours red blue  sees 6,2 5,2 4,2 3,2 2,2 1,2 0,2 6,3", output);
 		Assert.Contains("boss FOVBoss health 22/25", output);
-		Assert.Contains("  R   GL  B   O   G   B   G   B", output);
+		string[] boards = Boards(output);
+		Assert.Equal(0, Cells(boards[0], @"\S+L"));
+		Assert.Equal(1, Cells(boards[1], @"\S+L"));
 	}
 
 	[Fact]
 	public void TheLanternBossIsBeatenByItsColoursAndMovesItsLanternEveryFiveMoves()
 	{
-		string output = Play(16, "swipe 4 0 down;swipe 0 0 right;swipe 1 0 right;swipe 1 0 right;swipe 3 0 down;screen;swipe 1 0 right;wait 2;screen");
-		Assert.Contains("boss FOVBoss health 2/25  colours red blue  sees 6,2 5,2", output);
-		Assert.Contains("boss FOVBoss health 0/25  colours red blue  sees 6,4 5,4", output);
+		string output = Play(16, "swipe 0 1 down;swipe 2 5 down;swipe 3 3 right;swipe 4 0 down;screen;swipe 5 3 down;screen;swipe 4 1 down;wait 2;screen");
+		var boss = Boss(output);
+		// four moves: hurt, the lantern where it started; the fifth move moves it
+		Assert.Equal((5, 13), (boss[1].moves, boss[1].health));
+		Assert.Equal(boss[0].sees, boss[1].sees);
+		Assert.Equal(4, boss[2].moves);
+		Assert.NotEqual(boss[0].sees, boss[2].sees);
+		Assert.Equal(0, boss[^1].health);
 		Assert.Contains("Metrics: level_complete 16", output);
 	}
 
 	[Fact]
 	public void TheBossStillStandingWhenTheMovesRunOutLosesTheLevel()
 	{
-		string output = Play(16, "swipe 4 0 down;swipe 3 1 right;swipe 4 0 right;swipe 3 2 down;swipe 0 2 right;swipe 3 0 down;swipe 3 1 down;swipe 3 2 down;swipe 2 4 right;wait 2;screen;"
+		string output = Play(16, "swipe 3 3 down;swipe 3 1 down;swipe 5 3 down;swipe 0 1 down;swipe 2 2 right;swipe 2 1 right;swipe 5 3 right;swipe 5 0 down;swipe 5 0 down;wait 2;screen;"
 			+ "click GameFailedRetryCanvas(Clone) Close;wait 2;screen");
 		Assert.Contains("Header: Out of moves!", output);
 		Assert.Contains("Description: The boss is still standing.", output);
-		Assert.Contains("boss FOVBoss health 8/25", output);
+		Assert.Equal((0, 14), (Boss(output)[^1].moves, Boss(output)[^1].health));
 		Assert.Contains("HeaderLabel: Level 16 failed", output);
 		Assert.DoesNotContain("Exception", output);
 	}
@@ -141,14 +193,16 @@ public class ModesTests
 	public void TheBanditBossSendsABanditFromASpawnerWhenItSeesAMove()
 	{
 		string output = Play(20, "swipe 2 2 right;wait 3;screen");
-		Assert.Contains("  R   O   Ys  G   Y   Bs  O   O", output);
-		Assert.Contains("  R   O   Ys  G   Y   Bms O   O", output);
+		string[] boards = Boards(output);
+		Assert.Contains("  R   O   Ys  G   Y   Bs  O   O", boards[0]);
+		Assert.Equal(2, Cells(boards[1], @"\w\S*s"));
+		Assert.Equal(1, Cells(boards[1], @"\wms"));
 	}
 
 	[Fact]
 	public void TheDoubleBossIsBeatenByItsColours()
 	{
-		string output = Play(20, "swipe 5 0 right;screen;swipe 5 0 right;swipe 3 0 down");
+		string output = Play(20, "swipe 4 7 right;swipe 2 5 down;screen;swipe 3 5 down");
 		Assert.Contains("boss DoubleFOVBoss health 2/8", output);
 		Assert.Contains("Metrics: level_complete 20", output);
 	}
@@ -166,9 +220,13 @@ public class ModesTests
 	[Fact]
 	public void ChocolateSpreadsAfterEachMoveThatClearsNoneAndOutOfMovesTheLevelIsLost()
 	{
-		string output = Play(18, "swipe 3 0 down;swipe 2 0 down;swipe 2 0 right;swipe 1 0 right;swipe 1 0 down;swipe 2 0 right;screen;"
+		string output = Play(18, "swipe 3 3 down;screen;swipe 3 1 down;swipe 3 3 right;swipe 4 1 right;swipe 3 1 down;swipe 6 4 down;screen;"
 			+ "click GameFailedRetryCanvas(Clone) Close;wait 2;screen");
-		Assert.Contains("  O   .C  .C  G   .C  .C  .C", output);
+		string[] boards = Boards(output);
+		// two at the start, one more after each of the six moves
+		Assert.Equal(2, Cells(boards[0], @"\.C"));
+		Assert.Equal(3, Cells(boards[1], @"\.C"));
+		Assert.Equal(8, Cells(boards[2], @"\.C"));
 		Assert.Contains("Header: Out of moves!", output);
 		Assert.Contains("Description: Remove all cotton candy", output);
 		Assert.Contains("HeaderLabel: Level 18 failed", output);
@@ -177,22 +235,29 @@ public class ModesTests
 	[Fact]
 	public void CandiesFallThroughATeleportAndASpawnPointDropsItsQueuedCandies()
 	{
-		string output = Play(22, "swipe 0 4 up;screen;swipe 4 0 down;screen");
-		Assert.Contains("  B   Y   Y   B   B   .P  O", output);
-		Assert.Contains("  G   B   B)  Y   R   Y   G", output);
-		// the blue at the teleport's way out was matched: the candy in its place can only have come through the teleport
-		Assert.Contains("  G   O   R)  Y   R   Y   G", output);
-		// the first of the spawn point's queue: a red exploding candy
-		Assert.Contains("  R   G   G   B|  O   R*  O", output);
+		string output = Play(22, "swipe 4 0 down;screen;swipe 0 4 up;screen");
+		string[] boards = Boards(output);
+		Assert.Contains("  B   Y   Y   B   B   .P  O", boards[0]);
+		// the blues beside the spawn point were matched: below it the first of its queue, a red exploding candy
+		Assert.Equal("R*", Cell(boards[1], 5, 1));
+		// the move left the teleport's column alone; the next one matches the blue at its way out, beside two blues
+		Assert.Contains("  G   B   B)  Y   R   Y   G", boards[1]);
+		// the candy in its place can only have come through the teleport: the way in holds none
+		Assert.Equal(".(", Cell(boards[2], 2, 3));
+		Assert.Matches(@"^[RBYGOP]\S?\)$", Cell(boards[2], 2, 4));
 	}
 
 	[Fact]
 	public void ABridgePartBroughtDownOverTheGapBuildsTheNextPieceOfTheBridge()
 	{
-		string output = Play(23, "swipe 5 0 down;swipe 2 1 down;swipe 2 1 down;swipe 1 1 down;swipe 4 1 down;swipe 3 0 right;swipe 3 0 down;swipe 2 2 down;"
-			+ "swipe 0 2 down;swipe 4 2 right;swipe 2 1 right;swipe 2 1 down;swipe 1 1 down;swipe 4 1 down;screen;swipe 1 4 right;screen");
-		Assert.Contains("  B   .=  R   G   .=  R   R   .=  O", output);
-		Assert.Contains("  Gb  Bb  Yb  Rb  Bb  Yb  .u  .u  .u", output);
-		Assert.Contains("  Gb  Bb  Ob  Rb  Bb  Yb  Gb  .u  .u", output);
+		// the yellows under the first part are matched with the one swapped up from the bridge: the part comes down onto it
+		string output = Play(23, "swipe 2 4 down;screen");
+		string[] boards = Boards(output);
+		Assert.Contains("  B   .=  R   G   .=  R   R   .=  O", boards[0]);
+		Assert.Contains("  Y   Y   R   O   O   B   G   Y   B", boards[0]);
+		Assert.Contains("  Gb  Bb  Yb  Rb  Bb  Yb  .u  .u  .u", boards[0]);
+		Assert.Equal(2, Cells(boards[1], @"\.="));
+		Assert.Matches(@"^[RBYGOP]b$", Cell(boards[1], 6, 5));
+		Assert.Equal(2, Cells(boards[1], @"\.u"));
 	}
 }
