@@ -27,7 +27,7 @@ namespace Player
 				UIBoosts bar = GameObject.Find("UIIngame").GetComponent<UIIngame>().UIBoosts;
 				for (int i = 1; i <= 4; i++)
 				{
-					var slot = Add<UIBooster>("Booster" + i, bar.gameObject);
+					var slot = Add<UIBooster>("Booster" + i, Obj("BoosterSlot" + i, bar.gameObject)); // in its own slot, as the tutorials move it
 					slot.BoosterButtonPrefab = Resources.Load<GameObject>("BoostButton");
 					bar.Boosters.Add(slot);
 					Wire(slot.gameObject, () =>
