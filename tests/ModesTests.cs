@@ -96,7 +96,7 @@ public class ModesTests
 	{
 		string output = Play(12, "");
 		Assert.Contains("board 8x7", output);
-		Assert.Contains("boss TutorialBoss health 3/3  colours red blue  sees", output);
+		Assert.Contains("boss TutorialBoss health 20/20  colours red blue  sees", output);
 	}
 
 	[Fact]
