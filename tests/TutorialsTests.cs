@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using Xunit;
 
 public class TutorialsTests
@@ -61,5 +64,103 @@ public class TutorialsTests
 		Assert.Contains("collect blue 9, yellow 12", s[2]);
 		Assert.DoesNotContain("Great! Keep collecting", s[3]);
 		Assert.Contains("(WaitingForUserInput)", s[3]);
+	}
+	/// <summary>A data folder of a returning player who has won every level before this one (no daily bonus or promo due).</summary>
+	static string PlayerAt(int level)
+	{
+		string data = PlayerRun.NewDataFolder();
+		string now = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
+		string levels = string.Join(",", Enumerable.Range(1, level - 1).Select(l => "\"" + l + "\":{\"Highscore\":3000,\"Stars\":3}"));
+		File.WriteAllText(Path.Combine(data, "server.json"), "{\"Users\":[{\"UserId\":1001,\"Token\":\"t1\",\"DeviceId\":\"dev1\",\"CurrentLevel\":" + (level - 1)
+			+ ",\"LifeTime\":\"" + now + "\",\"LastClaim\":\"" + now + "\",\"DailyBonusDay\":1,\"Levels\":{" + levels + "}}]}");
+		File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"Ints\":{\"HaveGottenSeed\":1,\"ConnectToFacebookPromoHasShown\":1},\"Strings\":{\"MobileId\":\"dev1\",\"UserId\":\"1001\"}}");
+		return data;
+	}
+
+	static string PlayLevel(int level)
+	{
+		return "wait 12;click LevelButton" + level + ";wait 1;click PlayButton;wait 3;";
+	}
+
+	[Fact]
+	public void TheTenthLevelsTutorialGivesAHammerAsksForItAndOneSmashAndIsNotShownAgain()
+	{
+		string data = PlayerAt(10);
+		string output = PlayerRun.Run(PlayLevel(10) + "screen;wait 2;click TutorialDialogMiddleTop;wait 1;click Booster2;wait 1;swipe 2 2 up;screen;swipe 4 4 up;wait 2;screen;"
+			+ "wait 2;click TutorialDialogMiddleTop;wait 1;swipe 5 4 up;wait 3;screen;"
+			+ "click PauseButton;wait 1;click PauseCanvas(Clone) ShowExitMenu;wait 1;click ExitCanvas(Clone) Confirm;wait 4;click LevelButton10;wait 1;click PlayButton;wait 3;wait 3;screen", data);
+		string[] s = Screens(output);
+		Assert.Contains("Text: Here's a hammer booster for you!", s[0]);
+		Assert.Contains("late upload WIN_BOOST : 22", output);
+		Assert.Contains("boosters: Booster1 ExtraMoves +  Booster2 Tap 1  Booster3 Swap locked", s[0]);
+		// The hammer chosen, only the candy the tutorial points at can be smashed.
+		Assert.Contains("Text: Smash this candy!", s[1]);
+		Assert.Contains("Booster2 Tap 0(on)", s[1]);
+		Assert.Contains("score 0  stars 0", s[1]);
+		Assert.Contains("Text: Great! Use boosters when you get stuck.", s[2]);
+		Assert.Contains("collect blue 19, green 20, purple 10", s[2]);
+		Assert.Contains("moves 20", s[2]);
+		Assert.DoesNotContain("\n  Text: ", s[3]);
+		Assert.Contains("moves 19", s[3]);
+		Assert.Contains("\"Tutorial10HasBeenShown\":\"true\"", File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
+		// Played again, the level starts without it.
+		Assert.Contains("LevelText: Level 10", s[4]);
+		Assert.DoesNotContain("\n  Text: ", s[4]);
+		Assert.Contains("(WaitingForUserInput)", s[4]);
+	}
+
+	[Fact]
+	public void TheBridgeAndBossTutorialsAskForTheirTwoSwapsAndEndOnTheirPanels()
+	{
+		string[] s = Screens(PlayerRun.Run(PlayLevel(7) + "screen;wait 2;click TutorialDialogTop;wait 1;screen;swipe 6 3 down;wait 3;screen;swipe 2 3 down;wait 3;screen;wait 2;click TutorialDialogTopRight;wait 1;screen", PlayerAt(7)));
+		Assert.Contains("Text: The bridge is broken! Help me build it.", s[0]);
+		Assert.Contains("Text: Match below the bridge part to move it down.", s[1]);
+		Assert.Contains("SwipeArrow: swipe 6 3 down", s[1]);
+		Assert.Contains("Text: Once more, right here!", s[2]);
+		Assert.Contains("SwipeArrow: swipe 2 3 down", s[2]);
+		Assert.Contains("moves 19", s[2]);
+		Assert.Contains("Text: This shows how many bridge parts are left.", s[3]);
+		Assert.Contains("moves 18", s[3]);
+		Assert.DoesNotContain("\n  Text: ", s[4]);
+		Assert.Contains("(WaitingForUserInput)", s[4]);
+
+		s = Screens(PlayerRun.Run(PlayLevel(12) + "screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen;swipe 4 2 down;wait 3;screen;wait 2;click TutorialDialogMiddle;wait 1;screen;"
+			+ "swipe 2 1 up;wait 3;screen;wait 2;click TutorialDialogMiddle;wait 1;screen", PlayerAt(12)));
+		Assert.Contains("Text: The bandit boss has my candy! Stop him!", s[0]);
+		Assert.Contains("Text: Match his colors to hit him.", s[1]);
+		Assert.Contains("SwipeArrow: swipe 4 2 down", s[1]);
+		Assert.Contains("Text: Empty his health bar to win.", s[2]);
+		Assert.Contains("boss TutorialBoss health 17/20", s[2]);
+		Assert.Contains("Text: Make a match right here!", s[3]);
+		Assert.Contains("SwipeArrow: swipe 2 1 up", s[3]);
+		Assert.Contains("Text: Well done! Keep hitting him.", s[4]);
+		Assert.Contains("boss TutorialBoss health 14/20", s[4]);
+		Assert.Contains("moves 23", s[4]);
+		Assert.DoesNotContain("\n  Text: ", s[5]);
+		Assert.Contains("(WaitingForUserInput)", s[5]);
+	}
+
+	[Fact]
+	public void TheFourthAndFifthLevelsTutorialsMakeAStripedCandyAndCollectACandyBag()
+	{
+		string[] s = Screens(PlayerRun.Run(PlayLevel(4) + "screen;swipe 4 2 down;wait 3;screen;wait 2;click TutorialDialogMiddle;wait 1;screen", PlayerAt(4)));
+		Assert.Contains("Text: Match four in a row to make a striped candy!", s[0]);
+		Assert.Contains("SwipeArrow: swipe 4 2 down", s[0]);
+		Assert.Contains("  R$  O   B   G   Y   O   B", s[0]);
+		Assert.Contains("Text: Collect the candies shown above to finish.", s[1]);
+		Assert.Contains("  O   Y   Y   R|  G   B   O", s[1]);
+		Assert.Contains("collect red 11, green 15", s[1]);
+		Assert.DoesNotContain("\n  Text: ", s[2]);
+		Assert.Contains("(WaitingForUserInput)", s[2]);
+
+		s = Screens(PlayerRun.Run(PlayLevel(5) + "screen;swipe 3 3 right;wait 3;screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen", PlayerAt(5)));
+		Assert.Contains("Text: A candy bag! Match it to collect five candies.", s[0]);
+		Assert.Contains("SwipeArrow: swipe 3 3 right", s[0]);
+		Assert.Contains("  O   Y   R   Y$  O   R   O", s[0]);
+		// Two yellow candies and the yellow bag's five.
+		Assert.Contains("Text: Each candy bag counts as five candies.", s[1]);
+		Assert.Contains("collect yellow 13, orange 15", s[1]);
+		Assert.DoesNotContain("\n  Text: ", s[2]);
+		Assert.Contains("(WaitingForUserInput)", s[2]);
 	}
 }
