@@ -13,7 +13,7 @@ namespace Player
 			table["LevelButtonGraphics"] = LevelButtonGraphics;
 			table["CurrentLevel"] = () => new GameObject("CurrentLevel");
 			table["HighlightButton"] = () => new GameObject("HighlightButton");
-			table["HighScoreUser"] = () => new GameObject("HighScoreUser", typeof(FriendsHighScore).Assembly.GetType("HighScoreUser"));
+			table["HighScoreUser"] = () => new GameObject("HighScoreUser", typeof(HighScoreUser));
 			table["popups/ConnectToFacebook"] = () => new GameObject("ConnectToFacebook", typeof(ConnectToFacebook));
 			table["popups/ConnectToFacebookCanvas"] = () => Popup<FacebookPromoPopup>("ConnectToFacebookCanvas").gameObject;
 			table["popups/FirstGemSeed"] = () => Popup<UIGemSeed>("FirstGemSeed").gameObject;

@@ -45,12 +45,6 @@ namespace Player
 			return Obj(name, parent).AddComponent<T>();
 		}
 
-		/// <summary>A component of a game class the player cannot name (internal), set up through its fields.</summary>
-		static Component Add(string type, string name, GameObject parent)
-		{
-			return Obj(name, parent).AddComponent(typeof(Match3Grid).Assembly.GetType(type));
-		}
-
 		static void Ingame(UnityEngine.Camera uiCamera)
 		{
 			var ui = Obj("UIIngame").AddComponent<UIIngame>();
@@ -169,11 +163,11 @@ namespace Player
 
 		static void PreGamePanel()
 		{
-			Component panel = Add("UIPreGamePanel", "PreGamePanel", null);
+			var panel = Add<UIPreGamePanel>("PreGamePanel", null);
 			panel.gameObject.AddComponent<Canvas>();
 			foreach (string name in new[] { "Jelly", "Chocolate", "Target", "Lock", "Boss", "Villager", "BuildBridge", "Minion", "DigDug", "RemoveToffee", "TargetLevel1Special" })
 			{
-				panel.GetType().GetField(name).SetValue(panel, Add("UIPreGameObjectivePanel", name, panel.gameObject));
+				typeof(UIPreGamePanel).GetField(name).SetValue(panel, Add<UIPreGameObjectivePanel>(name, panel.gameObject));
 			}
 		}
 	}
