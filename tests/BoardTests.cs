@@ -5,11 +5,10 @@ using Xunit;
 
 public class BoardTests
 {
-	const string ToTheMap = "wait 15;click DailyBonusCloseButton;wait 1;click ConnectToFacebookCanvas(Clone) Close;wait 1;";
 	// Level 14 with a pre-game booster: the cherry bomb (BoostButton2) or the colour bomb (BoostButton3).
-	const string CherryOn14 = ToTheMap + "click LevelButton14;wait 1;click BoostButton2;click PlayButton;wait 6;";
-	const string ColourBombOn14 = ToTheMap + "click LevelButton14;wait 1;click BoostButton3;click PlayButton;wait 6;";
-	const string Plain14 = ToTheMap + "click LevelButton14;wait 1;click PlayButton;wait 6;";
+	const string CherryOn14 = PlayerRun.ToTheMap + "click LevelButton14;wait 1;click BoostButton2;click PlayButton;wait 6;";
+	const string ColourBombOn14 = PlayerRun.ToTheMap + "click LevelButton14;wait 1;click BoostButton3;click PlayButton;wait 6;";
+	const string Plain14 = PlayerRun.ToTheMap + "click LevelButton14;wait 1;click PlayButton;wait 6;";
 
 	/// <summary>
 	/// A data folder of a player who has won level 20 (the in-game Swap booster is open) with 20 coins, three taps,
@@ -131,7 +130,7 @@ public class BoardTests
 	public void ABoardWithNoMoveLeftIsShuffledWithTheSameCandiesAndCostsNoMove()
 	{
 		// On level 3 four swap boosters leave no swap that would match: the game shuffles the same candies at once.
-		string output = PlayerRun.Run(ToTheMap + "click LevelButton3;wait 1;click PlayButton;wait 4;screen;"
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click LevelButton3;wait 1;click PlayButton;wait 4;screen;"
 			+ "click Booster2;swipe 0 4 up;swipe 2 1 up;click Booster2;swipe 1 0 up;swipe 1 6 up;click Booster2;swipe 2 4 up;swipe 3 3 up;screen;"
 			+ "click Booster2;swipe 4 6 up;swipe 5 3 up;screen;wait 8;screen", Reached20());
 		string[] s = Screens(output);

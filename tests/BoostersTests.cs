@@ -3,8 +3,7 @@ using Xunit;
 
 public class BoostersTests
 {
-	const string ToTheMap = "wait 15;click DailyBonusCloseButton;wait 1;click ConnectToFacebookCanvas(Clone) Close;wait 1;";
-	const string PlayLevel3 = ToTheMap + "click LevelButton3;wait 1;click PlayButton;wait 3;";
+	const string PlayLevel3 = PlayerRun.ToTheMap + "click LevelButton3;wait 1;click PlayButton;wait 3;";
 
 	/// <summary>
 	/// A data folder of a player who has reached a level (the server's CurrentLevel is the last level won) with these
@@ -73,7 +72,7 @@ public class BoostersTests
 	[Fact]
 	public void PreGameBoostersOpenFromLevel14AndAChosenOneIsSpentAndPlacedOnTheBoard()
 	{
-		string output = PlayerRun.Run(ToTheMap + "click LevelButton13;wait 1;screen;click CloseButton;wait 1;"
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click LevelButton13;wait 1;screen;click CloseButton;wait 1;"
 			+ "click LevelButton14;wait 1;click BoostButton3;screen;click PlayButton;wait 6;screen", Reached(13, 20));
 		Assert.Contains("boosts: None None None", output);
 		Assert.Contains("boosts: TwoExtraMoves CherryBomb ColorBomb(on)", output);
@@ -87,7 +86,7 @@ public class BoostersTests
 	public void WinningALevelThatUnlocksABoosterShowsItAndGivesThree()
 	{
 		// Level 14 is won with its colour bomb swapped with the yellow candy beside it; the player reaches level 15.
-		string output = PlayerRun.Run(ToTheMap + "click LevelButton14;wait 1;screen;click BoostButton3;click PlayButton;wait 6;swipe 4 5 right;wait 30;screen;"
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click LevelButton14;wait 1;screen;click BoostButton3;click PlayButton;wait 6;swipe 4 5 right;wait 30;screen;"
 			+ "click Next;wait 6;screen", Reached(13, 20));
 		Assert.Contains("Header: Level 14 complete!", output);
 		// The cross booster unlocks at level 15 in A/B variant a, at 19 in variant b (a development build picks one).

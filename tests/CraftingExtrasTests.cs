@@ -15,7 +15,6 @@ static class Saved
 
 public class CraftingTests
 {
-	const string ToTheMap = "wait 15;click DailyBonusCloseButton;wait 1;";
 
 	/// <summary>A player who has reached level 14 with three sugar bowls, the coin gift already taken.</summary>
 	static string PlayerAtTheBakery(string firstRecipeDone = null)
@@ -38,7 +37,7 @@ public class CraftingTests
 	[Fact]
 	public void ARecipeStartsWithItsIngredientsAndFinishesEarlyForCoins()
 	{
-		string output = PlayerRun.Run(ToTheMap + "click ConnectToFacebookCanvas(Clone) Connect;wait 3;"
+		string output = PlayerRun.Run(FacebookWorld.ToThePromo + "click ConnectToFacebookCanvas(Clone) Connect;wait 3;"
 			+ "click BakeryIcon;wait 2;screen;"
 			+ "click SugarBowl OnDrag;click Bowl1 OnDrop;wait 1;click SugarBowl OnDrag;click Bowl1 OnDrop;wait 1;click SugarBowl OnDrag;click Bowl1 OnDrop;wait 3;screen;"
 			+ "click Bowl1 OnClick;wait 3;screen", PlayerAtTheBakery());
@@ -54,7 +53,7 @@ public class CraftingTests
 	[Fact]
 	public void ARecipeWhoseTimeIsUpIsCollectedWhenTheBakeryOpens()
 	{
-		string output = PlayerRun.Run(ToTheMap + "click ConnectToFacebookCanvas(Clone) Connect;wait 3;click BakeryIcon;wait 3;screen", PlayerAtTheBakery("2020-01-01T00:00:00Z"));
+		string output = PlayerRun.Run(FacebookWorld.ToThePromo + "click ConnectToFacebookCanvas(Clone) Connect;wait 3;click BakeryIcon;wait 3;screen", PlayerAtTheBakery("2020-01-01T00:00:00Z"));
 		Assert.Contains("[server] 200 /Crafting/CollectRecipie/ {\"Coins\":20", output);
 		Assert.Contains("Description: Recipe complete: +2 Moves!", output);
 		Assert.Contains("{\"BoostId\":7,\"Amount\":2}", output);
@@ -64,7 +63,7 @@ public class CraftingTests
 	public void ABowlStartsNothingWithoutAllItsIngredients()
 	{
 		// Bowl 2 needs two cherries as well: three sugar bowls and a cherry the player lacks start nothing.
-		string output = PlayerRun.Run(ToTheMap + "click ConnectToFacebookCanvas(Clone) Connect;wait 3;"
+		string output = PlayerRun.Run(FacebookWorld.ToThePromo + "click ConnectToFacebookCanvas(Clone) Connect;wait 3;"
 			+ "click BakeryIcon;wait 2;click Cherry OnDrag;click Bowl2 OnDrop;"
 			+ "click SugarBowl OnDrag;click Bowl2 OnDrop;wait 1;click SugarBowl OnDrag;click Bowl2 OnDrop;wait 1;click SugarBowl OnDrag;click Bowl2 OnDrop;wait 3;screen", PlayerAtTheBakery());
 		Assert.Contains("sound: bakery_ingrediense-to-bowl", output);
@@ -75,11 +74,11 @@ public class CraftingTests
 	[Fact]
 	public void TheBakeryIsLockedBeforeLevel14AndAsksForFacebookWithoutIt()
 	{
-		string output = PlayerRun.Run(ToTheMap + "click ConnectToFacebookCanvas(Clone) Close;wait 1;click BakeryIcon;click BakeryIconLocked;wait 1;screen");
+		string output = PlayerRun.Run(FacebookWorld.ToThePromo + "click ConnectToFacebookCanvas(Clone) Close;wait 1;click BakeryIcon;click BakeryIconLocked;wait 1;screen");
 		Assert.Contains("no such object on screen: BakeryIcon", output);
 		Assert.Contains("[SecondaryMechanicLockedCanvas(Clone)]", output);
 
-		output = PlayerRun.Run(ToTheMap + "click ConnectToFacebookCanvas(Clone) Close;wait 1;click BakeryIcon;wait 2;screen", PlayerAtTheBakery());
+		output = PlayerRun.Run(FacebookWorld.ToThePromo + "click ConnectToFacebookCanvas(Clone) Close;wait 1;click BakeryIcon;wait 2;screen", PlayerAtTheBakery());
 		Assert.DoesNotContain("[SecondaryMechanicCanvas(Clone)]", output);
 		Assert.Contains("[ConnectionInfoCanvas(Clone)]", output);
 	}
@@ -87,7 +86,6 @@ public class CraftingTests
 
 public class ExtrasTests
 {
-	const string ToTheMap = "wait 15;click DailyBonusCloseButton;wait 1;click ConnectToFacebookCanvas(Clone) Close;wait 1;";
 
 	[Fact]
 	public void TheDailyBonusIsClaimedOnceAndNotAgainTheSameDay()
@@ -106,7 +104,7 @@ public class ExtrasTests
 	public void SoundMusicAndNotificationSettingsAreKeptAcrossARestart()
 	{
 		string data = PlayerRun.NewDataFolder();
-		string first = PlayerRun.Run(ToTheMap + "click SettingsButton;wait 1;screen;click SoundToggle;click MusicToggle;click NotificationToggle;wait 1", data);
+		string first = PlayerRun.Run(PlayerRun.ToTheMap + "click SettingsButton;wait 1;screen;click SoundToggle;click MusicToggle;click NotificationToggle;wait 1", data);
 		Assert.Contains("SoundCheckmark: Sound on", first);
 		Assert.Contains("sound: music_worldmap", first);
 		Assert.Contains("Notification scheduled", first);
@@ -147,7 +145,7 @@ public class ExtrasTests
 	[Fact]
 	public void TheDebugPanelSwitchesTheLevelOnTheBoard()
 	{
-		string output = PlayerRun.Run(ToTheMap + "click LevelButton1;wait 1;click PlayButton;wait 3;click DebugNextLevel;click DebugButton;click DebugNextLevel;wait 3;screen");
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click LevelButton1;wait 1;click PlayButton;wait 3;click DebugNextLevel;click DebugButton;click DebugNextLevel;wait 3;screen");
 		Assert.Contains("no such object on screen: DebugNextLevel", output);
 		Assert.Contains("Metrics: level_started 2", output);
 		Assert.Contains("LevelText: Level 2", output);

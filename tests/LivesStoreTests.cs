@@ -6,7 +6,6 @@ using Xunit;
 
 public class LivesStoreTests
 {
-	public const string ToTheMap = "wait 15;click DailyBonusCloseButton;wait 1;click ConnectToFacebookCanvas(Clone) Close;wait 1;";
 	// Level 1 started from the map (a life spent) and left through the pause menu.
 	public const string PlayAndLeave = "click LevelButton1;wait 1;click PlayButton;wait 3;click PauseButton;wait 1;" +
 		"click PauseCanvas(Clone) ShowExitMenu;wait 1;click ExitCanvas(Clone) Confirm;wait 6;";
@@ -19,7 +18,7 @@ public class LivesStoreTests
 	[Fact]
 	public void StartingALevelSpendsALifeAndWaitingBringsOneBack()
 	{
-		string output = PlayerRun.Run(ToTheMap + "click LifePanelButton;wait 1;screen;" + PlayAndLeave + "screen;" + PlayAndLeave + "wait 1200;screen");
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click LifePanelButton;wait 1;screen;" + PlayAndLeave + "screen;" + PlayAndLeave + "wait 1200;screen");
 		string[] screens = Screens(output);
 		// Full lives: the life panel's button does nothing.
 		Assert.Contains("Lives: 5", screens[0]);
@@ -38,7 +37,7 @@ public class LivesStoreTests
 	[Fact]
 	public void TheCoinsPopupListsThePacksAndAPurchaseAnswersUnpaidWithNoCoinsAdded()
 	{
-		string output = PlayerRun.Run(ToTheMap + "click CoinsButton;wait 1;screen;click FirstTimeOfferCanvas(Clone) Close True;wait 2;screen;" +
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click CoinsButton;wait 1;screen;click FirstTimeOfferCanvas(Clone) Close True;wait 2;screen;" +
 			"click CoinPack(Clone) Buy;wait 2;screen");
 		string[] screens = Screens(output);
 		Assert.Contains("Offer: First purchase: double coins!", screens[0]);
@@ -55,7 +54,7 @@ public class LivesStoreTests
 
 public class LivesStoreRuleTests
 {
-	const string ToTheMap = LivesStoreTests.ToTheMap, PlayAndLeave = LivesStoreTests.PlayAndLeave;
+	const string PlayAndLeave = LivesStoreTests.PlayAndLeave;
 	// The life panel (lives not full) opens the out-of-lives popup; its refill button buys full lives.
 	const string Refill = "click LifePanelButton;wait 1;click RefillButton;wait 2;";
 
@@ -67,7 +66,7 @@ public class LivesStoreRuleTests
 	[Fact]
 	public void WithNoLivesALevelDoesNotStartAndOutOfLivesOpens()
 	{
-		string output = PlayerRun.Run(ToTheMap + string.Concat(Enumerable.Repeat(PlayAndLeave, 5)) + "click LevelButton1;wait 3;screen");
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + string.Concat(Enumerable.Repeat(PlayAndLeave, 5)) + "click LevelButton1;wait 3;screen");
 		string last = Screens(output).Last();
 		Assert.StartsWith("WorldScene", last);
 		Assert.Contains("Lives: 0", last);
@@ -79,7 +78,7 @@ public class LivesStoreRuleTests
 	[Fact]
 	public void InALevelWithNoLivesARestartOpensOutOfLivesAndARefillOffersTheLevelAgain()
 	{
-		string output = PlayerRun.Run(ToTheMap + string.Concat(Enumerable.Repeat(PlayAndLeave, 4)) + "click LevelButton1;wait 1;click PlayButton;wait 3;" +
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + string.Concat(Enumerable.Repeat(PlayAndLeave, 4)) + "click LevelButton1;wait 1;click PlayButton;wait 3;" +
 			"click PauseButton;wait 1;click PauseCanvas(Clone) ShowRestartMenu;wait 1;click RestartCanvas(Clone) Restart;wait 2;screen;click RefillButton;wait 2;screen");
 		string[] screens = Screens(output);
 		Assert.StartsWith("Match3Scene", screens[0]);
@@ -93,7 +92,7 @@ public class LivesStoreRuleTests
 	[Fact]
 	public void AskingFriendsForALifeNeedsFacebookThenSendsLifeRequests()
 	{
-		string output = PlayerRun.Run(ToTheMap + PlayAndLeave + "click LifePanelButton;wait 1;click AskFriendsButton;click ConnectToFacebookButton;wait 3;" +
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + PlayAndLeave + "click LifePanelButton;wait 1;click AskFriendsButton;click ConnectToFacebookButton;wait 3;" +
 			"click AskFriendsButton;wait 2;screen;click AskFriendsForLifeCanvas(Clone) Ask;wait 3", FacebookWorld.DataWith(FacebookWorld.Friends));
 		// Not connected: the ask button is hidden, the connect button shows.
 		Assert.Contains("no such object on screen: AskFriendsButton", output);
@@ -107,7 +106,7 @@ public class LivesStoreRuleTests
 	public void ARefillFillsTheLivesUpToTheMaxForNineCoinsAndTooFewCoinsOfferTheStore()
 	{
 		// Five lives added to four stop at five.
-		string[] screens = Screens(PlayerRun.Run(ToTheMap + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen"));
+		string[] screens = Screens(PlayerRun.Run(PlayerRun.ToTheMap + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen"));
 		Assert.Contains("Lives: 5", screens[0]);
 		Assert.Contains("Coins: 11", screens[0]);
 		Assert.Contains("Lives: 5", screens[1]);
@@ -121,7 +120,7 @@ public class LivesStoreRuleTests
 	public void CoinsSpentReachTheServerAtTheNextSignIn()
 	{
 		string data = PlayerRun.NewDataFolder();
-		PlayerRun.Run(ToTheMap + PlayAndLeave + Refill, data);
+		PlayerRun.Run(PlayerRun.ToTheMap + PlayAndLeave + Refill, data);
 		string output = PlayerRun.Run("wait 15;screen", data);
 		Assert.Matches(new Regex(@"POST /lateupload/ConsumeCoins/ .*Amount=9\b"), output);
 		Assert.Contains("Coins: 11", Screens(output)[0]);
@@ -131,7 +130,7 @@ public class LivesStoreRuleTests
 	public void UnlimitedLifeTimeSpendsNoLife()
 	{
 		// Unlimited life time as the hidden treasure's prize gives it (LifeManager.SetUnlimitedLifeMinutes).
-		string[] screens = Screens(PlayerRun.Run(ToTheMap + "click AdventureFrameworkGrandWizard SetUnlimitedLifeMinutes 30;" + PlayAndLeave + "screen"));
+		string[] screens = Screens(PlayerRun.Run(PlayerRun.ToTheMap + "click AdventureFrameworkGrandWizard SetUnlimitedLifeMinutes 30;" + PlayAndLeave + "screen"));
 		Assert.Contains("Lives: 5", screens[0]);
 		Assert.Matches(new Regex(@"NextLife: 29:\d\d"), screens[0]);
 	}
@@ -144,7 +143,7 @@ public class PaidPurchaseTests
 	public void APurchaseThatPaysIsVerifiedByTheServerAndItsCoinsAdded()
 	{
 		GoogleIAB.TestPaysNext();
-		var input = new StringReader((LivesStoreTests.ToTheMap + "click CoinsButton;wait 1;click FirstTimeOfferCanvas(Clone) Close True;wait 2;" +
+		var input = new StringReader((PlayerRun.ToTheMap + "click CoinsButton;wait 1;click FirstTimeOfferCanvas(Clone) Close True;wait 2;" +
 			"click CoinPack(Clone) Buy;wait 5;screen;quit").Replace(";", "\n"));
 		var output = new StringWriter();
 		TextReader stdin = Console.In;

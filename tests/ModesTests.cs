@@ -10,20 +10,10 @@ using Xunit;
 /// </summary>
 public class ModesTests
 {
-	static string PlayerAtLevel(int level)
-	{
-		string data = PlayerRun.NewDataFolder();
-		string now = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
-		string levels = string.Join(",", Enumerable.Range(1, level - 1).Select(l => "\"" + l + "\":{\"Highscore\":3000,\"Stars\":3}"));
-		File.WriteAllText(Path.Combine(data, "server.json"), "{\"Users\":[{\"UserId\":1001,\"Token\":\"t1\",\"DeviceId\":\"dev1\",\"CurrentLevel\":" + (level - 1)
-			+ ",\"LifeTime\":\"" + now + "\",\"LastClaim\":\"" + now + "\",\"DailyBonusDay\":1,\"Levels\":{" + levels + "}}]}");
-		File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"Ints\":{\"HaveGottenSeed\":1,\"ConnectToFacebookPromoHasShown\":1},\"Strings\":{\"MobileId\":\"dev1\",\"UserId\":\"1001\"}}");
-		return data;
-	}
 
 	static string Play(int level, string commands)
 	{
-		return PlayerRun.Run("wait 12;click LevelButton" + level + ";wait 1;click PlayButton;wait 3;screen;" + commands, PlayerAtLevel(level));
+		return PlayerRun.Run("wait 12;click LevelButton" + level + ";wait 1;click PlayButton;wait 3;screen;" + commands, PlayerRun.AtLevel(level));
 	}
 
 	/// <summary>The rows of each board printed, in order.</summary>

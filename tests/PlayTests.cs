@@ -4,7 +4,7 @@ public class PlayTests
 {
 	// A new player on the map opens level 1, then the development build's debug panel switches to level 3 (a
 	// collect-candy level with no tutorial: 7x7, 10 moves, 15 red to collect).
-	const string ToLevelThree = "wait 15;click DailyBonusCloseButton;wait 1;click ConnectToFacebookCanvas(Clone) Close;wait 1;" +
+	const string ToLevelThree = PlayerRun.ToTheMap +
 		"click LevelButton1;wait 1;click PlayButton;wait 3;click DebugButton;click DebugGUI OnBtnChangeLevel 2;wait 4;";
 
 	[Fact]

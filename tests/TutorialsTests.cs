@@ -5,7 +5,7 @@ using Xunit;
 
 public class TutorialsTests
 {
-	const string ToLevelOne = "wait 15;click DailyBonusCloseButton;wait 1;click ConnectToFacebookCanvas(Clone) Close;wait 1;click LevelButton1;wait 1;click PlayButton;wait 3;";
+	const string ToLevelOne = PlayerRun.ToTheMap + "click LevelButton1;wait 1;click PlayButton;wait 3;";
 	const string TutorialSwipes = "swipe 4 4 up;swipe 0 3 right;swipe 1 3 down;swipe 0 5 right;swipe 5 3 up;swipe 5 4 up;";
 
 	/// <summary>The screens printed, in order (the text after each "== scene").</summary>
@@ -65,17 +65,6 @@ public class TutorialsTests
 		Assert.DoesNotContain("Great! Keep collecting", s[3]);
 		Assert.Contains("(WaitingForUserInput)", s[3]);
 	}
-	/// <summary>A data folder of a returning player who has won every level before this one (no daily bonus or promo due).</summary>
-	static string PlayerAt(int level)
-	{
-		string data = PlayerRun.NewDataFolder();
-		string now = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
-		string levels = string.Join(",", Enumerable.Range(1, level - 1).Select(l => "\"" + l + "\":{\"Highscore\":3000,\"Stars\":3}"));
-		File.WriteAllText(Path.Combine(data, "server.json"), "{\"Users\":[{\"UserId\":1001,\"Token\":\"t1\",\"DeviceId\":\"dev1\",\"CurrentLevel\":" + (level - 1)
-			+ ",\"LifeTime\":\"" + now + "\",\"LastClaim\":\"" + now + "\",\"DailyBonusDay\":1,\"Levels\":{" + levels + "}}]}");
-		File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"Ints\":{\"HaveGottenSeed\":1,\"ConnectToFacebookPromoHasShown\":1},\"Strings\":{\"MobileId\":\"dev1\",\"UserId\":\"1001\"}}");
-		return data;
-	}
 
 	static string PlayLevel(int level)
 	{
@@ -85,7 +74,7 @@ public class TutorialsTests
 	[Fact]
 	public void TheTenthLevelsTutorialGivesAHammerAsksForItAndOneSmashAndIsNotShownAgain()
 	{
-		string data = PlayerAt(10);
+		string data = PlayerRun.AtLevel(10);
 		string output = PlayerRun.Run(PlayLevel(10) + "screen;wait 2;click TutorialDialogMiddleTop;wait 1;click Booster2;wait 1;swipe 2 2 up;screen;swipe 4 4 up;wait 2;screen;"
 			+ "wait 2;click TutorialDialogMiddleTop;wait 1;swipe 5 4 up;wait 3;screen;"
 			+ "click PauseButton;wait 1;click PauseCanvas(Clone) ShowExitMenu;wait 1;click ExitCanvas(Clone) Confirm;wait 4;click LevelButton10;wait 1;click PlayButton;wait 3;wait 3;screen", data);
@@ -112,7 +101,7 @@ public class TutorialsTests
 	[Fact]
 	public void TheBridgeAndBossTutorialsAskForTheirTwoSwapsAndEndOnTheirPanels()
 	{
-		string[] s = Screens(PlayerRun.Run(PlayLevel(7) + "screen;wait 2;click TutorialDialogTop;wait 1;screen;swipe 6 3 down;wait 3;screen;swipe 2 3 down;wait 3;screen;wait 2;click TutorialDialogTopRight;wait 1;screen", PlayerAt(7)));
+		string[] s = Screens(PlayerRun.Run(PlayLevel(7) + "screen;wait 2;click TutorialDialogTop;wait 1;screen;swipe 6 3 down;wait 3;screen;swipe 2 3 down;wait 3;screen;wait 2;click TutorialDialogTopRight;wait 1;screen", PlayerRun.AtLevel(7)));
 		Assert.Contains("Text: The bridge is broken! Help me build it.", s[0]);
 		Assert.Contains("Text: Match below the bridge part to move it down.", s[1]);
 		Assert.Contains("SwipeArrow: swipe 6 3 down", s[1]);
@@ -125,7 +114,7 @@ public class TutorialsTests
 		Assert.Contains("(WaitingForUserInput)", s[4]);
 
 		s = Screens(PlayerRun.Run(PlayLevel(12) + "screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen;swipe 4 2 down;wait 3;screen;wait 2;click TutorialDialogMiddle;wait 1;screen;"
-			+ "swipe 2 1 up;wait 3;screen;wait 2;click TutorialDialogMiddle;wait 1;screen", PlayerAt(12)));
+			+ "swipe 2 1 up;wait 3;screen;wait 2;click TutorialDialogMiddle;wait 1;screen", PlayerRun.AtLevel(12)));
 		Assert.Contains("Text: The bandit boss has my candy! Stop him!", s[0]);
 		Assert.Contains("Text: Match his colors to hit him.", s[1]);
 		Assert.Contains("SwipeArrow: swipe 4 2 down", s[1]);
@@ -143,7 +132,7 @@ public class TutorialsTests
 	[Fact]
 	public void TheFourthAndFifthLevelsTutorialsMakeAStripedCandyAndCollectACandyBag()
 	{
-		string[] s = Screens(PlayerRun.Run(PlayLevel(4) + "screen;swipe 4 2 down;wait 3;screen;wait 2;click TutorialDialogMiddle;wait 1;screen", PlayerAt(4)));
+		string[] s = Screens(PlayerRun.Run(PlayLevel(4) + "screen;swipe 4 2 down;wait 3;screen;wait 2;click TutorialDialogMiddle;wait 1;screen", PlayerRun.AtLevel(4)));
 		Assert.Contains("Text: Match four in a row to make a striped candy!", s[0]);
 		Assert.Contains("SwipeArrow: swipe 4 2 down", s[0]);
 		Assert.Contains("  R$  O   B   G   Y   O   B", s[0]);
@@ -153,7 +142,7 @@ public class TutorialsTests
 		Assert.DoesNotContain("\n  Text: ", s[2]);
 		Assert.Contains("(WaitingForUserInput)", s[2]);
 
-		s = Screens(PlayerRun.Run(PlayLevel(5) + "screen;swipe 3 3 right;wait 3;screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen", PlayerAt(5)));
+		s = Screens(PlayerRun.Run(PlayLevel(5) + "screen;swipe 3 3 right;wait 3;screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen", PlayerRun.AtLevel(5)));
 		Assert.Contains("Text: A candy bag! Match it to collect five candies.", s[0]);
 		Assert.Contains("SwipeArrow: swipe 3 3 right", s[0]);
 		Assert.Contains("  O   Y   R   Y$  O   R   O", s[0]);

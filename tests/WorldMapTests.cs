@@ -16,12 +16,11 @@ public class WorldMapTests
 
 public class BeforeALevelTests
 {
-	const string ToTheMap = "wait 15;click DailyBonusCloseButton;wait 1;click ConnectToFacebookCanvas(Clone) Close;wait 1;";
 
 	[Fact]
 	public void AnOpenLevelShowsItsInfoAndPlayLoadsTheBoardOfThatLevel()
 	{
-		string output = PlayerRun.Run(ToTheMap + "click LevelButton1;wait 1;screen;click PlayButton;wait 3;screen");
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click LevelButton1;wait 1;screen;click PlayButton;wait 3;screen");
 		Assert.Contains("prelevel: stars 0/3  icons: CollectCandyIcons", output);
 		Assert.Contains("Name: Anna", output);
 		Assert.Contains("== scene Match3Scene", output);
@@ -32,7 +31,7 @@ public class BeforeALevelTests
 	[Fact]
 	public void ALockedLevelDoesNotOpen()
 	{
-		string output = PlayerRun.Run(ToTheMap + "click LevelButton2;wait 1;screen");
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click LevelButton2;wait 1;screen");
 		Assert.DoesNotContain("prelevel:", output);
 		Assert.DoesNotContain("== scene Match3Scene", output);
 	}
