@@ -22,7 +22,7 @@ namespace Player
 		/// <summary>
 		/// The grid, rows top to bottom, a token a cell: colour letter (R B Y G O P, W any, . none) then a mark for a
 		/// special (- | horizontal/vertical blast, * exploding, + mini exploding, x / v X-blast / mini, @ colour bomb,
-		/// $ candy bag, ^ score) and for a tile other than the standard one (L locked, # no candy, else its initial);
+		/// $ candy bag, & ingredient box, ^ score) and for a tile other than the standard one (L locked, # no candy, else its initial);
 		/// then score, stars, moves left and objectives.
 		/// </summary>
 		public static void Describe(StringBuilder sb)
@@ -75,6 +75,7 @@ namespace Player
 				else if (o is MiniXBlast) sb.Append('v');
 				else if (o is ColorBomb) sb.Append('@');
 				else if (o is CandyBag) sb.Append('$');
+				else if (o is IngredientBox) sb.Append('&');
 				else if (o is IncreaseScore) sb.Append('^');
 				else if (o is Bandit) sb.Append('m');
 				else if (o is BridgePart) sb.Append('=');

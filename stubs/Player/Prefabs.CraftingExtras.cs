@@ -1,6 +1,6 @@
 // The crafting and extras prefabs of the player stand-in: the settings popup, the bakery (SecondaryMechanicCanvas with
 // its bowls, recipes and ingredients), the bakery's locked, ask-a-friend and recipe-complete popups; the prefab
-// buttons' events (TapRelay).
+// buttons' events (TapRelay); the rate-us popup (GameLibrary's RateUsPanel).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -18,11 +18,18 @@ namespace Player
 			table["popups/AskFriendsForIngredientCanvas"] = () =>
 			{
 				var ask = Popup<AskFriendsForIngredientUI>("AskFriendsForIngredientCanvas");
-				ask.FriendSelectorPrefab = Resources.Load<FriendSelectorUI>("FriendSelector");
+				ask.FriendSelectorPrefab = Resources.Load<GameObject>("FriendSelector").GetComponent<FriendSelectorUI>();
 				ask.FriendSelectorContainer = Obj("FriendSelectorContainer", ask.gameObject).transform;
 				ask.IngredientText = Obj("AskedIngredient", ask.gameObject).AddComponent<Text>();
 				Tap(Obj("AskButton", ask.gameObject), ask, "Ask");
 				return Closable(ask);
+			};
+			table["RateUsPanel"] = () =>
+			{
+				var rate = Popup<RateUsPanel>("RateUsPanel");
+				rate.dontAskAgain = Obj("DontAskAgain", rate.gameObject).AddComponent<Toggle>();
+				Tap(Obj("RateButton", rate.gameObject), rate, "Rate");
+				return Closable(rate);
 			};
 			table["popups/RecipeCompleteCanvas"] = () =>
 			{

@@ -75,9 +75,10 @@ namespace Player
 			objects.Add(Candy<IncreaseScore>("IncreaseScore", M3Color.NONE, o => o.allowClick = true));
 			objects.Add(Candy<ColorBomb>("ColorBomb", M3Color.NONE));
 			objects.Add(Candy<CandyBag>("CandyBag", M3Color.NONE, b => { b.deathObjects = new List<CandyBag.ParticleInfo>(); b.isSpawning = false; }));
+			objects.Add(Candy<IngredientBox>("IngredientBox", M3Color.NONE, b => b.isSpawning = false));
 			library.GameObjectArray = objects.ToArray();
 			library.SpriteArray = sprites.ToArray();
-			library.PopupArray = new[] { Obj("FriendsHighScoreCanvas").AddComponent<FriendsHighScore>().gameObject };
+			library.PopupArray = new[] { Obj("FriendsHighScoreCanvas").AddComponent<FriendsHighScore>().gameObject, Resources.Load<GameObject>("RateUsPanel") };
 			return library.gameObject;
 		}
 

@@ -1,6 +1,6 @@
 // The crafting and extras objects of the player's scenes: on the world map the daily bonus wheel's spin button and
 // won panel, the settings button, the bakery panel (SecondaryMechanicPanel), the hidden treasure chest; the board's
-// debug panel; the MainMenu scene that the map's back key loads, with its quit popup.
+// debug panel and its count of ingredients collected; the MainMenu scene that the map's back key loads, with its quit popup.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -19,6 +19,10 @@ namespace Player
 			if (scene == "Match3Scene")
 			{
 				DebugPanel();
+				// The count of ingredients collected in the level, shown from the first one, and its icon (level 13's tutorial lights it).
+				var collected = GameObject.Find("CollectIngredientsPanel").GetComponent<UICollectIngredientsPanel>();
+				collected.Amount = Obj("IngredientsCollected", collected.gameObject).AddComponent<Text>();
+				Obj("IngredientsIcon", collected.gameObject).AddComponent<Image>();
 			}
 		}
 
