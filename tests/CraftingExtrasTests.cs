@@ -204,6 +204,24 @@ public class IngredientTests
 	}
 
 	[Fact]
+	public void AfterLevel13TheBakeryTeachesABoosterBakedFromTheGivenIngredientsThenUsedOnLevel14()
+	{
+		const string Drop = "click SugarBowl OnDrag;click Bowl1 OnDrop;wait 1;";
+		string output = PlayerRun.Run("wait 12;click ConnectToFacebookCanvas(Clone) Connect;wait 3;" + PlayLevel13 + CollectTheBox + "click DebugButton;click DebugFinish;wait 30;click Next;wait 8;screen;"
+			+ "click BakeryIcon;wait 3;click BakeryTutorialDialog;wait 1;click BakeryTutorialDialog;wait 1;" + Drop + Drop + Drop + "wait 2;screen;click Bowl1 OnClick;wait 3;screen;"
+			+ "click RecipeCompleteCanvas(Clone) Close;wait 3;click BoostButton3;wait 1;screen;click PlayButton;wait 4;screen", PlayerAtLevel(13, ""));
+		Assert.Contains("Text: Welcome to the bakery! Bake boosters here.", output);
+		Assert.Contains("Text: Baking takes a while. Come back when it's done!", output);
+		Assert.Contains("Bowl1PriceText: 0", output);
+		Assert.Contains("Description: Recipe complete: Rainbow Candy!", output);
+		Assert.Contains("Text: Now tap Play and try it out!", output);
+		Assert.Contains("boosts: TwoExtraMoves CherryBomb ColorBomb(on)", output);
+		Assert.Contains("late upload USE_BOOST : 6", output);
+		Assert.Contains("LevelText: Level 14", output.Substring(output.LastIndexOf("== scene")));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
 	public void LeavingTheLevelWarnsOfTheIngredientAndLosesIt()
 	{
 		string output = PlayerRun.Run(PlayLevel13 + CollectTheBox + "click PauseButton;wait 1;click PauseCanvas(Clone) ShowExitMenu;wait 1;screen;click ExitCanvas(Clone) Confirm;wait 6;screen", PlayerAtLevel(13));
@@ -224,6 +242,7 @@ public class IngredientTests
 		Assert.Contains("Metrics: level_complete 14", output);
 		Assert.Matches("200 /lateupload/UpdateBoosts/ \\{\"BoostId\":15[012],\"Amount\":1\\}", output);
 		Assert.Matches("\\[SecondaryMechanicCanvas\\(Clone\\)\\]\n  (Cherry|ChocolateBar|SugarBowl)Amount: 1\n", output);
+		Assert.DoesNotContain("Exception", output);
 	}
 }
 

@@ -34,6 +34,9 @@ namespace Player
 			table["popups/RecipeCompleteCanvas"] = () =>
 			{
 				var done = Popup<RecipeCompleteUI>("RecipeCompleteCanvas");
+				// Its closing clip lasts half a second: the bakery that the tutorial's close shuts after 0.2 s waits for it.
+				done.Animator.Events = new[] { "menu_out:OnClipEnd" };
+				done.gameObject.AddComponent<ClipEnd>();
 				done.Description = Obj("Description", done.gameObject).AddComponent<Text>();
 				return Closable(done);
 			};
@@ -68,6 +71,9 @@ namespace Player
 			ui.Bowl2 = Bowl("Bowl2", ui, ingredients);
 			ui.recipeUI1 = ui.Bowl1.RecipeUI;
 			ui.recipeUI2 = ui.Bowl2.RecipeUI;
+			ui.TutorialDialog = Obj("BakeryTutorialDialog", go).AddComponent<UITutorialDialog>();
+			ui.TutorialDialog.gameObject.AddComponent<ScreenTapRelay>();
+			ui.TutorialDialog.gameObject.SetActive(false);
 			return Closable(ui);
 		}
 
@@ -161,6 +167,35 @@ namespace Player
 				Toggle toggle = GetComponent<Toggle>();
 				Target.GetType().GetMethod(Method).Invoke(Target, toggle != null ? new object[] { toggle.isOn } : null);
 			});
+		}
+	}
+
+	/// <summary>A prefab's tutorial dialog: a tap on it is a tap anywhere on the screen, which is what the dialog waits for.</summary>
+	public class ScreenTapRelay : MonoBehaviour
+	{
+		void Awake()
+		{
+			Scenes.Wire(gameObject, () =>
+			{
+				Engine.PointerDown(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+				Engine.Frame();
+				Engine.PointerUp();
+			});
+		}
+	}
+
+	/// <summary>A popup's closing clip of half a second: its end then removes the popup.</summary>
+	public class ClipEnd : MonoBehaviour
+	{
+		void OnClipEnd()
+		{
+			StartCoroutine(End());
+		}
+
+		System.Collections.IEnumerator End()
+		{
+			yield return new WaitForSeconds(0.5f);
+			SendMessage("OnAnimationRemove");
 		}
 	}
 }

@@ -79,6 +79,13 @@ namespace Player
 			Wire(panel.IconPlaceHolderLocked, panel.OpenLockedPopup);
 
 			mapUI.HiddenTreasurePopup = HiddenTreasure(ui);
+
+			// The map's tutorial panel: the bakery's introduction after level 13 (its dialog, the overlay behind), which ends
+			// on the level info's boosters and Play (the level info's dialog).
+			var tutorial = Obj("MapTutorialPanel", ui).AddComponent<UITutorialPanel>();
+			tutorial.TutorialDialogMiddle = Dialog("MapTutorialDialog", tutorial);
+			mapUI.TutorialPanel = tutorial;
+			mapUI.PreLevelUI.TutorialDialog = Dialog("PreLevelTutorialDialog", tutorial);
 		}
 
 		/// <summary>The hidden treasure chest: its cost, five prize slots, the prize that flies out, buy, claim and close.</summary>
