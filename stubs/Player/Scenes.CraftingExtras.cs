@@ -1,6 +1,6 @@
 // The crafting and extras objects of the player's scenes: on the world map the daily bonus wheel's spin button and
 // won panel, the settings button, the bakery panel (SecondaryMechanicPanel), the hidden treasure chest; the board's
-// debug panel; the MainMenu scene that the map's back key loads, with its quit popup.
+// debug panel and its count of ingredients collected; the MainMenu scene that the map's back key loads, with its quit popup.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -19,6 +19,10 @@ namespace Player
 			if (scene == "Match3Scene")
 			{
 				DebugPanel();
+				// The count of ingredients collected in the level, shown from the first one, and its icon (level 13's tutorial lights it).
+				var collected = GameObject.Find("CollectIngredientsPanel").GetComponent<UICollectIngredientsPanel>();
+				collected.Amount = Obj("IngredientsCollected", collected.gameObject).AddComponent<Text>();
+				Obj("IngredientsIcon", collected.gameObject).AddComponent<Image>();
 			}
 		}
 
@@ -75,6 +79,13 @@ namespace Player
 			Wire(panel.IconPlaceHolderLocked, panel.OpenLockedPopup);
 
 			mapUI.HiddenTreasurePopup = HiddenTreasure(ui);
+
+			// The map's tutorial panel: the bakery's introduction after level 13 (its dialog, the overlay behind), which ends
+			// on the level info's boosters and Play (the level info's dialog).
+			var tutorial = Obj("MapTutorialPanel", ui).AddComponent<UITutorialPanel>();
+			tutorial.TutorialDialogMiddle = Dialog("MapTutorialDialog", tutorial);
+			mapUI.TutorialPanel = tutorial;
+			mapUI.PreLevelUI.TutorialDialog = Dialog("PreLevelTutorialDialog", tutorial);
 		}
 
 		/// <summary>The hidden treasure chest: its cost, five prize slots, the prize that flies out, buy, claim and close.</summary>
