@@ -59,7 +59,7 @@ public class BoardTests
 		Assert.Matches(@"Y\|  G@", s[1]);
 		Assert.Contains("collect yellow 6", s[1]);
 		Assert.Contains("sound: ingame_striped-rainbow", output);
-		Assert.Contains("score 1270  stars 1 (500/1500/3000)  moves 19", s[2]);
+		Assert.Contains("score 4520  stars 3 (500/1500/3000)  moves 19", s[2]);
 		Assert.Contains("collect yellow 0", s[2]);
 		Assert.DoesNotContain("ingame_cherry", output);
 	}
@@ -121,7 +121,7 @@ public class BoardTests
 		Assert.Contains("score 480  stars 0 (500/1500/3000)  moves 19", s[0]);
 		Assert.Contains("sound: ingame_rainbow-rainbow", output);
 		Assert.Contains("collect yellow 5", s[0]);
-		Assert.Contains("score 3290  stars 3 (500/1500/3000)  moves 18", s[1]);
+		Assert.Contains("score 1920  stars 2 (500/1500/3000)  moves 18", s[1]);
 		Assert.Contains("collect yellow 0", s[1]);
 		Assert.DoesNotContain("@", s[1]);
 	}
