@@ -1,4 +1,5 @@
 // Stand-in for Unity's Application, SceneManager/Scene and AsyncOperation: level loads go through the Engine frame loop.
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -15,7 +16,9 @@ namespace UnityEngine
 		public static bool isPlaying { get; internal set; } = true;
 		/// <summary>Settable here, so a test can play offline.</summary>
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+		/// <summary>The device's language, as Unity reads it: here the machine's user-interface language (English where none is set).</summary>
+		public static SystemLanguage systemLanguage { get; set; } =
+			Enum.TryParse(System.Globalization.CultureInfo.CurrentUICulture.EnglishName.Split(' ')[0], out SystemLanguage language) ? language : SystemLanguage.English;
 		/// <summary>Settable here: the player gives the folder.</summary>
 		public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "unity-player");
 		public static int targetFrameRate { get; set; } = -1;
