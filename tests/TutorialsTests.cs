@@ -152,4 +152,66 @@ public class TutorialsTests
 		Assert.DoesNotContain("\n  Text: ", s[2]);
 		Assert.Contains("(WaitingForUserInput)", s[2]);
 	}
+
+	[Fact]
+	public void TheFifteenthLevelsTutorialPointsAtTheGoalAsksForOneSwapAndLeavesTheRestToThePlayer()
+	{
+		string[] s = Screens(PlayerRun.Run(PlayLevel(15) + "screen;wait 2;click TutorialDialogMiddleTop;wait 1;swipe 2 2 right;screen;swipe 4 2 down;wait 3;screen;"
+			+ "wait 2;click TutorialDialogMiddleTop;wait 1;screen;swipe 1 1 left;wait 3;screen", PlayerRun.AtLevel(15)));
+		Assert.Contains("Text: Check the goal up here first.", s[0]);
+		Assert.Contains("(Paused)", s[0]);
+		// The swap it does not ask for is refused.
+		Assert.Contains("Text: Make a match right here.", s[1]);
+		Assert.Contains("SwipeArrow: swipe 4 2 down", s[1]);
+		Assert.Contains("  R   R   B   R   Y   B   O", s[1]);
+		Assert.Contains("moves 20", s[1]);
+		Assert.Contains("Text: Great! Now reach the goal.", s[2]);
+		Assert.Contains("collect yellow 27", s[2]);
+		Assert.Contains("moves 19", s[2]);
+		Assert.DoesNotContain("\n  Text: ", s[3]);
+		Assert.Contains("(WaitingForUserInput)", s[3]);
+		Assert.Contains("moves 18", s[4]);
+	}
+
+	[Fact]
+	public void TheNineteenthLevelsTutorialGivesACrossBlastAndClearsTheRowAndColumnOfTheCandyItPointsAt()
+	{
+		string data = PlayerRun.AtLevel(19);
+		string output = PlayerRun.Run(PlayLevel(19) + "screen;wait 2;click Booster3;wait 1;screen;swipe 2 2 up;swipe 4 4 up;wait 3;screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen", data);
+		string[] s = Screens(output);
+		Assert.Contains("Text: Here's a Cross Blast booster for you!", s[0]);
+		Assert.Contains("Booster3 Cross 1", s[0]);
+		Assert.Contains("Text: Tap a candy to clear its row and column.", s[1]);
+		Assert.Contains("Booster3 Cross 0(on)", s[1]);
+		// The tap elsewhere is refused; row 4 and column 4 go (seven blue, four green), no move spent.
+		Assert.Contains("late upload USE_BOOST : 23", output);
+		Assert.Contains("Text: Great! More boosters wait in the shop.", s[2]);
+		Assert.Contains("collect blue 18, green 21", s[2]);
+		Assert.Contains("moves 20", s[2]);
+		Assert.DoesNotContain("\n  Text: ", s[3]);
+		Assert.Contains("(WaitingForUserInput)", s[3]);
+		Assert.Contains("\"Tutorial19HasBeenShown\":\"true\"", File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
+	}
+
+	[Fact]
+	public void TheTwentyFirstLevelsTutorialOpensTwoOfItsThreeLocksWithTheSwapsItAsksFor()
+	{
+		string[] s = Screens(PlayerRun.Run(PlayLevel(21) + "screen;wait 2;click TutorialDialogTop;wait 1;screen;swipe 5 2 left;wait 3;screen;swipe 1 0 right;wait 3;screen;"
+			+ "wait 2;click TutorialDialogMiddleTop;wait 1;screen", PlayerRun.AtLevel(21)));
+		Assert.Contains("Text: See these marked candies? Let's clear them.", s[0]);
+		Assert.Contains("LocksLeft: x3", s[0]);
+		Assert.Contains("  O   Y   OL  B   GL  B   Y", s[0]);
+		Assert.Contains("Text: Make a match here.", s[1]);
+		Assert.Contains("SwipeArrow: swipe 5 2 left", s[1]);
+		Assert.Contains("Text: One more, right here!", s[2]);
+		Assert.Contains("SwipeArrow: swipe 1 0 right", s[2]);
+		Assert.Contains("LocksLeft: x2", s[2]);
+		Assert.Contains("moves 19", s[2]);
+		Assert.Contains("Text: Great! Clear the rest to win.", s[3]);
+		Assert.Contains("LocksLeft: x1", s[3]);
+		Assert.Contains("  O   YL  Y   G   B   G   R", s[3]);
+		Assert.Contains("moves 18", s[3]);
+		Assert.DoesNotContain("\n  Text: ", s[4]);
+		Assert.Contains("(WaitingForUserInput)", s[4]);
+	}
 }
