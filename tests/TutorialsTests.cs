@@ -214,4 +214,32 @@ public class TutorialsTests
 		Assert.DoesNotContain("\n  Text: ", s[4]);
 		Assert.Contains("(WaitingForUserInput)", s[4]);
 	}
+
+	[Fact]
+	public void TheTwentyFourthLevelsTutorialHitsThreeBlobsWithItsSwapsAndTheLastOneGrowsWhenLeftAlone()
+	{
+		string[] s = Screens(PlayerRun.Run(PlayLevel(24) + "screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen;swipe 4 4 left;wait 3;screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen;"
+			+ "swipe 3 5 left;wait 3;screen;swipe 5 6 down;wait 3;screen;wait 2;click TutorialDialogMiddleTop;wait 1;swipe 2 3 up;wait 3;screen", PlayerRun.AtLevel(24)));
+		Assert.Contains("Text: A minion blob is blocking the way!", s[0]);
+		Assert.Contains("ChocolateLeft: x4", s[0]);
+		Assert.Contains("  B   B   G   .C  B   R   O", s[0]);
+		Assert.Contains("Text: Match next to the blob to shrink it.", s[1]);
+		Assert.Contains("SwipeArrow: swipe 4 4 left", s[1]);
+		Assert.Contains("Text: It grows if you leave it alone. Hurry!", s[2]);
+		Assert.Contains("ChocolateLeft: x3", s[2]);
+		Assert.Contains("Text: Match here to hit it.", s[3]);
+		Assert.Contains("SwipeArrow: swipe 3 5 left", s[3]);
+		Assert.Contains("Text: Once more!", s[4]);
+		Assert.Contains("SwipeArrow: swipe 5 6 down", s[4]);
+		Assert.Contains("ChocolateLeft: x2", s[4]);
+		Assert.Contains("moves 18", s[4]);
+		Assert.Contains("Text: Remove every blob to win.", s[5]);
+		Assert.Contains("ChocolateLeft: x1", s[5]);
+		Assert.Contains("moves 17", s[5]);
+		// Then normal play: a swap that hits no blob, and the blob left grows upwards.
+		Assert.DoesNotContain("\n  Text: ", s[6]);
+		Assert.Contains("moves 16", s[6]);
+		Assert.Contains("  .C  G   O   O   R   Y   G", s[6]);
+		Assert.Contains("(WaitingForUserInput)", s[6]);
+	}
 }

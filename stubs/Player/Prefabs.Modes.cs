@@ -31,7 +31,7 @@ namespace Player
 			table["tiles/boss"] = () => Tile<BossTile>("boss", false, t => t.DirectionDetermination = BossTile.LookDirectionDetermination.BestFit);
 			table["tiles/bridge"] = () => Tile<BridgeTile>("bridge", true);
 			table["tiles/unfinishedbridge"] = () => Tile<UnfinishedBridgeTile>("unfinishedbridge", false);
-			table["tiles/chocolate"] = () => Tile<ChocoTile>("chocolate", false, t => t.DamageAnimation = Trigger(t.gameObject));
+			table["tiles/chocolate"] = () => Tile<ChocoTile>("chocolate", false, t => { t.DamageAnimation = Trigger(t.gameObject); Obj("Blob", t.gameObject); });
 			table["tiles/teleportIn"] = () => Tile<TeleportIn>("teleportIn", false);
 			table["tiles/teleportOut"] = () => Tile<TeleportOut>("teleportOut", true);
 			table["tiles/spawnpoint"] = () => Tile<SpawnPointTile>("spawnpoint", false);
