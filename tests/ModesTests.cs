@@ -59,30 +59,64 @@ public class ModesTests
 	}
 
 	[Fact]
-	public void BreakingABlockerLetsTheDigReachTheEndAndWins()
+	public void ABlockerBrokenByItsThirdMatchLetsTheDigReachTheEndAndWins()
 	{
-		string output = Play(8, "swipe 0 3 right;screen");
-		Assert.Contains("DigEndsLeft: 1", output);
+		string output = Play(8, "swipe 2 0 down;swipe 3 2 right;screen;swipe 3 3 right;screen;wait 20;screen");
 		string[] boards = Boards(output);
-		Assert.Contains("  BS  R~  B~  BX1 Yd  Yd  RE", boards[0]);
-		// the blocker in the dig's row is broken: the dig reaches the end through it
-		Assert.Equal("~", Cell(boards[1], 3, 3).Substring(1));
-		Assert.Equal("e", Cell(boards[1], 6, 3).Substring(1));
-		Assert.Equal(6, Cells(boards[1], @"\S+X1"));
+		Assert.Contains("  BS  R~  B~  BX3 Yd  Yd  RE", boards[0]);
+		// two moves wear the wall down without breaking through: the dig stops at it
+		Assert.Equal(7, Cells(boards[1], @"\S+X\d"));
+		Assert.Equal("BX1", Cell(boards[1], 3, 1));
+		Assert.Equal("E", Cell(boards[1], 6, 3).Substring(1));
+		// the third match breaks that blocker: the dig runs through it to the end
+		Assert.Equal("~", Cell(boards[2], 3, 1).Substring(1));
+		Assert.Equal("e", Cell(boards[2], 6, 3).Substring(1));
+		Assert.Equal(6, Cells(boards[2], @"\S+X\d"));
 		Assert.Contains("Metrics: level_complete 8", output);
+		Assert.Contains("Text: All the pipes are connected!", output);
+		Assert.Contains("Header: Level 8 complete!", output);
 		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]
-	public void AMatchBesideToffeeClearsItAndCountsDownTheTarget()
+	public void TheWallStillStandingWhenTheMovesRunOutLosesTheDig()
 	{
-		string output = Play(9, "swipe 6 4 down;screen");
+		string output = Play(8, "swipe 0 1 right;swipe 1 0 down;swipe 0 4 right;swipe 1 2 down;swipe 1 5 down;swipe 0 4 right;swipe 3 0 right;swipe 4 2 down;"
+			+ "swipe 3 0 right;swipe 5 2 down;swipe 5 4 down;swipe 4 0 right;swipe 4 3 right;swipe 4 3 right;swipe 2 3 right;wait 3;screen;click GameFailedRetryCanvas(Clone) Close;wait 2;screen");
+		string[] boards = Boards(output);
+		// the matches beside the wall wore two blockers down, none through: the right side was never reached
+		Assert.Equal(7, Cells(boards[^1], @"\S+X\d"));
+		Assert.Equal(2, Cells(boards[^1], @"\S+X[12]"));
+		Assert.Equal(20, Cells(boards[^1], @"\S+d"));
+		Assert.Equal("E", Cell(boards[^1], 6, 3).Substring(1));
+		Assert.Contains("Metrics: level_failed 8", output);
+		Assert.Contains("Header: Out of moves!", output);
+		Assert.Contains("Description: Not all the pipes are connected.", output);
+		Assert.Contains("DigEndsLeft: 1", output.Substring(output.LastIndexOf("== scene")));
+		Assert.Contains("HeaderLabel: Level 8 failed", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void MatchesBesideToffeeClearItCountingDownTheTargetAndTheLevelIsWonWhenNoneIsLeft()
+	{
+		string output = Play(9, "swipe 6 4 down;screen;swipe 0 3 down;swipe 0 3 down;swipe 5 5 down;swipe 5 5 right;swipe 5 4 right;swipe 4 3 right;swipe 3 2 down;swipe 1 5 right;screen;"
+			+ "swipe 1 2 down;swipe 1 5 right;screen;wait 20;screen");
 		string[] boards = Boards(output);
 		Assert.Contains("  Y   R   .T2 .T2 .T2 B   B", boards[0]);
 		Assert.Contains("numLeft: 3", output);
 		Assert.Equal(".T2 .T2", Cell(boards[1], 2, 6) + " " + Cell(boards[1], 3, 6));
 		Assert.Equal(2, Cells(boards[1], @"\.T\d"));
 		Assert.Contains("numLeft: 2", output);
+		// one toffee is left, down to its last layer; the last move's match beside it clears it
+		Assert.Equal(1, Cells(boards[2], @"\.T1"));
+		Assert.Equal(1, Cells(boards[2], @"\S*T\d"));
+		Assert.Contains("numLeft: 1", output);
+		Assert.Equal(0, Cells(boards[3], @"\S*T\d"));
+		Assert.Contains("Metrics: level_complete 9", output);
+		Assert.Contains("Text: All the toffee is gone!", output);
+		Assert.Contains("Header: Level 9 complete!", output);
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]
@@ -238,10 +272,10 @@ public class ModesTests
 	}
 
 	[Fact]
-	public void ABridgePartBroughtDownOverTheGapBuildsTheNextPieceOfTheBridge()
+	public void BridgePartsBroughtDownOverTheGapBuildTheBridgePieceByPieceAndTheWholeBridgeWinsTheLevel()
 	{
 		// the yellows under the first part are matched with the one swapped up from the bridge: the part comes down onto it
-		string output = Play(23, "swipe 2 4 down;screen");
+		string output = Play(23, "swipe 2 4 down;screen;swipe 1 4 right;screen;wait 20;screen");
 		string[] boards = Boards(output);
 		Assert.Contains("  B   .=  R   G   .=  R   R   .=  O", boards[0]);
 		Assert.Contains("  Y   Y   R   O   O   B   G   Y   B", boards[0]);
@@ -249,5 +283,11 @@ public class ModesTests
 		Assert.Equal(2, Cells(boards[1], @"\.="));
 		Assert.Matches(@"^[RBYGOP]b$", Cell(boards[1], 6, 5));
 		Assert.Equal(2, Cells(boards[1], @"\.u"));
+		// the second move brings both parts left down over the gap: every piece is built, the bridge is whole
+		Assert.Equal((0, 0), (Cells(boards[2], @"\.="), Cells(boards[2], @"\S*u")));
+		Assert.Equal(9, Cells(boards[2].Split('\n')[5], @"[RBYGOP]b"));
+		Assert.Contains("Metrics: level_complete 23", output);
+		Assert.Contains("Header: Level 23 complete!", output);
+		Assert.DoesNotContain("Exception", output);
 	}
 }
