@@ -41,6 +41,12 @@ public class ModesTests
 			.Select(m => (int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value), m.Groups[3].Value)).ToArray();
 	}
 
+	/// <summary>Each king line below a board: the candy king's last clip and its marks.</summary>
+	static string[] King(string output)
+	{
+		return Regex.Matches(output, @"\nking (.*)\n").Select(m => m.Groups[1].Value).ToArray();
+	}
+
 	[Fact]
 	public void LocksOpenWhenTheirCandyIsMatchedAndTheLevelIsWonWhenNoneIsLeft()
 	{
@@ -174,6 +180,8 @@ public class ModesTests
 		string output = Play(16, "swipe 0 1 down;wait 3;screen");
 		Assert.Contains("boss FOVBoss health 25/25  colours red blue  sees 6,2 5,2 4,2 3,2 2,2 1,2 0,2 6,3", output);
 		Assert.Contains("boss FOVBoss health 22/25", output);
+		// the candy king brought in on the avatar panel plays the attack whose clip locks the candy
+		Assert.Equal(new[] { "Idle", "Attack" }, King(output));
 		string[] boards = Boards(output);
 		Assert.Equal(0, Cells(boards[0], @"\S+L"));
 		Assert.Equal(1, Cells(boards[1], @"\S+L"));
@@ -189,6 +197,9 @@ public class ModesTests
 		Assert.Equal(boss[0].sees, boss[1].sees);
 		Assert.Equal(4, boss[2].moves);
 		Assert.NotEqual(boss[0].sees, boss[2].sees);
+		// the lantern moves at the end of the king's clip
+		Assert.Equal("MoveLantern", King(output)[2]);
+		Assert.Contains("move lantern", output);
 		Assert.Equal(0, boss[^1].health);
 		Assert.Contains("Metrics: level_complete 16", output);
 	}
@@ -201,6 +212,9 @@ public class ModesTests
 		Assert.Contains("Header: Out of moves!", output);
 		Assert.Contains("Description: The boss is still standing.", output);
 		Assert.Equal((0, 14), (Boss(output)[^1].moves, Boss(output)[^1].health));
+		// the boss mode finds the king by name and has it gloat over the loss
+		Assert.Contains("sound: boss_winning", output);
+		Assert.EndsWith("  gloats", King(output)[^1]);
 		Assert.Contains("HeaderLabel: Level 16 failed", output);
 		Assert.DoesNotContain("Exception", output);
 	}

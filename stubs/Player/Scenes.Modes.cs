@@ -47,7 +47,7 @@ namespace Player
 			return null;
 		}
 
-		/// <summary>The boss's state below the board: its health, the colours that hurt it, the cells its lanterns light.</summary>
+		/// <summary>The boss's state below the board: its health, the colours that hurt it, the cells its lanterns light; the king's last clip.</summary>
 		public static void ModeLines(StringBuilder sb)
 		{
 			FOVBoss boss = Object.FindObjectOfType<FOVBoss>();
@@ -55,6 +55,14 @@ namespace Player
 			{
 				sb.AppendLine("boss " + boss.Name + " health " + boss.CurrentHealth + "/" + boss.MaxHealth + "  colours " + string.Join(" ", boss.DangerousColors.Select(c => c.ToString().ToLower()))
 					+ "  sees " + string.Join(" ", boss.FieldOfView.Concat((boss as DoubleFOVBoss)?.FieldOfViewB ?? new List<M3BaseTile>()).Select(t => t.gridX + "," + t.gridY)));
+			}
+			// The candy king on the avatar panel, whose clips carry the boss's turns: its last clip and its alert marks.
+			CandyKing king = Object.FindObjectOfType<CandyKing>();
+			if (king != null)
+			{
+				Animator anim = king.GetComponent<Animator>();
+				sb.AppendLine("king " + (anim.LastTrigger ?? "Idle") + (anim.Parameters.TryGetValue("GameFailed", out object failed) && (bool)failed ? "  gloats" : "")
+					+ (king.ConfusedParticle.activeSelf ? "  ?" : "") + (king.AlertedParticle.activeSelf ? "  !" : ""));
 			}
 		}
 	}
