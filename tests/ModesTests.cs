@@ -41,6 +41,12 @@ public class ModesTests
 			.Select(m => (int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value), m.Groups[3].Value)).ToArray();
 	}
 
+	/// <summary>Each king line below a board: the candy king's last clip and its marks.</summary>
+	static string[] King(string output)
+	{
+		return Regex.Matches(output, @"\nking (.*)\n").Select(m => m.Groups[1].Value).ToArray();
+	}
+
 	[Fact]
 	public void LocksOpenWhenTheirCandyIsMatchedAndTheLevelIsWonWhenNoneIsLeft()
 	{
@@ -59,30 +65,64 @@ public class ModesTests
 	}
 
 	[Fact]
-	public void BreakingABlockerLetsTheDigReachTheEndAndWins()
+	public void ABlockerBrokenByItsThirdMatchLetsTheDigReachTheEndAndWins()
 	{
-		string output = Play(8, "swipe 0 3 right;screen");
-		Assert.Contains("DigEndsLeft: 1", output);
+		string output = Play(8, "swipe 2 0 down;swipe 3 2 right;screen;swipe 3 3 right;screen;wait 20;screen");
 		string[] boards = Boards(output);
-		Assert.Contains("  BS  R~  B~  BX1 Yd  Yd  RE", boards[0]);
-		// the blocker in the dig's row is broken: the dig reaches the end through it
-		Assert.Equal("~", Cell(boards[1], 3, 3).Substring(1));
-		Assert.Equal("e", Cell(boards[1], 6, 3).Substring(1));
-		Assert.Equal(6, Cells(boards[1], @"\S+X1"));
+		Assert.Contains("  BS  R~  B~  BX3 Yd  Yd  RE", boards[0]);
+		// two moves wear the wall down without breaking through: the dig stops at it
+		Assert.Equal(7, Cells(boards[1], @"\S+X\d"));
+		Assert.Equal("BX1", Cell(boards[1], 3, 1));
+		Assert.Equal("E", Cell(boards[1], 6, 3).Substring(1));
+		// the third match breaks that blocker: the dig runs through it to the end
+		Assert.Equal("~", Cell(boards[2], 3, 1).Substring(1));
+		Assert.Equal("e", Cell(boards[2], 6, 3).Substring(1));
+		Assert.Equal(6, Cells(boards[2], @"\S+X\d"));
 		Assert.Contains("Metrics: level_complete 8", output);
+		Assert.Contains("Text: All the pipes are connected!", output);
+		Assert.Contains("Header: Level 8 complete!", output);
 		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]
-	public void AMatchBesideToffeeClearsItAndCountsDownTheTarget()
+	public void TheWallStillStandingWhenTheMovesRunOutLosesTheDig()
 	{
-		string output = Play(9, "swipe 6 4 down;screen");
+		string output = Play(8, "swipe 0 1 right;swipe 1 0 down;swipe 0 4 right;swipe 1 2 down;swipe 1 5 down;swipe 0 4 right;swipe 3 0 right;swipe 4 2 down;"
+			+ "swipe 3 0 right;swipe 5 2 down;swipe 5 4 down;swipe 4 0 right;swipe 4 3 right;swipe 4 3 right;swipe 2 3 right;wait 3;screen;click GameFailedRetryCanvas(Clone) Close;wait 2;screen");
+		string[] boards = Boards(output);
+		// the matches beside the wall wore two blockers down, none through: the right side was never reached
+		Assert.Equal(7, Cells(boards[^1], @"\S+X\d"));
+		Assert.Equal(2, Cells(boards[^1], @"\S+X[12]"));
+		Assert.Equal(20, Cells(boards[^1], @"\S+d"));
+		Assert.Equal("E", Cell(boards[^1], 6, 3).Substring(1));
+		Assert.Contains("Metrics: level_failed 8", output);
+		Assert.Contains("Header: Out of moves!", output);
+		Assert.Contains("Description: Not all the pipes are connected.", output);
+		Assert.Contains("DigEndsLeft: 1", output.Substring(output.LastIndexOf("== scene")));
+		Assert.Contains("HeaderLabel: Level 8 failed", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void MatchesBesideToffeeClearItCountingDownTheTargetAndTheLevelIsWonWhenNoneIsLeft()
+	{
+		string output = Play(9, "swipe 6 4 down;screen;swipe 0 3 down;swipe 0 3 down;swipe 5 5 down;swipe 5 5 right;swipe 5 4 right;swipe 4 3 right;swipe 3 2 down;swipe 1 5 right;screen;"
+			+ "swipe 1 2 down;swipe 1 5 right;screen;wait 20;screen");
 		string[] boards = Boards(output);
 		Assert.Contains("  Y   R   .T2 .T2 .T2 B   B", boards[0]);
 		Assert.Contains("numLeft: 3", output);
 		Assert.Equal(".T2 .T2", Cell(boards[1], 2, 6) + " " + Cell(boards[1], 3, 6));
 		Assert.Equal(2, Cells(boards[1], @"\.T\d"));
 		Assert.Contains("numLeft: 2", output);
+		// one toffee is left, down to its last layer; the last move's match beside it clears it
+		Assert.Equal(1, Cells(boards[2], @"\.T1"));
+		Assert.Equal(1, Cells(boards[2], @"\S*T\d"));
+		Assert.Contains("numLeft: 1", output);
+		Assert.Equal(0, Cells(boards[3], @"\S*T\d"));
+		Assert.Contains("Metrics: level_complete 9", output);
+		Assert.Contains("Text: All the toffee is gone!", output);
+		Assert.Contains("Header: Level 9 complete!", output);
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]
@@ -140,6 +180,8 @@ public class ModesTests
 		string output = Play(16, "swipe 0 1 down;wait 3;screen");
 		Assert.Contains("boss FOVBoss health 25/25  colours red blue  sees 6,2 5,2 4,2 3,2 2,2 1,2 0,2 6,3", output);
 		Assert.Contains("boss FOVBoss health 22/25", output);
+		// the candy king brought in on the avatar panel plays the attack whose clip locks the candy
+		Assert.Equal(new[] { "Idle", "Attack" }, King(output));
 		string[] boards = Boards(output);
 		Assert.Equal(0, Cells(boards[0], @"\S+L"));
 		Assert.Equal(1, Cells(boards[1], @"\S+L"));
@@ -155,6 +197,9 @@ public class ModesTests
 		Assert.Equal(boss[0].sees, boss[1].sees);
 		Assert.Equal(4, boss[2].moves);
 		Assert.NotEqual(boss[0].sees, boss[2].sees);
+		// the lantern moves at the end of the king's clip
+		Assert.Equal("MoveLantern", King(output)[2]);
+		Assert.Contains("move lantern", output);
 		Assert.Equal(0, boss[^1].health);
 		Assert.Contains("Metrics: level_complete 16", output);
 	}
@@ -167,6 +212,9 @@ public class ModesTests
 		Assert.Contains("Header: Out of moves!", output);
 		Assert.Contains("Description: The boss is still standing.", output);
 		Assert.Equal((0, 14), (Boss(output)[^1].moves, Boss(output)[^1].health));
+		// the boss mode finds the king by name and has it gloat over the loss
+		Assert.Contains("sound: boss_winning", output);
+		Assert.EndsWith("  gloats", King(output)[^1]);
 		Assert.Contains("HeaderLabel: Level 16 failed", output);
 		Assert.DoesNotContain("Exception", output);
 	}
@@ -238,10 +286,10 @@ public class ModesTests
 	}
 
 	[Fact]
-	public void ABridgePartBroughtDownOverTheGapBuildsTheNextPieceOfTheBridge()
+	public void BridgePartsBroughtDownOverTheGapBuildTheBridgePieceByPieceAndTheWholeBridgeWinsTheLevel()
 	{
 		// the yellows under the first part are matched with the one swapped up from the bridge: the part comes down onto it
-		string output = Play(23, "swipe 2 4 down;screen");
+		string output = Play(23, "swipe 2 4 down;screen;swipe 1 4 right;screen;wait 20;screen");
 		string[] boards = Boards(output);
 		Assert.Contains("  B   .=  R   G   .=  R   R   .=  O", boards[0]);
 		Assert.Contains("  Y   Y   R   O   O   B   G   Y   B", boards[0]);
@@ -249,5 +297,11 @@ public class ModesTests
 		Assert.Equal(2, Cells(boards[1], @"\.="));
 		Assert.Matches(@"^[RBYGOP]b$", Cell(boards[1], 6, 5));
 		Assert.Equal(2, Cells(boards[1], @"\.u"));
+		// the second move brings both parts left down over the gap: every piece is built, the bridge is whole
+		Assert.Equal((0, 0), (Cells(boards[2], @"\.="), Cells(boards[2], @"\S*u")));
+		Assert.Equal(9, Cells(boards[2].Split('\n')[5], @"[RBYGOP]b"));
+		Assert.Contains("Metrics: level_complete 23", output);
+		Assert.Contains("Header: Level 23 complete!", output);
+		Assert.DoesNotContain("Exception", output);
 	}
 }
