@@ -65,6 +65,17 @@ public class ModesTests
 	}
 
 	[Fact]
+	public void LocksLeftWhenTheMovesRunOutLoseTheLevelAndTheEndingCountsThem()
+	{
+		// The development build's debug panel leaves one move; it opens no lock.
+		string output = Play(6, "click DebugButton;click DebugGUI OnBtnOneMove;swipe 3 6 up;wait 12;screen;click GameFailedRetryCanvas(Clone) Close;wait 3;screen");
+		Assert.Contains("Metrics: level_failed 6", output);
+		Assert.Contains("Description: Remove all locks", output);
+		Assert.Contains("HeaderLabel: Level 6 failed", output);
+		Assert.Contains("  Text: 3", output.Substring(output.IndexOf("[GameFailedEndingCanvas(Clone)]")));
+	}
+
+	[Fact]
 	public void ABlockerBrokenByItsThirdMatchLetsTheDigReachTheEndAndWins()
 	{
 		string output = Play(8, "swipe 2 0 down;swipe 3 2 right;screen;swipe 3 3 right;screen;wait 20;screen");
