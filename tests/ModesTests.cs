@@ -315,4 +315,25 @@ public class ModesTests
 		Assert.Contains("Header: Level 23 complete!", output);
 		Assert.DoesNotContain("Exception", output);
 	}
+
+	[Fact]
+	public void BridgePartsLeftWhenTheMovesRunOutLoseTheBridge()
+	{
+		// One move left (the debug panel), spent on reds beside no bridge part.
+		string output = Play(23, "click DebugButton;click DebugGUI OnBtnOneMove;swipe 4 1 right;wait 12;screen;click GameFailedRetryCanvas(Clone) Close;wait 3;screen");
+		Assert.Contains("Metrics: level_failed 23", output);
+		Assert.Contains("Description: Only 3 bridge parts left!", output);
+		Assert.Contains("HeaderLabel: Level 23 failed", output);
+	}
+
+	[Fact]
+	public void TheDoubleBossStillStandingWhenTheMovesRunOutLosesTheLevel()
+	{
+		// One move left, spent on reds: not the boss's colours.
+		string output = Play(20, "click DebugButton;click DebugGUI OnBtnOneMove;swipe 2 2 right;wait 12;screen;click GameFailedRetryCanvas(Clone) Close;wait 3;screen");
+		Assert.Contains("Metrics: level_failed 20", output);
+		Assert.Contains("Description: The boss is still standing.", output);
+		Assert.Contains("boss DoubleFOVBoss health 7/8", output);
+		Assert.Contains("HeaderLabel: Level 20 failed", output);
+	}
 }
