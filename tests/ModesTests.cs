@@ -336,4 +336,15 @@ public class ModesTests
 		Assert.Contains("boss DoubleFOVBoss health 7/8", output);
 		Assert.Contains("HeaderLabel: Level 20 failed", output);
 	}
+
+	[Fact]
+	public void TheTutorialBossIsBeatenByItsColoursAfterItsTutorial()
+	{
+		string output = Play(12, "wait 2;click TutorialDialogMiddleTop;wait 1;swipe 4 2 down;wait 3;wait 2;click TutorialDialogMiddle;wait 1;swipe 2 1 up;wait 3;"
+			+ "wait 2;click TutorialDialogMiddle;wait 1;swipe 3 2 down;swipe 4 0 down;swipe 3 3 right;screen;swipe 1 4 right;wait 25;screen");
+		Assert.Contains("boss TutorialBoss health 2/20", output);
+		Assert.Contains("Metrics: level_complete 12", output);
+		Assert.Contains("Header: Level 12 complete!", output);
+	}
 }
+

@@ -174,6 +174,38 @@ public class TutorialsTests
 	}
 
 	[Fact]
+	public void TheSeventeenthLevelsTutorialShowsItsItemAndPointerThenAsksForTwoSwapsInTurn()
+	{
+		string[] s = Screens(PlayerRun.Run(PlayLevel(17) + "screen;wait 2;click TutorialDialogTop;wait 1;screen;wait 2;click TutorialDialogTop;wait 1;swipe 2 2 up;screen;"
+			+ "swipe 5 0 down;wait 3;screen;swipe 2 2 up;wait 3;screen;wait 2;click TutorialDialogTop;wait 1;screen;wait 2;click TutorialDialogTop;wait 1;screen", PlayerRun.AtLevel(17)));
+		Assert.Contains("Text: Something sweet is hiding here!", s[0]);
+		Assert.Contains("  O&  B   G   Y   R   O   R", s[0]);
+		Assert.Contains("(Paused)", s[0]);
+		Assert.DoesNotContain("Pointer:", s[0]);
+		Assert.Contains("Text: Bring it down to the bottom to collect it.", s[1]);
+		Assert.Contains("Pointer: shown", s[1]);
+		// The second swap asked for is refused while the first is asked for.
+		Assert.Contains("Text: Match here to move it down.", s[2]);
+		Assert.Contains("SwipeArrow: swipe 5 0 down", s[2]);
+		Assert.DoesNotContain("Pointer:", s[2]);
+		Assert.Contains("  O&  B   G   Y   R   O   R", s[2]);
+		Assert.Contains("moves 20", s[2]);
+		Assert.Contains("Text: Again, right here!", s[3]);
+		Assert.Contains("SwipeArrow: swipe 2 2 up", s[3]);
+		Assert.Contains("  O&  B   G   Y   Y   O   B", s[3]);
+		Assert.Contains("collect red 17, green 20", s[3]);
+		Assert.Contains("moves 19", s[3]);
+		Assert.Contains("Text: Almost there!", s[4]);
+		Assert.Contains("Pointer: shown", s[4]);
+		Assert.Contains("(Paused)", s[4]);
+		Assert.Contains("moves 18", s[4]);
+		Assert.Contains("Text: Great! Do the same with the others.", s[5]);
+		Assert.DoesNotContain("Pointer:", s[5]);
+		Assert.DoesNotContain("\n  Text: ", s[6]);
+		Assert.Contains("(WaitingForUserInput)", s[6]);
+	}
+
+	[Fact]
 	public void TheNineteenthLevelsTutorialGivesACrossBlastAndClearsTheRowAndColumnOfTheCandyItPointsAt()
 	{
 		string data = PlayerRun.AtLevel(19);

@@ -1,5 +1,5 @@
 // The tutorials' objects in the scene table: the in-game tutorial panel's dialogs (text, avatar, next arrow),
-// a tap on a dialog is a tap on the screen; the swipe arrow a state shows, put in words.
+// a tap on a dialog is a tap on the screen; the swipe arrow a state shows, put in words; the pointer next to a dialog.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -27,6 +27,11 @@ namespace Player
 			panel.TutorialDialogBottom2 = Dialog("TutorialDialogBottom2", panel);
 			panel.TutorialDialogModifiable = Dialog("TutorialDialogModifiable", panel);
 			Add<Text>("SwipeArrow", panel.gameObject).gameObject.AddComponent<SwipeArrowText>();
+			// The arrow a state shows next to a dialog (level 17): hidden until then.
+			Text pointer = Add<Text>("Pointer", panel.gameObject);
+			pointer.text = "shown";
+			panel.Pointer = pointer.gameObject;
+			panel.Pointer.SetActive(false);
 		}
 
 		/// <summary>A hidden dialog: its text and avatars; a tap on it is a tap anywhere on the screen, which is what it waits for.</summary>
