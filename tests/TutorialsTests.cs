@@ -274,4 +274,84 @@ public class TutorialsTests
 		Assert.Contains("  .C  G   O   O   R   Y   G", s[6]);
 		Assert.Contains("(WaitingForUserInput)", s[6]);
 	}
+
+	[Fact]
+	public void TheTwentyEighthLevelsTutorialShowsTheGoalsAndTheTeleportsThenAsksForTwoSwapsInTurn()
+	{
+		string[] s = Screens(PlayerRun.Run("wait 12;screen;click LevelButton28;wait 1;click PlayButton;wait 3;screen;wait 2;click TutorialDialogTop;wait 1;screen;wait 2;click TutorialDialogMiddle;wait 1;"
+			+ "swipe 7 6 down;screen;swipe 7 5 left;wait 2;screen;swipe 7 6 down;wait 2;screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen", PlayerRun.AtLevel(28)));
+		// The third world's map: its twelve levels, the player's current one where the avatar stands.
+		Assert.Contains("level 25  stars 3  open  CollectCandyMode", s[0]);
+		Assert.Contains("level 28  stars 0  current  CollectCandyMode", s[0]);
+		Assert.Contains("level 36  stars 0  locked  CollectCandyMode", s[0]);
+		Assert.Contains("avatar at level 28", s[0]);
+		Assert.Contains("Text: New goals! Look at what to collect.", s[1]);
+		Assert.Contains("board 8x8 (Paused)", s[1]);
+		Assert.Contains("  .(  B   O   O   R   O   R   G", s[1]);
+		Assert.Contains("Text: These count toward your goal.", s[2]);
+		// The second swap is refused while the first is asked for.
+		Assert.Contains("Text: Make a match right here.", s[3]);
+		Assert.Contains("SwipeArrow: swipe 7 5 left", s[3]);
+		Assert.Contains("  B   B   R   B   B   R   B   G", s[3]);
+		Assert.Contains("moves 20", s[3]);
+		Assert.Contains("Text: And one more here!", s[4]);
+		Assert.Contains("SwipeArrow: swipe 7 6 down", s[4]);
+		Assert.Contains("collect red 17, green 20", s[4]);
+		Assert.Contains("moves 19", s[4]);
+		Assert.Contains("Text: Well done! Now finish the level.", s[5]);
+		Assert.Contains("collect red 17, green 17", s[5]);
+		Assert.Contains("moves 18", s[5]);
+		Assert.DoesNotContain("\n  Text: ", s[6]);
+		Assert.Contains("(WaitingForUserInput)", s[6]);
+	}
+
+	[Fact]
+	public void TheThirtyThirdLevelsTutorialGivesASwapBoosterWhoseTwoTapsSwapWithoutAMatchAndIsNotShownAgain()
+	{
+		string data = PlayerRun.AtLevel(33);
+		string output = PlayerRun.Run(PlayLevel(33) + "screen;click Booster4;wait 1;screen;swipe 6 6 up;swipe 6 5 up;wait 1;screen;swipe 6 6 up;wait 2;screen;wait 2;click TutorialDialogMiddle;wait 1;screen;"
+			+ "click PauseButton;wait 1;click PauseCanvas(Clone) ShowExitMenu;wait 1;click ExitCanvas(Clone) Confirm;wait 4;click LevelButton33;wait 1;click PlayButton;wait 3;wait 3;screen", data);
+		string[] s = Screens(output);
+		Assert.Contains("Text: Here's a Swap booster for you!", s[0]);
+		Assert.Contains("late upload WIN_BOOST : 21", output);
+		Assert.Contains("Booster4 Swap 1", s[0]);
+		Assert.Contains("Text: Tap the first candy to swap.", s[1]);
+		Assert.Contains("Booster4 Swap 0(on)", s[1]);
+		// Only the candy it points at is taken first.
+		Assert.Contains("Text: Now tap the candy next to it.", s[2]);
+		Assert.Contains("  O   B   B   G   Y   B   Y", s[2]);
+		// The red and the yellow change places though no match comes of it; no move is spent.
+		Assert.Contains("Text: Nice! A swap works even without a match.", s[3]);
+		Assert.Contains("  O   B   B   G   Y   B   R", s[3]);
+		Assert.Contains("  Y   G   G   B   G   R   Y", s[3]);
+		Assert.Contains("score 0  stars 0 (1500/4000/8000)  moves 20", s[3]);
+		Assert.DoesNotContain("\n  Text: ", s[4]);
+		Assert.Contains("(WaitingForUserInput)", s[4]);
+		Assert.Contains("\"Tutorial33HasBeenShown\":\"true\"", File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
+		// Played again, the level starts without it and gives no booster.
+		Assert.Contains("LevelText: Level 33", s[5]);
+		Assert.DoesNotContain("\n  Text: ", s[5]);
+		Assert.Contains("Booster4 Swap +", s[5]);
+	}
+
+	[Fact]
+	public void TheSixtyFifthLevelsTutorialWaitsOverTheToffeeThenAsksForTheSwapThatBreaksALayer()
+	{
+		string[] s = Screens(PlayerRun.Run("wait 12;screen;click LevelButton65;wait 1;click PlayButton;wait 3;screen;wait 2;screen;wait 2;click TutorialDialogTop;wait 1;screen;"
+			+ "swipe 5 4 up;wait 2;screen;wait 2;click TutorialDialogTop;wait 1;screen", PlayerRun.AtLevel(65)));
+		Assert.Contains("level 65  stars 0  current  RemoveToffee", s[0]);
+		Assert.Contains("avatar at level 65", s[0]);
+		// Paused over the highlighted toffee a while before its first dialog.
+		Assert.Contains("(Paused)", s[1]);
+		Assert.DoesNotContain("\n  Text: ", s[1]);
+		Assert.Contains("Text: Toffee has covered my candy! Match next to it to break it.", s[2]);
+		Assert.Contains("Text: Make a match right here.", s[3]);
+		Assert.Contains("SwipeArrow: swipe 5 4 up", s[3]);
+		Assert.Contains("  R   Y   B   G   .T2 Y   B", s[3]);
+		Assert.Contains("Text: Clear all the toffee to win!", s[4]);
+		Assert.Contains("  R   R   Y   B   .T1 O   B", s[4]);
+		Assert.Contains("moves 19", s[4]);
+		Assert.DoesNotContain("\n  Text: ", s[5]);
+		Assert.Contains("(WaitingForUserInput)", s[5]);
+	}
 }

@@ -21,6 +21,10 @@ namespace Player
 			container.LevelButtonGraphicsPrefab = Resources.Load<GameObject>("LevelButtonGraphics");
 			LevelButtons(container, 1, 1, 12);
 			LevelButtons(container, 2, 13, 24);
+			LevelButtons(container, 3, 25, 36);
+			LevelButtons(container, 4, 37, 48);
+			LevelButtons(container, 5, 49, 60);
+			LevelButtons(container, 6, 61, 65);
 			var avatar = Obj("WorldAvatar", container.gameObject).AddComponent<WorldAvatar>();
 			avatar.MoveCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
 			avatar.Image = avatar.gameObject.AddComponent<FacebookFriendImage>();
@@ -40,13 +44,15 @@ namespace Player
 		static void LevelButtons(WorldContainer container, int number, int first, int last)
 		{
 			var world = Obj("World_" + number, container.gameObject).AddComponent<World>();
+			// The world stands where the map's camera looks when its middle level is the current one (the container shows the closest worlds).
+			world.transform.localPosition = new Vector3(0f, 0f, (first + last) * 0.45f + 4.5f);
 			world.Buttons = new List<LevelButton>();
 			container.Worlds.Add(world);
 			for (int level = first; level <= last; level++)
 			{
 				var button = Obj("LevelButton" + level, world.gameObject).AddComponent<LevelButton>();
 				button.LevelNumber = level;
-				button.transform.localPosition = new Vector3(level % 2 == 0 ? 0.8f : -0.8f, 0f, level * 0.9f);
+				button.transform.position = new Vector3(level % 2 == 0 ? 0.8f : -0.8f, 0f, level * 0.9f);
 				world.Buttons.Add(button);
 				Wire(button.gameObject, () => TapLevel(button));
 			}
