@@ -21,7 +21,7 @@ public class World : MonoBehaviour
         var sweetResources = new SweetResources();
         var sweetResource = sweetResources.LoadResource<TextAsset>(string.Format("JSON/Level/world_{0}", worldNumber));
 
-        yield return StartCoroutine(sweetResource.Wait());
+        yield return parent.StartCoroutine(sweetResource.Wait());
 
         var data = JObject.Parse(sweetResource.Resource.text);
         if (data == null)
@@ -35,7 +35,7 @@ public class World : MonoBehaviour
             levelGameModes.Add(jsonToken.Value<int>("level"), jsonToken.Value<string>("mode"));
             if (IsLevelBossLevel(jsonToken.Value<int>("level"))) WorldMediator.Instance.BossLevels.Add(jsonToken.Value<int>("level"));
         }
-        foreach (var button in Buttons) StartCoroutine(button.Load(this));
+        foreach (var button in Buttons) parent.StartCoroutine(button.Load(this));
         IsLoaded = true;
     }
 
