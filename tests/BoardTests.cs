@@ -24,8 +24,6 @@ public class BoardTests
 	}
 
 	/// <summary>The screens printed, in order (the text after each "== scene").</summary>
-	static string[] Screens(string output) => output.Split("== scene ")[1..];
-
 	/// <summary>The candies of a screen's board, their colour letters sorted.</summary>
 	static string Candies(string screen) => new string(Regex.Match(screen, @"board 7x7[^\n]*\n((?:  .*\n){7})").Groups[1].Value
 		.Where(char.IsUpper).OrderBy(c => c).ToArray());
@@ -35,7 +33,7 @@ public class BoardTests
 	{
 		// Five yellow in a row make a colour bomb at 3,5; the Swap booster brings the pre-game cherry bomb beside it.
 		string output = PlayerRun.Run(CherryOn14 + "swipe 4 5 up;click Booster2;swipe 4 3 up;swipe 4 5 up;screen;swipe 3 5 right;screen", Reached20());
-		string[] s = Screens(output);
+		string[] s = PlayerRun.Screens(output);
 		Assert.Contains("Booster2 Swap 98", s[0]);
 		Assert.Matches(@"\.@  B\*", s[0]);
 		Assert.Contains("score 850  stars 1 (500/1500/3000)  moves 19", s[0]);
@@ -53,7 +51,7 @@ public class BoardTests
 	{
 		// A swap booster that makes four in a row makes a line blast (1,5); a second one puts it beside the colour bomb.
 		string output = PlayerRun.Run(ColourBombOn14 + "click Booster2;swipe 4 4 up;swipe 1 5 up;screen;click Booster2;swipe 1 5 up;swipe 3 5 up;screen;swipe 3 5 right;screen", Reached20());
-		string[] s = Screens(output);
+		string[] s = PlayerRun.Screens(output);
 		Assert.Matches(@"\n  .   Y\|  ", s[0]);
 		Assert.Contains("score 170  stars 0 (500/1500/3000)  moves 20", s[0]);
 		Assert.Matches(@"Y\|  G@", s[1]);
@@ -68,7 +66,7 @@ public class BoardTests
 	public void ALineBlastSwappedWithACherryBombBlastsABroadCross()
 	{
 		string output = PlayerRun.Run(CherryOn14 + "click Booster2;swipe 4 4 up;swipe 1 5 up;click Booster2;swipe 4 1 up;swipe 2 5 up;screen;swipe 1 5 right;screen", Reached20());
-		string[] s = Screens(output);
+		string[] s = PlayerRun.Screens(output);
 		Assert.Matches(@"Y\|  B\*", s[0]);
 		Assert.Contains("score 170  stars 0 (500/1500/3000)  moves 20", s[0]);
 		Assert.Contains("sound: ingame_striped-cherry", output);
@@ -83,7 +81,7 @@ public class BoardTests
 		// Two swap boosters make four in a row twice (yellow, then blue); a third puts the blue line beside the yellow one.
 		string output = PlayerRun.Run(Plain14 + "click Booster2;swipe 4 4 up;swipe 1 5 up;click Booster2;swipe 2 3 up;swipe 2 1 up;"
 			+ "click Booster2;swipe 2 3 up;swipe 2 5 up;screen;swipe 1 5 right;screen", Reached20());
-		string[] s = Screens(output);
+		string[] s = PlayerRun.Screens(output);
 		Assert.Matches(@"\n  R   Y\|  B\|  O   G   Y   Y  ", s[0]);
 		Assert.Contains("score 940  stars 1 (500/1500/3000)  moves 20", s[0]);
 		Assert.Contains("collect yellow 3", s[0]);
@@ -100,7 +98,7 @@ public class BoardTests
 		// Two swap boosters make a yellow L (a cherry bomb) right beside the pre-game blue cherry bomb.
 		string output = PlayerRun.Run(CherryOn14 + "click Booster2;swipe 6 0 up;swipe 0 3 up;click Booster2;swipe 6 2 up;swipe 0 5 up;screen;swipe 4 2 right;screen",
 			Reached20());
-		string[] s = Screens(output);
+		string[] s = PlayerRun.Screens(output);
 		Assert.Matches(@"B\*  Y\*", s[0]);
 		Assert.Contains("score 250  stars 0 (500/1500/3000)  moves 20", s[0]);
 		Assert.Contains("sound: ingame_cherry-cherry", output);
@@ -116,7 +114,7 @@ public class BoardTests
 		// The pre-game colour bomb is moved out of the yellow row; five yellow then make a second one.
 		string output = PlayerRun.Run(ColourBombOn14 + "click Booster2;swipe 4 5 up;swipe 1 5 up;swipe 4 5 up;click Booster2;swipe 1 5 up;swipe 2 5 up;screen;swipe 2 5 right;screen",
 			Reached20());
-		string[] s = Screens(output);
+		string[] s = PlayerRun.Screens(output);
 		Assert.Matches(@"G@  \.@", s[0]);
 		Assert.Contains("score 480  stars 0 (500/1500/3000)  moves 19", s[0]);
 		Assert.Contains("sound: ingame_rainbow-rainbow", output);
@@ -133,7 +131,7 @@ public class BoardTests
 		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click LevelButton3;wait 1;click PlayButton;wait 4;screen;"
 			+ "click Booster2;swipe 0 4 up;swipe 2 1 up;click Booster2;swipe 1 0 up;swipe 1 6 up;click Booster2;swipe 2 4 up;swipe 3 3 up;screen;"
 			+ "click Booster2;swipe 4 6 up;swipe 5 3 up;screen;wait 8;screen", Reached20());
-		string[] s = Screens(output);
+		string[] s = PlayerRun.Screens(output);
 		Assert.Single(Regex.Matches(output, "sound: ingame_shuffle"));
 		Assert.Matches("sound: ingame_swipe\r?\nsound: ingame_shuffle", output);
 		Assert.Equal(Candies(s[0]), Candies(s[2]));

@@ -10,16 +10,11 @@ public class LivesStoreTests
 	public const string PlayAndLeave = "click LevelButton1;wait 1;click PlayButton;wait 3;click PauseButton;wait 1;" +
 		"click PauseCanvas(Clone) ShowExitMenu;wait 1;click ExitCanvas(Clone) Confirm;wait 6;";
 
-	public static string[] Screens(string output)
-	{
-		return output.Split("== scene ").Skip(1).ToArray();
-	}
-
 	[Fact]
 	public void StartingALevelSpendsALifeAndWaitingBringsOneBack()
 	{
 		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click LifePanelButton;wait 1;screen;" + PlayAndLeave + "screen;" + PlayAndLeave + "wait 1200;screen");
-		string[] screens = Screens(output);
+		string[] screens = PlayerRun.Screens(output);
 		// Full lives: the life panel's button does nothing.
 		Assert.Contains("Lives: 5", screens[0]);
 		Assert.Contains("NextLife:  Full", screens[0]);
@@ -39,7 +34,7 @@ public class LivesStoreTests
 	{
 		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click CoinsButton;wait 1;screen;click FirstTimeOfferCanvas(Clone) Close True;wait 2;screen;" +
 			"click CoinPack(Clone) Buy;wait 2;screen");
-		string[] screens = Screens(output);
+		string[] screens = PlayerRun.Screens(output);
 		Assert.Contains("Offer: First purchase: double coins!", screens[0]);
 		Assert.Contains("HeaderText: Bonus Coins", screens[1]);
 		Assert.Contains("Price: 0.99 USD", screens[1]);
@@ -58,16 +53,11 @@ public class LivesStoreRuleTests
 	// The life panel (lives not full) opens the out-of-lives popup; its refill button buys full lives.
 	const string Refill = "click LifePanelButton;wait 1;click RefillButton;wait 2;";
 
-	static string[] Screens(string output)
-	{
-		return LivesStoreTests.Screens(output);
-	}
-
 	[Fact]
 	public void WithNoLivesALevelDoesNotStartAndOutOfLivesOpens()
 	{
 		string output = PlayerRun.Run(PlayerRun.ToTheMap + string.Concat(Enumerable.Repeat(PlayAndLeave, 5)) + "click LevelButton1;wait 3;screen");
-		string last = Screens(output).Last();
+		string last = PlayerRun.Screens(output).Last();
 		Assert.StartsWith("WorldScene", last);
 		Assert.Contains("Lives: 0", last);
 		Assert.Contains("RefillPrice: 9", last);
@@ -80,7 +70,7 @@ public class LivesStoreRuleTests
 	{
 		string output = PlayerRun.Run(PlayerRun.ToTheMap + string.Concat(Enumerable.Repeat(PlayAndLeave, 4)) + "click LevelButton1;wait 1;click PlayButton;wait 3;" +
 			"click PauseButton;wait 1;click PauseCanvas(Clone) ShowRestartMenu;wait 1;click RestartCanvas(Clone) Restart;wait 2;screen;click RefillButton;wait 2;screen");
-		string[] screens = Screens(output);
+		string[] screens = PlayerRun.Screens(output);
 		Assert.StartsWith("Match3Scene", screens[0]);
 		Assert.Contains("RefillPrice: 9", screens[0]);
 		Assert.Contains("Coins: 20", screens[0]);
@@ -97,7 +87,7 @@ public class LivesStoreRuleTests
 		// Not connected: the ask button is hidden, the connect button shows.
 		Assert.Contains("no such object on screen: AskFriendsButton", output);
 		Assert.Contains("POST /User/AuthenticateFacebookMobileUser/", output);
-		Assert.Contains("[AskFriendsForLifeCanvas(Clone)]", Screens(output)[0]);
+		Assert.Contains("[AskFriendsForLifeCanvas(Clone)]", PlayerRun.Screens(output)[0]);
 		Assert.Contains("FB.AppRequest to 100000000000002", output);
 		Assert.Matches(new Regex(@"POST /Social/SendRequest/ .*GiftType=2\b"), output);
 	}
@@ -106,7 +96,7 @@ public class LivesStoreRuleTests
 	public void ARefillFillsTheLivesUpToTheMaxForNineCoinsAndTooFewCoinsOfferTheStore()
 	{
 		// Five lives added to four stop at five.
-		string[] screens = Screens(PlayerRun.Run(PlayerRun.ToTheMap + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen"));
+		string[] screens = PlayerRun.Screens(PlayerRun.Run(PlayerRun.ToTheMap + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen"));
 		Assert.Contains("Lives: 5", screens[0]);
 		Assert.Contains("Coins: 11", screens[0]);
 		Assert.Contains("Lives: 5", screens[1]);
@@ -123,14 +113,14 @@ public class LivesStoreRuleTests
 		PlayerRun.Run(PlayerRun.ToTheMap + PlayAndLeave + Refill, data);
 		string output = PlayerRun.Run("wait 15;screen", data);
 		Assert.Matches(new Regex(@"POST /lateupload/ConsumeCoins/ .*Amount=9\b"), output);
-		Assert.Contains("Coins: 11", Screens(output)[0]);
+		Assert.Contains("Coins: 11", PlayerRun.Screens(output)[0]);
 	}
 
 	[Fact]
 	public void UnlimitedLifeTimeSpendsNoLife()
 	{
 		// Unlimited life time as the hidden treasure's prize gives it (LifeManager.SetUnlimitedLifeMinutes).
-		string[] screens = Screens(PlayerRun.Run(PlayerRun.ToTheMap + "click AdventureFrameworkGrandWizard SetUnlimitedLifeMinutes 30;" + PlayAndLeave + "screen"));
+		string[] screens = PlayerRun.Screens(PlayerRun.Run(PlayerRun.ToTheMap + "click AdventureFrameworkGrandWizard SetUnlimitedLifeMinutes 30;" + PlayAndLeave + "screen"));
 		Assert.Contains("Lives: 5", screens[0]);
 		Assert.Matches(new Regex(@"NextLife: 29:\d\d"), screens[0]);
 	}

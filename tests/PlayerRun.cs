@@ -32,6 +32,12 @@ public static class PlayerRun
 		return data;
 	}
 
+	/// <summary>The screens printed, in order (the text after each "== scene ").</summary>
+	public static string[] Screens(string output)
+	{
+		return output.Split("== scene ")[1..];
+	}
+
 	public static string Run(string commands, string data = null)
 	{
 		var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" --data \"" + (data ?? NewDataFolder()) + "\"")

@@ -8,17 +8,10 @@ public class TutorialsTests
 	const string ToLevelOne = PlayerRun.ToTheMap + "click LevelButton1;wait 1;click PlayButton;wait 3;";
 	const string TutorialSwipes = "swipe 4 4 up;swipe 0 3 right;swipe 1 3 down;swipe 0 5 right;swipe 5 3 up;swipe 5 4 up;";
 
-	/// <summary>The screens printed, in order (the text after each "== scene").</summary>
-	static string[] Screens(string output)
-	{
-		string[] parts = output.Split("== scene ");
-		return parts[1..];
-	}
-
 	[Fact]
 	public void ANewPlayerPlaysTheFirstLevelsTutorialToItsEndAndThenWinsTheLevel()
 	{
-		string[] s = Screens(PlayerRun.Run(ToLevelOne + "screen;swipe 4 4 up;screen;swipe 0 3 right;swipe 1 3 down;swipe 0 5 right;swipe 5 3 up;swipe 5 4 up;screen;"
+		string[] s = PlayerRun.Screens(PlayerRun.Run(ToLevelOne + "screen;swipe 4 4 up;screen;swipe 0 3 right;swipe 1 3 down;swipe 0 5 right;swipe 5 3 up;swipe 5 4 up;screen;"
 			+ "wait 2;click TutorialDialogTop;wait 1;screen;swipe 5 4 left;wait 30;screen"));
 		Assert.Equal(5, s.Length);
 		Assert.Contains("Text: Swap two candies to make a row of three.", s[0]);
@@ -38,7 +31,7 @@ public class TutorialsTests
 	[Fact]
 	public void DuringATutorialOnlyTheAskedSwapIsTakenAndADialogWaitsASecondBeforeATapClosesIt()
 	{
-		string[] s = Screens(PlayerRun.Run(ToLevelOne + "swipe 0 3 right;screen;" + TutorialSwipes + "click TutorialDialogTop;screen"));
+		string[] s = PlayerRun.Screens(PlayerRun.Run(ToLevelOne + "swipe 0 3 right;screen;" + TutorialSwipes + "click TutorialDialogTop;screen"));
 		// The swap the first state does not ask for is refused: no move spent, the same board, the same dialog.
 		Assert.Contains("Text: Swap two candies to make a row of three.", s[0]);
 		Assert.Contains("moves 20", s[0]);
@@ -51,7 +44,7 @@ public class TutorialsTests
 	[Fact]
 	public void TheSecondLevelsTutorialShowsTheTargetsThenAsksForItsSwap()
 	{
-		string[] s = Screens(PlayerRun.Run(ToLevelOne + TutorialSwipes + "wait 2;click TutorialDialogTop;wait 1;swipe 5 4 left;wait 30;click Next;wait 8;click PlayButton;wait 3;screen;"
+		string[] s = PlayerRun.Screens(PlayerRun.Run(ToLevelOne + TutorialSwipes + "wait 2;click TutorialDialogTop;wait 1;swipe 5 4 left;wait 30;click Next;wait 8;click PlayButton;wait 3;screen;"
 			+ "wait 2;click TutorialDialogTopRight;wait 1;swipe 5 3 up;screen;swipe 2 2 up;screen;wait 2;click TutorialDialogTopRight;wait 1;screen"));
 		Assert.Contains("LevelText: Level 2", s[0]);
 		Assert.Contains("Text: These are the candies you need this time.", s[0]);
@@ -78,7 +71,7 @@ public class TutorialsTests
 		string output = PlayerRun.Run(PlayLevel(10) + "screen;wait 2;click TutorialDialogMiddleTop;wait 1;click Booster2;wait 1;swipe 2 2 up;screen;swipe 4 4 up;wait 2;screen;"
 			+ "wait 2;click TutorialDialogMiddleTop;wait 1;swipe 5 4 up;wait 3;screen;"
 			+ "click PauseButton;wait 1;click PauseCanvas(Clone) ShowExitMenu;wait 1;click ExitCanvas(Clone) Confirm;wait 4;click LevelButton10;wait 1;click PlayButton;wait 3;wait 3;screen", data);
-		string[] s = Screens(output);
+		string[] s = PlayerRun.Screens(output);
 		Assert.Contains("Text: Here's a hammer booster for you!", s[0]);
 		Assert.Contains("late upload WIN_BOOST : 22", output);
 		Assert.Contains("boosters: Booster1 ExtraMoves +  Booster2 Tap 1  Booster3 Swap locked", s[0]);
@@ -101,7 +94,7 @@ public class TutorialsTests
 	[Fact]
 	public void TheBridgeAndBossTutorialsAskForTheirTwoSwapsAndEndOnTheirPanels()
 	{
-		string[] s = Screens(PlayerRun.Run(PlayLevel(7) + "screen;wait 2;click TutorialDialogTop;wait 1;screen;swipe 6 3 down;wait 3;screen;swipe 2 3 down;wait 3;screen;wait 2;click TutorialDialogTopRight;wait 1;screen", PlayerRun.AtLevel(7)));
+		string[] s = PlayerRun.Screens(PlayerRun.Run(PlayLevel(7) + "screen;wait 2;click TutorialDialogTop;wait 1;screen;swipe 6 3 down;wait 3;screen;swipe 2 3 down;wait 3;screen;wait 2;click TutorialDialogTopRight;wait 1;screen", PlayerRun.AtLevel(7)));
 		Assert.Contains("Text: The bridge is broken! Help me build it.", s[0]);
 		Assert.Contains("Text: Match below the bridge part to move it down.", s[1]);
 		Assert.Contains("SwipeArrow: swipe 6 3 down", s[1]);
@@ -113,7 +106,7 @@ public class TutorialsTests
 		Assert.DoesNotContain("\n  Text: ", s[4]);
 		Assert.Contains("(WaitingForUserInput)", s[4]);
 
-		s = Screens(PlayerRun.Run(PlayLevel(12) + "screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen;swipe 4 2 down;wait 3;screen;wait 2;click TutorialDialogMiddle;wait 1;screen;"
+		s = PlayerRun.Screens(PlayerRun.Run(PlayLevel(12) + "screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen;swipe 4 2 down;wait 3;screen;wait 2;click TutorialDialogMiddle;wait 1;screen;"
 			+ "swipe 2 1 up;wait 3;screen;wait 2;click TutorialDialogMiddle;wait 1;screen", PlayerRun.AtLevel(12)));
 		Assert.Contains("Text: The bandit boss has my candy! Stop him!", s[0]);
 		Assert.Contains("Text: Match his colors to hit him.", s[1]);
@@ -132,7 +125,7 @@ public class TutorialsTests
 	[Fact]
 	public void TheFourthAndFifthLevelsTutorialsMakeAStripedCandyAndCollectACandyBag()
 	{
-		string[] s = Screens(PlayerRun.Run(PlayLevel(4) + "screen;swipe 4 2 down;wait 3;screen;wait 2;click TutorialDialogMiddle;wait 1;screen", PlayerRun.AtLevel(4)));
+		string[] s = PlayerRun.Screens(PlayerRun.Run(PlayLevel(4) + "screen;swipe 4 2 down;wait 3;screen;wait 2;click TutorialDialogMiddle;wait 1;screen", PlayerRun.AtLevel(4)));
 		Assert.Contains("Text: Match four in a row to make a striped candy!", s[0]);
 		Assert.Contains("SwipeArrow: swipe 4 2 down", s[0]);
 		Assert.Contains("  R$  O   B   G   Y   O   B", s[0]);
@@ -142,7 +135,7 @@ public class TutorialsTests
 		Assert.DoesNotContain("\n  Text: ", s[2]);
 		Assert.Contains("(WaitingForUserInput)", s[2]);
 
-		s = Screens(PlayerRun.Run(PlayLevel(5) + "screen;swipe 3 3 right;wait 3;screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen", PlayerRun.AtLevel(5)));
+		s = PlayerRun.Screens(PlayerRun.Run(PlayLevel(5) + "screen;swipe 3 3 right;wait 3;screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen", PlayerRun.AtLevel(5)));
 		Assert.Contains("Text: A candy bag! Match it to collect five candies.", s[0]);
 		Assert.Contains("SwipeArrow: swipe 3 3 right", s[0]);
 		Assert.Contains("  O   Y   R   Y$  O   R   O", s[0]);
@@ -156,7 +149,7 @@ public class TutorialsTests
 	[Fact]
 	public void TheFifteenthLevelsTutorialPointsAtTheGoalAsksForOneSwapAndLeavesTheRestToThePlayer()
 	{
-		string[] s = Screens(PlayerRun.Run(PlayLevel(15) + "screen;wait 2;click TutorialDialogMiddleTop;wait 1;swipe 2 2 right;screen;swipe 4 2 down;wait 3;screen;"
+		string[] s = PlayerRun.Screens(PlayerRun.Run(PlayLevel(15) + "screen;wait 2;click TutorialDialogMiddleTop;wait 1;swipe 2 2 right;screen;swipe 4 2 down;wait 3;screen;"
 			+ "wait 2;click TutorialDialogMiddleTop;wait 1;screen;swipe 1 1 left;wait 3;screen", PlayerRun.AtLevel(15)));
 		Assert.Contains("Text: Check the goal up here first.", s[0]);
 		Assert.Contains("(Paused)", s[0]);
@@ -176,7 +169,7 @@ public class TutorialsTests
 	[Fact]
 	public void TheSeventeenthLevelsTutorialShowsItsItemAndPointerThenAsksForTwoSwapsInTurn()
 	{
-		string[] s = Screens(PlayerRun.Run(PlayLevel(17) + "screen;wait 2;click TutorialDialogTop;wait 1;screen;wait 2;click TutorialDialogTop;wait 1;swipe 2 2 up;screen;"
+		string[] s = PlayerRun.Screens(PlayerRun.Run(PlayLevel(17) + "screen;wait 2;click TutorialDialogTop;wait 1;screen;wait 2;click TutorialDialogTop;wait 1;swipe 2 2 up;screen;"
 			+ "swipe 5 0 down;wait 3;screen;swipe 2 2 up;wait 3;screen;wait 2;click TutorialDialogTop;wait 1;screen;wait 2;click TutorialDialogTop;wait 1;screen", PlayerRun.AtLevel(17)));
 		Assert.Contains("Text: Something sweet is hiding here!", s[0]);
 		Assert.Contains("  O&  B   G   Y   R   O   R", s[0]);
@@ -210,7 +203,7 @@ public class TutorialsTests
 	{
 		string data = PlayerRun.AtLevel(19);
 		string output = PlayerRun.Run(PlayLevel(19) + "screen;wait 2;click Booster3;wait 1;screen;swipe 2 2 up;swipe 4 4 up;wait 3;screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen", data);
-		string[] s = Screens(output);
+		string[] s = PlayerRun.Screens(output);
 		Assert.Contains("Text: Here's a Cross Blast booster for you!", s[0]);
 		Assert.Contains("Booster3 Cross 1", s[0]);
 		Assert.Contains("Text: Tap a candy to clear its row and column.", s[1]);
@@ -228,7 +221,7 @@ public class TutorialsTests
 	[Fact]
 	public void TheTwentyFirstLevelsTutorialOpensTwoOfItsThreeLocksWithTheSwapsItAsksFor()
 	{
-		string[] s = Screens(PlayerRun.Run(PlayLevel(21) + "screen;wait 2;click TutorialDialogTop;wait 1;screen;swipe 5 2 left;wait 3;screen;swipe 1 0 right;wait 3;screen;"
+		string[] s = PlayerRun.Screens(PlayerRun.Run(PlayLevel(21) + "screen;wait 2;click TutorialDialogTop;wait 1;screen;swipe 5 2 left;wait 3;screen;swipe 1 0 right;wait 3;screen;"
 			+ "wait 2;click TutorialDialogMiddleTop;wait 1;screen", PlayerRun.AtLevel(21)));
 		Assert.Contains("Text: See these marked candies? Let's clear them.", s[0]);
 		Assert.Contains("LocksLeft: x3", s[0]);
@@ -250,7 +243,7 @@ public class TutorialsTests
 	[Fact]
 	public void TheTwentyFourthLevelsTutorialHitsThreeBlobsWithItsSwapsAndTheLastOneGrowsWhenLeftAlone()
 	{
-		string[] s = Screens(PlayerRun.Run(PlayLevel(24) + "screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen;swipe 4 4 left;wait 3;screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen;"
+		string[] s = PlayerRun.Screens(PlayerRun.Run(PlayLevel(24) + "screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen;swipe 4 4 left;wait 3;screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen;"
 			+ "swipe 3 5 left;wait 3;screen;swipe 5 6 down;wait 3;screen;wait 2;click TutorialDialogMiddleTop;wait 1;swipe 2 3 up;wait 3;screen", PlayerRun.AtLevel(24)));
 		Assert.Contains("Text: A minion blob is blocking the way!", s[0]);
 		Assert.Contains("ChocolateLeft: x4", s[0]);
@@ -278,7 +271,7 @@ public class TutorialsTests
 	[Fact]
 	public void TheTwentyEighthLevelsTutorialShowsTheGoalsAndTheTeleportsThenAsksForTwoSwapsInTurn()
 	{
-		string[] s = Screens(PlayerRun.Run("wait 12;screen;click LevelButton28;wait 1;click PlayButton;wait 3;screen;wait 2;click TutorialDialogTop;wait 1;screen;wait 2;click TutorialDialogMiddle;wait 1;"
+		string[] s = PlayerRun.Screens(PlayerRun.Run("wait 12;screen;click LevelButton28;wait 1;click PlayButton;wait 3;screen;wait 2;click TutorialDialogTop;wait 1;screen;wait 2;click TutorialDialogMiddle;wait 1;"
 			+ "swipe 7 6 down;screen;swipe 7 5 left;wait 2;screen;swipe 7 6 down;wait 2;screen;wait 2;click TutorialDialogMiddleTop;wait 1;screen", PlayerRun.AtLevel(28)));
 		// The third world's map: its twelve levels, the player's current one where the avatar stands.
 		Assert.Contains("level 25  stars 3  open  CollectCandyMode", s[0]);
@@ -311,7 +304,7 @@ public class TutorialsTests
 		string data = PlayerRun.AtLevel(33);
 		string output = PlayerRun.Run(PlayLevel(33) + "screen;click Booster4;wait 1;screen;swipe 6 6 up;swipe 6 5 up;wait 1;screen;swipe 6 6 up;wait 2;screen;wait 2;click TutorialDialogMiddle;wait 1;screen;"
 			+ "click PauseButton;wait 1;click PauseCanvas(Clone) ShowExitMenu;wait 1;click ExitCanvas(Clone) Confirm;wait 4;click LevelButton33;wait 1;click PlayButton;wait 3;wait 3;screen", data);
-		string[] s = Screens(output);
+		string[] s = PlayerRun.Screens(output);
 		Assert.Contains("Text: Here's a Swap booster for you!", s[0]);
 		Assert.Contains("late upload WIN_BOOST : 21", output);
 		Assert.Contains("Booster4 Swap 1", s[0]);
@@ -337,7 +330,7 @@ public class TutorialsTests
 	[Fact]
 	public void TheSixtyFifthLevelsTutorialWaitsOverTheToffeeThenAsksForTheSwapThatBreaksALayer()
 	{
-		string[] s = Screens(PlayerRun.Run("wait 12;screen;click LevelButton65;wait 1;click PlayButton;wait 3;screen;wait 2;screen;wait 2;click TutorialDialogTop;wait 1;screen;"
+		string[] s = PlayerRun.Screens(PlayerRun.Run("wait 12;screen;click LevelButton65;wait 1;click PlayButton;wait 3;screen;wait 2;screen;wait 2;click TutorialDialogTop;wait 1;screen;"
 			+ "swipe 5 4 up;wait 2;screen;wait 2;click TutorialDialogTop;wait 1;screen", PlayerRun.AtLevel(65)));
 		Assert.Contains("level 65  stars 0  current  RemoveToffee", s[0]);
 		Assert.Contains("avatar at level 65", s[0]);
