@@ -8,14 +8,15 @@ public class BoostersTests
 	/// <summary>
 	/// A data folder of a player who has reached a level (the server's CurrentLevel is the last level won) with these
 	/// coins and boosts (id: amount; 22 tap, 21 swap, 23 cross, 20 five moves, 6 colour bomb, 5 cherry bomb, 7 two moves).
-	/// Tap unlocks at level 10, the pre-game boosters at 14. The first gem seed popup counts as seen.
+	/// Tap unlocks at level 10, the pre-game boosters at 14. The first gem seed popup counts as seen. Other players of
+	/// the server may follow (their user objects, each after a comma).
 	/// </summary>
-	static string Reached(int levelWon, int coins, string boosts = "\"22\":3,\"20\":3,\"21\":3,\"23\":3,\"6\":1,\"5\":1,\"7\":1")
+	public static string Reached(int levelWon, int coins, string boosts = "\"22\":3,\"20\":3,\"21\":3,\"23\":3,\"6\":1,\"5\":1,\"7\":1", string otherUsers = "")
 	{
 		string data = PlayerRun.NewDataFolder();
 		File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"Ints\":{\"HaveGottenSeed\":1},\"Strings\":{\"MobileId\":\"tester\"}}");
 		File.WriteAllText(Path.Combine(data, "server.json"), "{\"NextId\":1002,\"Users\":[{\"UserId\":1001,\"Token\":\"t\",\"DeviceId\":\"tester\",\"Coins\":" + coins
-			+ ",\"Lives\":5,\"CurrentLevel\":" + levelWon + ",\"Boosts\":{" + boosts + "}}]}");
+			+ ",\"Lives\":5,\"CurrentLevel\":" + levelWon + ",\"Boosts\":{" + boosts + "}}" + otherUsers + "]}");
 		return data;
 	}
 
@@ -72,8 +73,9 @@ public class BoostersTests
 	[Fact]
 	public void PreGameBoostersOpenFromLevel14AndAChosenOneIsSpentAndPlacedOnTheBoard()
 	{
-		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click LevelButton13;wait 1;screen;click CloseButton;wait 1;"
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click LevelButton13;wait 1;click BoostButton3;screen;click CloseButton;wait 1;"
 			+ "click LevelButton14;wait 1;click BoostButton3;screen;click PlayButton;wait 6;screen", Reached(13, 20));
+		Assert.Contains("nothing happens on BoostButton3", output); // a slot without a booster is not interactable
 		Assert.Contains("boosts: None None None", output);
 		Assert.Contains("boosts: TwoExtraMoves CherryBomb ColorBomb(on)", output);
 		Assert.Contains("late upload USE_BOOST : 6", output);

@@ -9,9 +9,9 @@ public static class FacebookWorld
 	public const string Connect = ToThePromo + "click ConnectToFacebookCanvas(Clone) Connect;wait 3;";
 
 	// Anna (level 3 done, 90000 on level 1) and Ben play; Clara, David and Eva do not. The new player gets id 1100.
-	public const string Friends = "\"NextId\":1100,\"Users\":["
-		+ "{\"UserId\":1050,\"Token\":\"t-anna\",\"FacebookId\":\"100000000000002\",\"Name\":\"Anna Baker\",\"CurrentLevel\":3,\"Levels\":{\"1\":{\"Highscore\":90000,\"Stars\":3}}},"
-		+ "{\"UserId\":1051,\"Token\":\"t-ben\",\"FacebookId\":\"100000000000003\",\"Name\":\"Ben Sugar\"}]";
+	public const string FriendsWhoPlay = "{\"UserId\":1050,\"Token\":\"t-anna\",\"FacebookId\":\"100000000000002\",\"Name\":\"Anna Baker\",\"CurrentLevel\":3,\"Levels\":{\"1\":{\"Highscore\":90000,\"Stars\":3}}},"
+		+ "{\"UserId\":1051,\"Token\":\"t-ben\",\"FacebookId\":\"100000000000003\",\"Name\":\"Ben Sugar\"}";
+	public const string Friends = "\"NextId\":1100,\"Users\":[" + FriendsWhoPlay + "]";
 
 	public static string DataWith(string state)
 	{

@@ -6,14 +6,17 @@ using Xunit;
 
 public class LivesStoreTests
 {
-	// Level 1 started from the map (a life spent) and left through the pause menu.
-	public const string PlayAndLeave = "click LevelButton1;wait 1;click PlayButton;wait 3;click PauseButton;wait 1;" +
+	// Level 3 started from the map (a life spent) and left through the pause menu; level 1's tutorial keeps the pause button off.
+	public const string PlayAndLeave = "click LevelButton3;wait 1;click PlayButton;wait 3;click PauseButton;wait 1;" +
 		"click PauseCanvas(Clone) ShowExitMenu;wait 1;click ExitCanvas(Clone) Confirm;wait 6;";
+
+	/// <summary>A player who has won levels 1 and 2, with 20 coins and five lives.</summary>
+	public static string Player(string otherUsers = "") => BoostersTests.Reached(2, 20, otherUsers: otherUsers);
 
 	[Fact]
 	public void StartingALevelSpendsALifeAndWaitingBringsOneBack()
 	{
-		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click LifePanelButton;wait 1;screen;" + PlayAndLeave + "screen;" + PlayAndLeave + "wait 1200;screen");
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click LifePanelButton;wait 1;screen;" + PlayAndLeave + "screen;" + PlayAndLeave + "wait 1200;screen", Player());
 		string[] screens = PlayerRun.Screens(output);
 		// Full lives: the life panel's button does nothing.
 		Assert.Contains("Lives: 5", screens[0]);
@@ -56,7 +59,7 @@ public class LivesStoreRuleTests
 	[Fact]
 	public void WithNoLivesALevelDoesNotStartAndOutOfLivesOpens()
 	{
-		string output = PlayerRun.Run(PlayerRun.ToTheMap + string.Concat(Enumerable.Repeat(PlayAndLeave, 5)) + "click LevelButton1;wait 3;screen");
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + string.Concat(Enumerable.Repeat(PlayAndLeave, 5)) + "click LevelButton3;wait 3;screen", LivesStoreTests.Player());
 		string last = PlayerRun.Screens(output).Last();
 		Assert.StartsWith("WorldScene", last);
 		Assert.Contains("Lives: 0", last);
@@ -68,8 +71,8 @@ public class LivesStoreRuleTests
 	[Fact]
 	public void InALevelWithNoLivesARestartOpensOutOfLivesAndARefillOffersTheLevelAgain()
 	{
-		string output = PlayerRun.Run(PlayerRun.ToTheMap + string.Concat(Enumerable.Repeat(PlayAndLeave, 4)) + "click LevelButton1;wait 1;click PlayButton;wait 3;" +
-			"click PauseButton;wait 1;click PauseCanvas(Clone) ShowRestartMenu;wait 1;click RestartCanvas(Clone) Restart;wait 2;screen;click RefillButton;wait 2;screen");
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + string.Concat(Enumerable.Repeat(PlayAndLeave, 4)) + "click LevelButton3;wait 1;click PlayButton;wait 3;" +
+			"click PauseButton;wait 1;click PauseCanvas(Clone) ShowRestartMenu;wait 1;click RestartCanvas(Clone) Restart;wait 2;screen;click RefillButton;wait 2;screen", LivesStoreTests.Player());
 		string[] screens = PlayerRun.Screens(output);
 		Assert.StartsWith("Match3Scene", screens[0]);
 		Assert.Contains("RefillPrice: 9", screens[0]);
@@ -83,7 +86,7 @@ public class LivesStoreRuleTests
 	public void AskingFriendsForALifeNeedsFacebookThenSendsLifeRequests()
 	{
 		string output = PlayerRun.Run(PlayerRun.ToTheMap + PlayAndLeave + "click LifePanelButton;wait 1;click AskFriendsButton;click ConnectToFacebookButton;wait 3;" +
-			"click AskFriendsButton;wait 2;screen;click AskFriendsForLifeCanvas(Clone) Ask;wait 3", FacebookWorld.DataWith(FacebookWorld.Friends));
+			"click AskFriendsButton;wait 2;screen;click AskFriendsForLifeCanvas(Clone) Ask;wait 3", LivesStoreTests.Player("," + FacebookWorld.FriendsWhoPlay));
 		// Not connected: the ask button is hidden, the connect button shows.
 		Assert.Contains("no such object on screen: AskFriendsButton", output);
 		Assert.Contains("POST /User/AuthenticateFacebookMobileUser/", output);
@@ -96,7 +99,7 @@ public class LivesStoreRuleTests
 	public void ARefillFillsTheLivesUpToTheMaxForNineCoinsAndTooFewCoinsOfferTheStore()
 	{
 		// Five lives added to four stop at five.
-		string[] screens = PlayerRun.Screens(PlayerRun.Run(PlayerRun.ToTheMap + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen"));
+		string[] screens = PlayerRun.Screens(PlayerRun.Run(PlayerRun.ToTheMap + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen;" + PlayAndLeave + Refill + "screen", LivesStoreTests.Player()));
 		Assert.Contains("Lives: 5", screens[0]);
 		Assert.Contains("Coins: 11", screens[0]);
 		Assert.Contains("Lives: 5", screens[1]);
@@ -109,7 +112,7 @@ public class LivesStoreRuleTests
 	[Fact]
 	public void CoinsSpentReachTheServerAtTheNextSignIn()
 	{
-		string data = PlayerRun.NewDataFolder();
+		string data = LivesStoreTests.Player();
 		PlayerRun.Run(PlayerRun.ToTheMap + PlayAndLeave + Refill, data);
 		string output = PlayerRun.Run("wait 15;screen", data);
 		Assert.Matches(new Regex(@"POST /lateupload/ConsumeCoins/ .*Amount=9\b"), output);
@@ -120,7 +123,7 @@ public class LivesStoreRuleTests
 	public void UnlimitedLifeTimeSpendsNoLife()
 	{
 		// Unlimited life time as the hidden treasure's prize gives it (LifeManager.SetUnlimitedLifeMinutes).
-		string[] screens = PlayerRun.Screens(PlayerRun.Run(PlayerRun.ToTheMap + "click AdventureFrameworkGrandWizard SetUnlimitedLifeMinutes 30;" + PlayAndLeave + "screen"));
+		string[] screens = PlayerRun.Screens(PlayerRun.Run(PlayerRun.ToTheMap + "click AdventureFrameworkGrandWizard SetUnlimitedLifeMinutes 30;" + PlayAndLeave + "screen", LivesStoreTests.Player()));
 		Assert.Contains("Lives: 5", screens[0]);
 		Assert.Matches(new Regex(@"NextLife: 29:\d\d"), screens[0]);
 	}

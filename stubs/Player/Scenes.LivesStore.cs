@@ -22,8 +22,7 @@ namespace Player
 			var lifePanel = mapUI.LifePanelButton.AddComponent<LifePanel>();
 			lifePanel.NumberOfLives = Obj("Lives", mapUI.LifePanelButton).AddComponent<Text>();
 			lifePanel.LifeCounter = Obj("NextLife", mapUI.LifePanelButton).AddComponent<Text>();
-			var lifeButton = mapUI.LifePanelButton.GetComponent<Button>();
-			Wire(mapUI.LifePanelButton, () => { if (lifeButton.interactable) mapUI.ShowLifePopup(); });
+			Wire(mapUI.LifePanelButton, mapUI.ShowLifePopup);
 			mapUI.CoinsPanel = Coins(mapUI.gameObject, mapUI.ShowCoinsPopup);
 			OutOfLives(mapUI.OutOfLivesUI);
 		}
@@ -36,7 +35,7 @@ namespace Player
 			var button = Obj("CoinsButton", panel).AddComponent<Button>();
 			if (tap != null)
 			{
-				Wire(button.gameObject, () => { if (button.interactable) tap(); });
+				Wire(button.gameObject, tap);
 			}
 			return panel;
 		}

@@ -54,7 +54,8 @@ namespace Player
 		public static bool Tap(GameObject go)
 		{
 			Action tap;
-			if (taps.TryGetValue(go, out tap))
+			var button = go.GetComponent<UnityEngine.UI.Button>();
+			if (taps.TryGetValue(go, out tap) && (button == null || button.interactable)) // a non-interactable button takes no tap, as in Unity
 			{
 				tap();
 				return true;
