@@ -37,6 +37,7 @@ public class InGameObjectPool : MonoBehaviour
 		{
 			GameObject result = objectPool[gameObject.name][0];
 			objectPool[gameObject.name].RemoveAt(0);
+			result.transform.SetPositionAndRotation(pos, rotation);
 			result.SetActive(value: true);
 			return result;
 		}
