@@ -33,6 +33,7 @@ public class BanditSpawner : M3BaseTile
             bandit.color = currentObject.color;
         }
         scheduledToSpawn = newObject;
-        _currentObject.DestructionFinished();
+        if (_currentObject != null)
+            _currentObject.DestructionFinished();
     }
 }
