@@ -228,6 +228,10 @@ public class GravityLine
                 IsTeleport = true;
                 TeleportIn inTel = outTel.GetInTeleport();
                 inTeleports.Add(inTel);
+                if (inTel.gridY - 1 < 0)
+                {
+                    return null;
+                }
                 M3BaseTile tileInUpInTel = grid[inTel.gridX][inTel.gridY - 1];
                 return GetBestObjectForFill(tileInUpInTel, curEventDelay);
             }            
@@ -386,7 +390,7 @@ public class GravityLine
                     eEvent.Obj.isAnimating = false;
                     eEvent.Obj.CurrenEvent = null;
                     Match3Grid.Instance.AssignTile(eEvent.Obj.currentTile, eEvent.Obj, AssignAction.GRAVITY, 0.5f);
-                    TopEvents.RemoveAt(i);
+                    TopEvents.Remove(eEvent);
                     continue;
                 }
 
@@ -424,8 +428,7 @@ public class GravityLine
                     }
                     ClearTeleports();
                 }
-                TopEvents.RemoveAt(i);
-                TopEvents.Insert(i, copyEvent);
+                TopEvents[TopEvents.IndexOf(eEvent)] = copyEvent;
             }
             else if (i == 0)
             {
