@@ -67,6 +67,11 @@ public class BridgePart : M3BaseObject
 
     void OnGridStable()
     {
+        if (!currentTile)
+        {
+            return;
+        }
+
         lastYPos = currentYPos;
         currentYPos = currentTile.gridY;
 
