@@ -29,6 +29,7 @@ public class FriendsHighScore : MonoBehaviour
     if (highscoreTimeout != null)
       StopCoroutine(highscoreTimeout);
 
+    AdventureFrameworkGrandWizard.Instance.FriendInfoLoadingDone -= OnUserInfoLoaded;
     AdventureFrameworkGrandWizard.Instance.FriendInfoLoadingDone += OnUserInfoLoaded;
 
     this.levelNumber = levelNumber;
@@ -119,6 +120,8 @@ public class FriendsHighScore : MonoBehaviour
     {
       if (Account.Instance.Facebook.IsConnected)
       {
+        if (highscoreTimeout != null)
+          StopCoroutine(highscoreTimeout);
         highscoreTimeout = StartCoroutine(HighScoreTimeout());
         Account.Instance.LevelStats.GetHighScore(levelInfo.LevelNumber, OnHighScoreLoaded, gameObject);
       }
