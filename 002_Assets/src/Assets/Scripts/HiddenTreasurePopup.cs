@@ -98,6 +98,7 @@ public class HiddenTreasurePopup : MonoBehaviour
             yield return null;
         }
         GetComponent<Animator>().SetTrigger("Show");
+        CBPopupStack.Instance.Push(gameObject);
         isHiding = false;
         yield return new WaitForSeconds(.87f);
         if (ShopManager.Instance.CheckIfCanAfford(fakeCost))
