@@ -473,6 +473,10 @@ public class LevelService
 				
 				
 			}
+			if(isAdded == false)
+			{
+				newScores.Add(newscore);
+			}
 		}
 		else
 		{
