@@ -27,7 +27,7 @@ namespace UnityEngine
 		internal static AsyncOperation pendingOp;
 		internal static bool inFrame, quitted;
 		static readonly List<Action> posted = new List<Action>();
-		static double time, fixedTime;
+		static double time, realTime, fixedTime;
 
 		/// <summary>Root objects now in the scene (DontDestroyOnLoad ones too).</summary>
 		public static IEnumerable<GameObject> Roots => roots.Where(r => r).ToArray();
@@ -64,6 +64,8 @@ namespace UnityEngine
 			time += dt;
 			Time.time = (float)time;
 			Time.deltaTime = dt;
+			realTime += FrameTime;
+			Time.realtimeSinceStartup = (float)realTime;
 			Time.frameCount++;
 			Action[] actions;
 			lock (posted)

@@ -16,9 +16,10 @@ public class LifeManager : MonoBehaviour
 
 	private static string baseUrl = "life/";
 
-	// Lives come back in game time: the clock starts at the process's start and moves with Time.time.
+	// Lives come back in real time: the clock starts at the process's start and moves with Time.realtimeSinceStartup,
+	// which goes on while the game is paused or in the background.
 	private static readonly DateTime clockStart = DateTime.UtcNow;
-	private static DateTime UtcNow { get { return clockStart.AddSeconds(Time.time); } }
+	private static DateTime UtcNow { get { return clockStart.AddSeconds(Time.realtimeSinceStartup); } }
 
 	public static LifeManager Instance
 	{
@@ -126,6 +127,7 @@ public class LifeManager : MonoBehaviour
 			if (currentLives < maxLives)
 			{
 				UpdateNextLifeTime(UtcNow.AddMinutes(minutesBetweenLives - minutesUnused));
+				SetFullLivesNotification();
 			}
 		}
 
