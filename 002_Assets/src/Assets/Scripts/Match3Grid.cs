@@ -490,6 +490,8 @@ public class Match3Grid : MonoBehaviour
 		return GetPositionFromGrid(tile.gridX, tile.gridY);
 	}
     
+	private int shuffleAttempts;
+
 	public void ShuffleGrid(bool dontAnimate = false)
 	{
 		List<M3BaseObject> tmp = new List<M3BaseObject>();
@@ -545,10 +547,12 @@ public class Match3Grid : MonoBehaviour
 			}
 		}
 
-		if (currentGame.FindHints().Count == 0 || RunMatchCheck(true))
+		if ((currentGame.FindHints().Count == 0 || RunMatchCheck(true)) && shuffleAttempts < tmp.Count)
 		{
+			shuffleAttempts++;
 			ShuffleGrid(dontAnimate);
 		}
+		shuffleAttempts = 0;
 	}
 
 	bool CanAddWithoutCausingMatch(M3BaseTile[][] grid, int x, int y, M3BaseObject obj)
