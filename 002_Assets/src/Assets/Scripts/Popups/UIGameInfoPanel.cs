@@ -16,6 +16,7 @@ public class UIGameInfoPanel : MonoBehaviour
     };
 
     private Queue<KeyValuePair<GameInfoType, string>> queuedMessages = new Queue<KeyValuePair<GameInfoType, string>>();
+    private Queue<EndAnimationDelegate> queuedCallbacks = new Queue<EndAnimationDelegate>();
 
     public void Show(GameInfoType infoType, string message, EndAnimationDelegate callback = null)
     {
@@ -30,6 +31,7 @@ public class UIGameInfoPanel : MonoBehaviour
         else
         {
             queuedMessages.Enqueue(new KeyValuePair<GameInfoType, string>(infoType, message));
+            queuedCallbacks.Enqueue(callback);
         }
     }
 
@@ -53,7 +55,7 @@ public class UIGameInfoPanel : MonoBehaviour
         if (queuedMessages.Count > 0)
         {
             KeyValuePair<GameInfoType, string> nextMessage = queuedMessages.Dequeue();
-            Show(nextMessage.Key, nextMessage.Value);
+            Show(nextMessage.Key, nextMessage.Value, queuedCallbacks.Dequeue());
         }
     }
 
