@@ -192,10 +192,9 @@ public class UIGameSuccessPanel : MonoBehaviour
         {
             return;
         }
-        isAnimating = true;
-
         if (this.closeAction != null)
         {
+            isAnimating = true;
             this.actionToInvoke = this.closeAction;
 
             if (!ShowBeateFriend || !this.HasBeatenFriend())
@@ -263,7 +262,7 @@ public class UIGameSuccessPanel : MonoBehaviour
         int oldPlacement = 0;
         int newPlacement = 0;
 
-        if (oldHighScore > highScore ||
+        if (this.highScores.Count == 0 || oldHighScore > highScore ||
             this.highScores[this.highScores.Count - 1].Score > highScore)
         {
             return false;
@@ -282,7 +281,7 @@ public class UIGameSuccessPanel : MonoBehaviour
             }
         }
 
-        if (newPlacement < oldPlacement)
+        if (newPlacement > 0 && newPlacement < oldPlacement)
         {
             for (var i = newPlacement; i < this.highScores.Count; i += 1)
             {
