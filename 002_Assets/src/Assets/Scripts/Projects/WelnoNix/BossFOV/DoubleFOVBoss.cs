@@ -91,6 +91,11 @@ public class DoubleFOVBoss : FOVBoss
 																	!(t[0].gridX == CurrentTileAb.gridX && t[0].gridY == CurrentTileAb.gridY) &&
 																	!(t[0].gridX == CurrentTileBb.gridX && t[0].gridY == CurrentTileBb.gridY)).ToList();
 				}
+				if (vertical.Count == 0 && horisontal.Count == 0)
+				{
+					vertical = GetAllPossibleVerticalTiles();
+					horisontal = GetAllPossibleHorizontalTiles();
+				}
 			}
 		}
 
