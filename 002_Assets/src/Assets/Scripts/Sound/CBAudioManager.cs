@@ -25,6 +25,7 @@ public class CBAudioManager : MonoBehaviour
 		if (instance != null && instance != this)
 		{
 			Object.Destroy(base.gameObject);
+			return;
 		}
 		Object.DontDestroyOnLoad(base.gameObject);
 		AudioSource component = GetComponentInChildren<AudioSource>();
