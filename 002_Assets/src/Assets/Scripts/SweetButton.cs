@@ -18,7 +18,6 @@ public class SweetButton : Button
 
   public override void OnPointerDown(PointerEventData eventData)
   {
-    StartCoroutine(DelayedClick(eventData));
     base.OnPointerDown(eventData);
   }
 
