@@ -91,7 +91,7 @@ public class FriendSelectorLimitedUI : MonoBehaviour
             {
                 friendItem.gameObject.SetActive(true);
             }
-            if (preselectAll)
+            if (preselectAll && (!filterPlayingFriends || !friends[i].IsInvitable))
             {
                 friendItem.Checkbox.isOn = true;
             }
@@ -105,7 +105,7 @@ public class FriendSelectorLimitedUI : MonoBehaviour
             }
 
         }
-        currentFilteredfriendItemList.AddRange(friendItemList);
+        currentFilteredfriendItemList.AddRange(friendItemList.Where(f => !filterPlayingFriends || !f.IsInvitable));
         UpdateGemText();
         friendsInitiated = true;
     }
