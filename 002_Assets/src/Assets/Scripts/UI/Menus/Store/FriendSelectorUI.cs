@@ -104,7 +104,7 @@ public class FriendSelectorUI : MonoBehaviour
             }
 
         }
-        currentFilteredfriendItemList.AddRange(friendItemList);
+        currentFilteredfriendItemList.AddRange(friendItemList.Where(f => !filterPlayingFriends || !f.IsInvitable));
         friendsInitiated = true;
     }
 
