@@ -4,8 +4,11 @@ public class UISwipeArrow : MonoBehaviour
 {
     public Transform ImageTransform;
 
+    private Quaternion imageDefaultRotation;
+
     public void Awake()
     {
+        imageDefaultRotation = ImageTransform.localRotation;
         gameObject.SetActive(false);
     }
 
@@ -25,6 +28,8 @@ public class UISwipeArrow : MonoBehaviour
                 break;
 
             case DragDirection.RIGHT:
+                transform.localRotation = Quaternion.identity;
+                ImageTransform.localRotation = imageDefaultRotation;
                 transform.localPosition = new Vector3(transform.localPosition.x + 20, transform.localPosition.y - 50, -10);
                 break;
 
