@@ -154,6 +154,7 @@ public class OutOfLivesUI : WorldPopupBase {
         }
         else
         {
+            isClosing = true;
             Close();
         }
         isAnimating = false;
