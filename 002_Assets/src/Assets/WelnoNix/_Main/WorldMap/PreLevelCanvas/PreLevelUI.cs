@@ -351,7 +351,7 @@ public class PreLevelUI : WorldPopupBase {
             this.pregameBoosts.Add(IngameBoosts.ColorBomb);
         }
 
-        for (int i = 0; i < pregameBoosts.Count; i++) {
+        for (int i = 0; i < pregameBoosts.Count && i < Boosts.Length; i++) {
             if (pregameBoosts[i].UnlockedAtLevel() <= currentLevel && currentLevel > 13)
             {
                 Boosts[i].SetBoost(pregameBoosts[i]);
