@@ -100,7 +100,10 @@ public class M3ObjectGenerator
 
     public void AddColor(int num, M3Color color)
     {
-        spawnList.Add(color);
+        for (int i = 0; i < num; i++)
+        {
+            spawnList.Add(color);
+        }
     }
 
     public void RemoveColor(int num, M3Color color)
