@@ -54,7 +54,7 @@ public class Recipe
         {
             return RecipeState.None;
         }
-        else if (timeLeftUntilFinished != null && timeLeftUntilFinished.Value < 0)
+        else if (timeLeftUntilFinished != null && (timeLeftUntilFinished.Value < 0 || (finishTime.HasValue && DateTime.Now >= finishTime.Value)))
         {
             return RecipeState.Finished;
         }
