@@ -68,6 +68,20 @@ public class FacebookFriendsTests
 	}
 
 	[Fact]
+	public void GiftsSentToTwoFriendsWhoAskedForHelpBothReachTheServer()
+	{
+		// One item holds both requests; the second gift goes out after the first friend's app request is done.
+		string data = FacebookWorld.DataWith(FacebookWorld.Friends + ",\"Requests\":[{\"GiftId\":900,\"From\":1050,\"To\":1100,\"GiftType\":2,\"GiftValue\":1},"
+			+ "{\"GiftId\":901,\"From\":1051,\"To\":1100,\"GiftType\":2,\"GiftValue\":1}]");
+		string output = PlayerRun.Run(FacebookWorld.Connect + "click GiftingPanel;wait 1;click GiftingItem(Clone) Send;wait 3", data);
+		Assert.Contains("FB.AppRequest to 100000000000003: Send", output);
+		Assert.DoesNotContain("/Social/AcceptGift/", output);
+		string state = File.ReadAllText(Path.Combine(data, "server.json")).Replace(" ", "").Replace("\n", "").Replace("\r", "");
+		Assert.Contains("\"From\":1100,\"To\":1050,\"GiftType\":2,\"GiftValue\":1", state);
+		Assert.Contains("\"From\":1100,\"To\":1051,\"GiftType\":2,\"GiftValue\":1", state);
+	}
+
+	[Fact]
 	public void AnAcceptedLifeFromAFriendArrives()
 	{
 		// Sam already plays with 3 lives, the last one lost just now; Anna sent him a life.

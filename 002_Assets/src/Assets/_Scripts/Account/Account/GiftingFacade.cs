@@ -19,6 +19,8 @@ public class GiftingFacade : IGiftingFacade
 
     private Dictionary<string, GiftInfo>  queuedFacebookRequests = new Dictionary<string,GiftInfo>();
 
+    private string currentGiftMessage = string.Empty;
+
     public event EventHandler OnGiftsUpdated;
 
     public void SendGiftRequests(List<FacebookFriend> friends, string message, int type, Action<bool> callback)
@@ -34,13 +36,14 @@ public class GiftingFacade : IGiftingFacade
     public void SendGifts(List<GiftInfo> gifts, string message, Action<bool> callback)
     {
         this.sendAcceptcallback = callback;
+        this.currentGiftMessage = message;
 
         foreach (var gift in gifts)
         {
             FacebookFriend f =
                 Assets.Account.Account.Instance.Facebook.GetFriend(gift.From);
 
-            this.queuedFacebookRequests.Add(f.FacebookId, gift);
+            this.queuedFacebookRequests[f.FacebookId] = gift;
         }
 
         Assets.Account.Account.Instance.Facebook.SendAppRequest(new List<string>(){this.queuedFacebookRequests.First().Key}, 
@@ -57,7 +60,10 @@ public class GiftingFacade : IGiftingFacade
             GiftManager.AcceptGift(gift.GiftId);
             FacebookFriend f =
                 Assets.Account.Account.Instance.Facebook.GetFriend(gift.From);
-            this.queuedFacebookRequests.Add(f.FacebookId, gift);
+            if (f != null)
+            {
+                this.queuedFacebookRequests[f.FacebookId] = gift;
+            }
         }
 
         var ids = Assets.Account.Account.Instance.Facebook.GetFriendsFromUserIds(
@@ -120,7 +126,7 @@ public class GiftingFacade : IGiftingFacade
             giftTo = firstGift.Key;
 
             Assets.Account.Account.Instance.Facebook.SendAppRequest(
-                new List<string>() { giftTo }, "test", this.OnFacebookAcceptGiftComplete);
+                new List<string>() { giftTo }, this.currentGiftMessage, this.OnFacebookSendGiftComplete);
         }
         else
         {
