@@ -5,6 +5,7 @@ class SpawnLocksBoss : SpawnBoss, IBoss {
     protected override void SpawnOnGrid() {
         var emptyTiles =
             Match3Grid.Instance.grid.ToTileList().Where(t => t.allowObjects && t.UnderlyingTile == null).ToList();
+        if (emptyTiles.Count == 0) return;
         int chosenIndex = Random.Range(0, emptyTiles.Count);
 
         var spawnInfo = new SpawnInfo();
