@@ -9,7 +9,7 @@ public class ButtonHelper {
 
     public static void RemoveButton(Button button) {
         Animator anim = button.GetComponent<Animator>();
-        anim.enabled = false;
+        if (anim != null) anim.enabled = false;
         button.enabled = false;
         button.StartCoroutine(Remove(button));
     }
