@@ -123,7 +123,7 @@ public class CandyBanditGame : MonoBehaviour, ICandyBanditGame, IM3Game {
         var gameSuccessObjectivesCloseToComplete = false;
         foreach(var gameSuccessObjective in GameSuccessObjectives) {
             gameSuccessObjectivesComplete = gameSuccessObjectivesComplete && gameSuccessObjective.IsObjectiveComplete();
-            gameSuccessObjectivesCloseToComplete =
+            gameSuccessObjectivesCloseToComplete = gameSuccessObjectivesCloseToComplete ||
                 (!gameSuccessObjective.IsObjectiveComplete() && gameSuccessObjective.IsCloseToCompleteObjective());
         }
 
