@@ -107,7 +107,7 @@ public class GravityGridFiller: IM3GridFiller
             if (t is TeleportOut)  //we have exit teleporter
             {
                 TeleportIn teleInTile = (t as TeleportOut).GetInTeleport();
-                i = teleInTile.gridY-1;
+                i = teleInTile.gridY;
                 x = teleInTile.gridX;
             }
             else if (t.allowObjectFallThrough)
