@@ -110,7 +110,7 @@ public class AsyncLevelLoader : MonoBehaviour
             var userLevelLoadedTimeout = 10f;
             while (!AdventureFrameworkGrandWizard.Instance.IsUserInfoLoaded && userLevelLoadedTimeout > 0f)
             {
-                userLevelLoadedTimeout -= Time.deltaTime;
+                userLevelLoadedTimeout -= 0.1f;
                 yield return new WaitForSeconds(0.1f);
             }
             //wait for the connection to be finished - used to update counters, asset server updates, ...
