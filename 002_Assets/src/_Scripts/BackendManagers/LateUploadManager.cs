@@ -10,6 +10,7 @@ public class LateUploadManager
 	public static List<int> Extra = new List<int>();
 
 	static Dictionary<int, int> cachedBoosts = new Dictionary<int, int>();
+	static Dictionary<int, int> sentBoosts = new Dictionary<int, int>();
 	public static void LogEvent(LateUploadEventType t, string data, string val = "")
 	{
 		Debug.Log("late upload " + t + " : " + data);
@@ -256,6 +257,7 @@ public class LateUploadManager
 		formData.Add("Token", AdventureFrameworkGrandWizard.Instance.AuthToken);
 		formData.Add("BoostId", boostId);
 		formData.Add("Amount", amount);
+		sentBoosts[boostId] = amount;
 		var request = new HTTP.Request("POST", AdventureFrameworkGrandWizard.Endpoint + baseUrl + "UpdateBoosts/", formData) { maximumRetryCount = 2 };
 		request.Send(syncBoostResponse, 15000);
 	}
@@ -268,9 +270,14 @@ public class LateUploadManager
 		}
 		var resp = new JSONObject(request.response.Text);
 		BoostManager.SetBoost((int)resp["BoostId"].n, (int)resp["Amount"].n);
-		if(cachedBoosts.ContainsKey((int)resp["BoostId"].n))
+		int boostId = (int)resp["BoostId"].n;
+		int sent;
+		if(cachedBoosts.ContainsKey(boostId) && sentBoosts.TryGetValue(boostId, out sent))
 		{
-			cachedBoosts.Remove((int)resp["BoostId"].n);
+			sentBoosts.Remove(boostId);
+			cachedBoosts[boostId] -= sent;
+			if(cachedBoosts[boostId] == 0)
+				cachedBoosts.Remove(boostId);
 		}
 		saveBoosts();
 	}
@@ -279,6 +286,8 @@ public class LateUploadManager
 	{
 		string newTransaction = PlayerPrefs.GetInt("cachedCoins", 0) + "=" + Guid.NewGuid().ToString() + "|";
 		PlayerPrefs.SetString("coinTransactions", PlayerPrefs.GetString("coinTransactions", string.Empty) + newTransaction);
+		PlayerPrefs.SetInt("cachedCoins", 0);
+		PlayerPrefs.Save();
 
 		var transactionData = PlayerPrefs.GetString("coinTransactions");
 		var transactions = transactionData.Split("|".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
