@@ -143,7 +143,10 @@ public static class EndGame
             {
                 int randomIndex = Random.Range(0, tilesCopy.Count);
 				MovesManager.Instance.RemoveMove();
-                ScoreManager.Instance.AddScore(1000, tilesCopy[randomIndex].transform.position, tilesCopy[randomIndex].currentObject.color);
+                if (tilesCopy.Count > 0 && tilesCopy[randomIndex] != null && tilesCopy[randomIndex].currentObject != null)
+                {
+                    ScoreManager.Instance.AddScore(1000, tilesCopy[randomIndex].transform.position, tilesCopy[randomIndex].currentObject.color);
+                }
                 yield return new WaitForSeconds(0.1f);
             }
 		}
