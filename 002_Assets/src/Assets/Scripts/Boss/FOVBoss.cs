@@ -440,6 +440,11 @@ public class FOVBoss : MonoBehaviour, IBoss
 			                                                                     || ( t[0].gridX == nextTileA.gridX && t[0].gridY == nextTileA.gridY )
 																				 || ( t[0].gridX == currentTileB.gridX && t[0].gridY == currentTileB.gridY ) 
 			                                                                     || ( t[0].gridX == nextTileB.gridX && t[0].gridY == nextTileB.gridY ))).ToList();
+			if(allPossibleVerticalTiles.Count == 0 && allPossibleHorizontalTiles.Count == 0)
+			{
+				allPossibleVerticalTiles = GetAllPossibleVerticalTiles();
+				allPossibleHorizontalTiles = GetAllPossibleHorizontalTiles();
+			}
 		}
 
 		//Determine the direction
