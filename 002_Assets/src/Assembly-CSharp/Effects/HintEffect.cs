@@ -7,12 +7,12 @@ public static class HintEffect
 	public static GameObject BuildHintEffect(List<M3BaseTile> tiles, List<M3BaseObject> animatedObjects)
 	{
 		animatedObjects.Clear();
-		List<Vector2[]> list = new List<Vector2[]>();
-		List<Vector2[]> list2 = null;
+		List<Vector2[]> edges = new List<Vector2[]>();
+		List<Vector2[]> sortedEdges = null;
 		if (tiles.Count == 2)
 		{
-			BuildEdgeList(tiles, list);
-			list2 = SortEdgeList(list);
+			BuildEdgeList(tiles, edges);
+			sortedEdges = SortEdgeList(edges);
 			if (tiles[0].gridX - tiles[1].gridX < 0)
 			{
 				tiles[0].currentObject.GraphicsAnimation(CandyAnimator.AnimationType.HintBounce, new Vector3(0.1f, 0f, 0f));
@@ -39,11 +39,11 @@ public static class HintEffect
 		else
 		{
 			FindSwapTileAndMoveTile(tiles, out var swapTile, out var moveTile);
-			List<M3BaseTile> list3 = new List<M3BaseTile>(tiles);
-			list3.Add(swapTile);
-			list3.Remove(moveTile);
-			BuildEdgeList(list3, list);
-			list2 = SortEdgeList(list);
+			List<M3BaseTile> hintTiles = new List<M3BaseTile>(tiles);
+			hintTiles.Add(swapTile);
+			hintTiles.Remove(moveTile);
+			BuildEdgeList(hintTiles, edges);
+			sortedEdges = SortEdgeList(edges);
 			if (moveTile.gridX - swapTile.gridX < 0)
 			{
 				moveTile.currentObject.GraphicsAnimation(CandyAnimator.AnimationType.HintBounce, new Vector3(0.3f, 0f, 0f));
@@ -60,8 +60,8 @@ public static class HintEffect
 			{
 				moveTile.currentObject.GraphicsAnimation(CandyAnimator.AnimationType.HintBounce, new Vector3(0f, 0.3f, 0f));
 			}
-			List<M3BaseTile> list4 = list3.Where((M3BaseTile t) => t != swapTile).ToList();
-			foreach (M3BaseTile item in list4)
+			List<M3BaseTile> wiggledTiles = hintTiles.Where((M3BaseTile t) => t != swapTile).ToList();
+			foreach (M3BaseTile item in wiggledTiles)
 			{
 				item.currentObject.GraphicsAnimation(CandyAnimator.AnimationType.HintWiggle);
 				animatedObjects.Add(item.currentObject);
@@ -70,7 +70,7 @@ public static class HintEffect
 		}
 		GameObject obj = Object.Instantiate(Resources.Load("HintEffectObject")) as GameObject;
 		HintEffectObject component = obj.GetComponent<HintEffectObject>();
-		component.Set(list2);
+		component.Set(sortedEdges);
 		return obj;
 	}
 
@@ -78,7 +78,7 @@ public static class HintEffect
 	{
 		swapTile = null;
 		moveTile = null;
-		int num = 0;
+		int longestLine = 0;
 		foreach (M3BaseTile tile in tiles)
 		{
 			if (GridExtensions.GetNeighbours(Match3Grid.Instance.grid, tile).Any(tiles.Contains))
@@ -93,25 +93,25 @@ public static class HintEffect
 					{
 						continue;
 					}
-					int num2 = 0;
-					int num3 = 0;
+					int sameRow = 0;
+					int sameColumn = 0;
 					foreach (M3BaseTile item in tiles)
 					{
 						if (!(item == tile))
 						{
 							if (item.gridX == neighbour.gridX)
 							{
-								num3++;
+								sameColumn++;
 							}
 							if (item.gridY == neighbour.gridY)
 							{
-								num2++;
+								sameRow++;
 							}
 						}
 					}
-					if (num2 > num || num3 > num)
+					if (sameRow > longestLine || sameColumn > longestLine)
 					{
-						num = Mathf.Max(num2, num3);
+						longestLine = Mathf.Max(sameRow, sameColumn);
 						moveTile = tile;
 						swapTile = neighbour;
 					}
@@ -123,7 +123,7 @@ public static class HintEffect
 	private static void BuildEdgeList(List<M3BaseTile> tiles, List<Vector2[]> edgeList)
 	{
 		float tileSize = Match3Grid.Instance.TileSize;
-		float num = tileSize / 2f;
+		float halfTileSize = tileSize / 2f;
 		foreach (M3BaseTile t in tiles)
 		{
 			if (!tiles.Any((M3BaseTile t1) => t1.gridY == t.gridY + 1 && t1.gridX == t.gridX))
@@ -131,8 +131,8 @@ public static class HintEffect
 				Vector3 position = t.gameObject.transform.position;
 				edgeList.Add(new Vector2[2]
 				{
-					new Vector2(position.x + num, position.y - num),
-					new Vector2(position.x - num, position.y - num)
+					new Vector2(position.x + halfTileSize, position.y - halfTileSize),
+					new Vector2(position.x - halfTileSize, position.y - halfTileSize)
 				});
 			}
 			if (!tiles.Any((M3BaseTile t1) => t1.gridY == t.gridY - 1 && t1.gridX == t.gridX))
@@ -140,8 +140,8 @@ public static class HintEffect
 				Vector3 position2 = t.gameObject.transform.position;
 				edgeList.Add(new Vector2[2]
 				{
-					new Vector2(position2.x - num, position2.y + num),
-					new Vector2(position2.x + num, position2.y + num)
+					new Vector2(position2.x - halfTileSize, position2.y + halfTileSize),
+					new Vector2(position2.x + halfTileSize, position2.y + halfTileSize)
 				});
 			}
 			if (!tiles.Any((M3BaseTile t1) => t1.gridX == t.gridX - 1 && t1.gridY == t.gridY))
@@ -149,8 +149,8 @@ public static class HintEffect
 				Vector3 position3 = t.gameObject.transform.position;
 				edgeList.Add(new Vector2[2]
 				{
-					new Vector2(position3.x - num, position3.y - num),
-					new Vector2(position3.x - num, position3.y + num)
+					new Vector2(position3.x - halfTileSize, position3.y - halfTileSize),
+					new Vector2(position3.x - halfTileSize, position3.y + halfTileSize)
 				});
 			}
 			if (!tiles.Any((M3BaseTile t1) => t1.gridX == t.gridX + 1 && t1.gridY == t.gridY))
@@ -158,8 +158,8 @@ public static class HintEffect
 				Vector3 position4 = t.gameObject.transform.position;
 				edgeList.Add(new Vector2[2]
 				{
-					new Vector2(position4.x + num, position4.y + num),
-					new Vector2(position4.x + num, position4.y - num)
+					new Vector2(position4.x + halfTileSize, position4.y + halfTileSize),
+					new Vector2(position4.x + halfTileSize, position4.y - halfTileSize)
 				});
 			}
 		}
@@ -167,18 +167,18 @@ public static class HintEffect
 
 	private static List<Vector2[]> SortEdgeList(List<Vector2[]> edgeList)
 	{
-		List<Vector2[]> list = new List<Vector2[]>();
+		List<Vector2[]> sortedEdges = new List<Vector2[]>();
 		Vector2[] currentEdge = edgeList[0];
 		edgeList.Remove(currentEdge);
-		list.Add(currentEdge);
+		sortedEdges.Add(currentEdge);
 		int count = edgeList.Count;
 		for (int i = 0; i < count; i++)
 		{
-			Vector2[] array = edgeList.First((Vector2[] e) => e[0].x == currentEdge[1].x && e[0].y == currentEdge[1].y);
-			list.Add(array);
-			edgeList.Remove(array);
-			currentEdge = array;
+			Vector2[] nextEdge = edgeList.First((Vector2[] e) => e[0].x == currentEdge[1].x && e[0].y == currentEdge[1].y);
+			sortedEdges.Add(nextEdge);
+			edgeList.Remove(nextEdge);
+			currentEdge = nextEdge;
 		}
-		return list;
+		return sortedEdges;
 	}
 }
