@@ -50,8 +50,8 @@ public class InGameObjectPool : MonoBehaviour
 		if (objectPool.ContainsKey(key))
 		{
 			gameObject.SetActive(value: false);
-			IPoolableObject @interface = gameObject.GetInterface<IPoolableObject>();
-			@interface.Reset();
+			IPoolableObject poolable = gameObject.GetInterface<IPoolableObject>();
+			poolable.Reset();
 			objectPool[key].Add(gameObject);
 		}
 		else
