@@ -32,35 +32,35 @@ public static class GridExtensions
 	public static List<M3BaseTile> GetDiagonals(this M3BaseTile[][] grid, int x, int y)
 	{
 		List<M3BaseTile> list = new List<M3BaseTile>();
-		int num = y + 1;
-		int num2 = y - 1;
-		for (int num3 = x - 1; num3 >= 0; num3--)
+		int upperY = y + 1;
+		int lowerY = y - 1;
+		for (int leftX = x - 1; leftX >= 0; leftX--)
 		{
-			if (num < Match3Grid.Instance.MaxY)
+			if (upperY < Match3Grid.Instance.MaxY)
 			{
-				list.Add(grid[num3][num]);
+				list.Add(grid[leftX][upperY]);
 			}
-			if (num2 >= 0)
+			if (lowerY >= 0)
 			{
-				list.Add(grid[num3][num2]);
+				list.Add(grid[leftX][lowerY]);
 			}
-			num++;
-			num2--;
+			upperY++;
+			lowerY--;
 		}
-		num = y + 1;
-		num2 = y - 1;
+		upperY = y + 1;
+		lowerY = y - 1;
 		for (int i = x + 1; i < Match3Grid.Instance.MaxX; i++)
 		{
-			if (num < Match3Grid.Instance.MaxY)
+			if (upperY < Match3Grid.Instance.MaxY)
 			{
-				list.Add(grid[i][num]);
+				list.Add(grid[i][upperY]);
 			}
-			if (num2 >= 0)
+			if (lowerY >= 0)
 			{
-				list.Add(grid[i][num2]);
+				list.Add(grid[i][lowerY]);
 			}
-			num++;
-			num2--;
+			upperY++;
+			lowerY--;
 		}
 		return list;
 	}
