@@ -6,32 +6,32 @@ public static class ListExtensions
 {
 	public static void Shuffle<T>(this IList<T> list)
 	{
-		int num = list.Count;
-		while (num > 1)
+		int n = list.Count;
+		while (n > 1)
 		{
-			num--;
-			int index = Random.Range(0, num + 1);
+			n--;
+			int index = Random.Range(0, n + 1);
 			T value = list[index];
-			list[index] = list[num];
-			list[num] = value;
+			list[index] = list[n];
+			list[n] = value;
 		}
 	}
 
 	public static List<List<M3BaseTile>> GetFromOrigin(this List<M3BaseTile> list, M3BaseTile origin)
 	{
-		List<M3BaseTile>[] array = new List<M3BaseTile>[20];
+		List<M3BaseTile>[] tilesByDistance = new List<M3BaseTile>[20];
 		foreach (M3BaseTile item in list)
 		{
-			int num = Mathf.Abs(item.gridX - origin.gridX);
-			int num2 = Mathf.Abs(item.gridY - origin.gridY);
-			int num3 = Mathf.Max(num, num2);
-			if (array[num3] == null)
+			int dx = Mathf.Abs(item.gridX - origin.gridX);
+			int dy = Mathf.Abs(item.gridY - origin.gridY);
+			int distance = Mathf.Max(dx, dy);
+			if (tilesByDistance[distance] == null)
 			{
-				array[num3] = new List<M3BaseTile>();
+				tilesByDistance[distance] = new List<M3BaseTile>();
 			}
-			array[num3].Add(item);
+			tilesByDistance[distance].Add(item);
 		}
-		return array.Where((List<M3BaseTile> r) => r != null).ToList();
+		return tilesByDistance.Where((List<M3BaseTile> r) => r != null).ToList();
 	}
 
 	private static Dictionary<int, List<M3BaseTile>> sortDictionary(Dictionary<int, List<M3BaseTile>> members)
