@@ -110,14 +110,14 @@ public class IngredientBowlUI : MonoBehaviour
 		if (isHovered && SecondaryMechanicUI.ActiveIngredient > Ingredient.None && RecipeUI.NeedsIngredient(SecondaryMechanicUI.ActiveIngredient) && recipe.GetState() == RecipeState.Idle)
 		{
 			RectTransform component = GetComponent<RectTransform>();
-			float num = Mathf.Lerp(((Transform)component).localScale.x, 1.2f, Time.deltaTime * 12f);
-			((Transform)component).localScale = new Vector3(num, num, 1f);
+			float num = Mathf.Lerp(component.localScale.x, 1.2f, Time.deltaTime * 12f);
+			component.localScale = new Vector3(num, num, 1f);
 		}
 		else
 		{
 			RectTransform component2 = GetComponent<RectTransform>();
-			float num2 = Mathf.Lerp(((Transform)component2).localScale.x, 1f, Time.deltaTime * 12f);
-			((Transform)component2).localScale = new Vector3(num2, num2, 1f);
+			float num2 = Mathf.Lerp(component2.localScale.x, 1f, Time.deltaTime * 12f);
+			component2.localScale = new Vector3(num2, num2, 1f);
 		}
 	}
 
@@ -246,7 +246,7 @@ public class IngredientBowlUI : MonoBehaviour
 	{
 		actionInProgress = true;
 		yield return new WaitForSeconds(0.3f);
-		CBAudioManager.Instance.PlaySound("bakery_bowl-full", ((Component)this).transform.position, 0f, 0.5f, 0f, nonRandomOffset: false, 128);
+		CBAudioManager.Instance.PlaySound("bakery_bowl-full", base.transform.position, 0f, 0.5f, 0f, nonRandomOffset: false, 128);
 		float dt = 0f;
 		RectTransform EmptyBowlRect = EmptyBowl.GetComponent<RectTransform>();
 		RectTransform FilledBowlRect = FilledBowl.GetComponent<RectTransform>();
@@ -262,9 +262,9 @@ public class IngredientBowlUI : MonoBehaviour
 			yield return null;
 		}
 		EmptyBowl.SetActive(value: false);
-		((Transform)EmptyBowlRect).localScale = Vector3.one;
+		EmptyBowlRect.localScale = Vector3.one;
 		dt = 0f;
-		((Transform)FilledBowlRect).localScale = Vector3.one;
+		FilledBowlRect.localScale = Vector3.one;
 		FilledBowl.SetActive(value: true);
 		ProgressContainer.gameObject.SetActive(value: true);
 		TimeLeft.text = string.Format("{0}:{1}:{2}", recipe.TimeLeft().Hours, recipe.TimeLeft().Minutes, recipe.TimeLeft().Seconds);
@@ -278,7 +278,7 @@ public class IngredientBowlUI : MonoBehaviour
 			dt += Time.deltaTime;
 			yield return null;
 		}
-		((Transform)FilledBowlRect).localScale = Vector3.one;
+		FilledBowlRect.localScale = Vector3.one;
 		FilledBowl.SetActive(value: true);
 		EmptyBowl.SetActive(value: false);
 		StartCoroutine(RemoveActionDelayed());
@@ -345,7 +345,7 @@ public class IngredientBowlUI : MonoBehaviour
 		CookingParticle.SetActive(value: false);
 		GameObject obj = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("popups/BuyCoinsCanvas"));
 		BuyCoinsPopup component = obj.GetComponent<BuyCoinsPopup>();
-		obj.transform.SetParent(((Component)SecondaryMechanicUI).transform);
+		obj.transform.SetParent(SecondaryMechanicUI.transform);
 		obj.transform.SetAsLastSibling();
 		component.ShowCoinsPanel();
 		obj.GetComponent<BuyCoinsPopup>().SetButton(component.CoinsPanel);
@@ -402,7 +402,7 @@ public class IngredientBowlUI : MonoBehaviour
 			dt += Time.deltaTime;
 			yield return null;
 		}
-		((Transform)FilledBowlRect).localScale = Vector3.one;
+		FilledBowlRect.localScale = Vector3.one;
 		recipe.Complete(this);
 	}
 

@@ -72,7 +72,7 @@ public class IngredientUI : MonoBehaviour
 			MovableIngredient.SetActive(value: true);
 			RectTransform component = MovableIngredient.GetComponent<RectTransform>();
 			Vector3 vector = WorldMapUI.Instance.UICamera.ScreenToWorldPoint(Input.mousePosition);
-			((Transform)component).position = new Vector3(vector.x, vector.y, ((Transform)component).position.z);
+			component.position = new Vector3(vector.x, vector.y, component.position.z);
 		}
 	}
 
@@ -88,7 +88,7 @@ public class IngredientUI : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.1f);
 		RectTransform rect = MovableIngredient.GetComponent<RectTransform>();
-		((Transform)rect).position = new Vector3(0f, 0f, ((Transform)rect).position.z);
+		rect.position = new Vector3(0f, 0f, rect.position.z);
 		MovableIngredient.SetActive(value: false);
 		SecondaryMechanicUI.ActiveIngredient = Ingredient.None;
 	}
@@ -102,22 +102,22 @@ public class IngredientUI : MonoBehaviour
 	{
 		float dt = 0f;
 		RectTransform rect = MovableIngredient.GetComponent<RectTransform>();
-		float posX = ((Transform)rect).position.x;
-		float posY = ((Transform)rect).position.y;
+		float posX = rect.position.x;
+		float posY = rect.position.y;
 		while (dt <= 0.2f)
 		{
 			float num = dt / 0.2f;
 			float num2 = Mathf.Lerp(1f, 0f, num);
-			((Transform)rect).localScale = new Vector3(num2, num2, num2);
+			rect.localScale = new Vector3(num2, num2, num2);
 			float x = Mathf.Lerp(posX, bowl.transform.position.x, num);
 			float y = Mathf.Lerp(posY, bowl.transform.position.y, num);
-			((Transform)rect).position = new Vector3(x, y, ((Transform)rect).position.z);
+			rect.position = new Vector3(x, y, rect.position.z);
 			dt += Time.deltaTime;
 			yield return null;
 		}
 		dropCounts[bowl]++;
-		((Transform)rect).position = new Vector3(0f, 0f, ((Transform)rect).position.z);
-		((Transform)rect).localScale = Vector3.one;
+		rect.position = new Vector3(0f, 0f, rect.position.z);
+		rect.localScale = Vector3.one;
 		MovableIngredient.SetActive(value: false);
 		UpdateAmount();
 	}
