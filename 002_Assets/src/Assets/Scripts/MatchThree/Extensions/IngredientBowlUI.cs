@@ -109,15 +109,15 @@ public class IngredientBowlUI : MonoBehaviour
 		GlowingBowl.color = new Color(255f, 255f, 255f, bowlGlowAlpha);
 		if (isHovered && SecondaryMechanicUI.ActiveIngredient > Ingredient.None && RecipeUI.NeedsIngredient(SecondaryMechanicUI.ActiveIngredient) && recipe.GetState() == RecipeState.Idle)
 		{
-			RectTransform component = GetComponent<RectTransform>();
-			float num = Mathf.Lerp(component.localScale.x, 1.2f, Time.deltaTime * 12f);
-			component.localScale = new Vector3(num, num, 1f);
+			RectTransform bowlRect = GetComponent<RectTransform>();
+			float scale = Mathf.Lerp(bowlRect.localScale.x, 1.2f, Time.deltaTime * 12f);
+			bowlRect.localScale = new Vector3(scale, scale, 1f);
 		}
 		else
 		{
-			RectTransform component2 = GetComponent<RectTransform>();
-			float num2 = Mathf.Lerp(component2.localScale.x, 1f, Time.deltaTime * 12f);
-			component2.localScale = new Vector3(num2, num2, 1f);
+			RectTransform bowlRect = GetComponent<RectTransform>();
+			float scale = Mathf.Lerp(bowlRect.localScale.x, 1f, Time.deltaTime * 12f);
+			bowlRect.localScale = new Vector3(scale, scale, 1f);
 		}
 	}
 
@@ -169,18 +169,18 @@ public class IngredientBowlUI : MonoBehaviour
 			SecondaryMechanicUI.ShowHelpPointerChocolate = false;
 			return;
 		}
-		bool flag = RecipeUI.NeedsIngredient(Ingredient.SugarBowl);
-		bool flag2 = !flag && RecipeUI.NeedsIngredient(Ingredient.Cherry);
-		bool flag3 = !flag2 && !flag && RecipeUI.NeedsIngredient(Ingredient.ChocolateBar);
-		SecondaryMechanicUI.ShowHelpPointerSugar = flag;
-		SecondaryMechanicUI.HelpPointerOne.SetActive(SecondaryMechanicManager.Instance.ShowHelpPointerOne && flag);
-		SecondaryMechanicUI.HelpPointerTwo.SetActive(SecondaryMechanicManager.Instance.ShowHelpPointerTwo && flag);
-		SecondaryMechanicUI.ShowHelpPointerCherry = flag2;
-		SecondaryMechanicUI.HelpPointerCherryOne.SetActive(SecondaryMechanicManager.Instance.ShowHelpPointerOne && flag2);
-		SecondaryMechanicUI.HelpPointerCherryTwo.SetActive(SecondaryMechanicManager.Instance.ShowHelpPointerTwo && flag2);
-		SecondaryMechanicUI.ShowHelpPointerChocolate = flag3;
-		SecondaryMechanicUI.HelpPointerChocolateOne.SetActive(SecondaryMechanicManager.Instance.ShowHelpPointerOne && flag3);
-		SecondaryMechanicUI.HelpPointerChocolateTwo.SetActive(SecondaryMechanicManager.Instance.ShowHelpPointerTwo && flag3);
+		bool showSugarPointer = RecipeUI.NeedsIngredient(Ingredient.SugarBowl);
+		bool showCherryPointer = !showSugarPointer && RecipeUI.NeedsIngredient(Ingredient.Cherry);
+		bool showChocolatePointer = !showCherryPointer && !showSugarPointer && RecipeUI.NeedsIngredient(Ingredient.ChocolateBar);
+		SecondaryMechanicUI.ShowHelpPointerSugar = showSugarPointer;
+		SecondaryMechanicUI.HelpPointerOne.SetActive(SecondaryMechanicManager.Instance.ShowHelpPointerOne && showSugarPointer);
+		SecondaryMechanicUI.HelpPointerTwo.SetActive(SecondaryMechanicManager.Instance.ShowHelpPointerTwo && showSugarPointer);
+		SecondaryMechanicUI.ShowHelpPointerCherry = showCherryPointer;
+		SecondaryMechanicUI.HelpPointerCherryOne.SetActive(SecondaryMechanicManager.Instance.ShowHelpPointerOne && showCherryPointer);
+		SecondaryMechanicUI.HelpPointerCherryTwo.SetActive(SecondaryMechanicManager.Instance.ShowHelpPointerTwo && showCherryPointer);
+		SecondaryMechanicUI.ShowHelpPointerChocolate = showChocolatePointer;
+		SecondaryMechanicUI.HelpPointerChocolateOne.SetActive(SecondaryMechanicManager.Instance.ShowHelpPointerOne && showChocolatePointer);
+		SecondaryMechanicUI.HelpPointerChocolateTwo.SetActive(SecondaryMechanicManager.Instance.ShowHelpPointerTwo && showChocolatePointer);
 	}
 
 	private IEnumerator PlayDropIngredientParticle()
@@ -349,11 +349,11 @@ public class IngredientBowlUI : MonoBehaviour
 		obj.transform.SetAsLastSibling();
 		component.ShowCoinsPanel();
 		obj.GetComponent<BuyCoinsPopup>().SetButton(component.CoinsPanel);
-		RectTransform component2 = obj.GetComponent<RectTransform>();
-		component2.localPosition = Vector3.zero;
-		component2.localScale = Vector3.one;
-		component2.offsetMax = new Vector2(5f, 5f);
-		component2.offsetMin = new Vector2(-5f, -5f);
+		RectTransform popupRect = obj.GetComponent<RectTransform>();
+		popupRect.localPosition = Vector3.zero;
+		popupRect.localScale = Vector3.one;
+		popupRect.offsetMax = new Vector2(5f, 5f);
+		popupRect.offsetMin = new Vector2(-5f, -5f);
 		if (callback != null)
 		{
 			component.SetPurchaseCompleteCallback(callback);

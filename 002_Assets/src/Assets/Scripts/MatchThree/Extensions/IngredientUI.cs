@@ -49,9 +49,9 @@ public class IngredientUI : MonoBehaviour
 
 	public void UpdateAmount()
 	{
-		int num = dropCounts.Sum((KeyValuePair<GameObject, int> d) => d.Value);
-		Amount.text = string.Empty + (SecondaryMechanicManager.GetAmountOfIngredient(ingredient) - num);
-		if (SecondaryMechanicManager.GetAmountOfIngredient(ingredient) - num <= 0)
+		int dropped = dropCounts.Sum((KeyValuePair<GameObject, int> d) => d.Value);
+		Amount.text = string.Empty + (SecondaryMechanicManager.GetAmountOfIngredient(ingredient) - dropped);
+		if (SecondaryMechanicManager.GetAmountOfIngredient(ingredient) - dropped <= 0)
 		{
 			AskFriendButton.SetActive(value: true);
 			Amount.gameObject.SetActive(value: false);
@@ -65,8 +65,8 @@ public class IngredientUI : MonoBehaviour
 
 	public void OnDrag()
 	{
-		int num = dropCounts.Sum((KeyValuePair<GameObject, int> d) => d.Value);
-		if (SecondaryMechanicManager.GetAmountOfIngredient(ingredient) - num > 0)
+		int dropped = dropCounts.Sum((KeyValuePair<GameObject, int> d) => d.Value);
+		if (SecondaryMechanicManager.GetAmountOfIngredient(ingredient) - dropped > 0)
 		{
 			SecondaryMechanicUI.ActiveIngredient = ingredient;
 			MovableIngredient.SetActive(value: true);
@@ -106,11 +106,11 @@ public class IngredientUI : MonoBehaviour
 		float posY = rect.position.y;
 		while (dt <= 0.2f)
 		{
-			float num = dt / 0.2f;
-			float num2 = Mathf.Lerp(1f, 0f, num);
-			rect.localScale = new Vector3(num2, num2, num2);
-			float x = Mathf.Lerp(posX, bowl.transform.position.x, num);
-			float y = Mathf.Lerp(posY, bowl.transform.position.y, num);
+			float progress = dt / 0.2f;
+			float scale = Mathf.Lerp(1f, 0f, progress);
+			rect.localScale = new Vector3(scale, scale, scale);
+			float x = Mathf.Lerp(posX, bowl.transform.position.x, progress);
+			float y = Mathf.Lerp(posY, bowl.transform.position.y, progress);
 			rect.position = new Vector3(x, y, rect.position.z);
 			dt += Time.deltaTime;
 			yield return null;
@@ -129,8 +129,8 @@ public class IngredientUI : MonoBehaviour
 
 	public void AskFriends()
 	{
-		int num = dropCounts.Sum((KeyValuePair<GameObject, int> d) => d.Value);
-		if (SecondaryMechanicManager.GetAmountOfIngredient(ingredient) - num <= 0)
+		int dropped = dropCounts.Sum((KeyValuePair<GameObject, int> d) => d.Value);
+		if (SecondaryMechanicManager.GetAmountOfIngredient(ingredient) - dropped <= 0)
 		{
 			SecondaryMechanicUI.AskFriends(ingredient);
 		}
