@@ -139,10 +139,10 @@ public class FeedbackManager : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 vector = Camera.main.ViewportToWorldPoint(new Vector3(0f, 0.1f, 1f));
-		Vector3 vector2 = Camera.main.ViewportToWorldPoint(new Vector3(1f, 0.71f, 1f));
-		position.x = Mathf.Clamp(position.x, vector.x + 4f, vector2.x - 4f);
-		position.y = Mathf.Clamp(position.y, vector.y + 3f, vector2.y - 3f);
+		Vector3 bottomLeft = Camera.main.ViewportToWorldPoint(new Vector3(0f, 0.1f, 1f));
+		Vector3 topRight = Camera.main.ViewportToWorldPoint(new Vector3(1f, 0.71f, 1f));
+		position.x = Mathf.Clamp(position.x, bottomLeft.x + 4f, topRight.x - 4f);
+		position.y = Mathf.Clamp(position.y, bottomLeft.y + 3f, topRight.y - 3f);
 		position.z -= 6f;
 		StartCoroutine(PlayFeedbackSound("ingame_feedback"));
 		StartCoroutine(ShowFeedbackFromPositionAndMoveToCenter(DigDugConnected, position, 1.3f, 0f, 0f, 1.4f));
