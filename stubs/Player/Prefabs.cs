@@ -1,5 +1,5 @@
-// The prefab table of the player stand-in: for each Resources path (and GameLibrary entry) that a job
-// reaches, the objects and game components the prefab holds, with its field values.
+// The prefab table of the player stand-in: for each Resources path (and GameLibrary entry) that the game
+// loads, the objects and game components the prefab holds, with its field values.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,7 +27,7 @@ namespace Player
 
 		static partial void Match3(Dictionary<string, Func<GameObject>> table);
 
-		// Each job's own prefab entries, in its own file (Prefabs.JOB.cs).
+		// Each feature's own prefab entries, in its own file (Prefabs.FEATURE.cs).
 		static partial void Tutorials(Dictionary<string, Func<GameObject>> table);
 		static partial void Modes(Dictionary<string, Func<GameObject>> table);
 		static partial void Boosters(Dictionary<string, Func<GameObject>> table);

@@ -22,7 +22,7 @@ namespace Player
 
 		static partial void Match3(Dictionary<string, Action> table);
 
-		// Each job's own objects in a scene built above, in its own file (Scenes.JOB.cs), by the scene's name.
+		// Each feature's own objects in a scene built above, in its own file (Scenes.FEATURE.cs), by the scene's name.
 		static partial void Tutorials(string scene);
 		static partial void Modes(string scene);
 		static partial void Boosters(string scene);
