@@ -21,8 +21,7 @@ namespace Player
 			};
 			foreach (string effect in new[] { "HammerBoosterParticles", "SwapBoosterHighlight", "ExtraMoveBoosterParticles" })
 			{
-				string name = effect;
-				table["effects/" + name] = () => Obj(name);
+				table["effects/" + effect] = () => Obj(effect);
 			}
 		}
 

@@ -39,8 +39,7 @@ namespace Player
 			table["effects/Collect"] = () => Obj("Collect").AddComponent<SpriteRenderer>().gameObject;
 			foreach (string effect in new[] { "EndGameStar", "blastChargeCherry", "StarBurst", "ExtraMoveBoosterUseParticles" })
 			{
-				string name = effect;
-				table["effects/" + name] = () => Obj(name);
+				table["effects/" + effect] = () => Obj(effect);
 			}
 		}
 

@@ -97,8 +97,7 @@ namespace Player
 			chest.CostText = Obj("TreasureCost", go).AddComponent<Text>();
 			var flying = Obj("TreasurePrize", go);
 			flying.SetActive(false);
-			var clip = flying.AddComponent<Animator>();
-			clip.Events = new[] { "show:Destroy" };
+			flying.AddComponent<Animator>().Events = new[] { "show:Destroy" };
 			flying.AddComponent<PlayOnEnable>().State = "show";
 			flying.AddComponent<TreasureItemContainer>().ItemText = Obj("PrizeText", flying).AddComponent<Text>();
 			chest.ItemContainerPrefab = flying;

@@ -259,8 +259,7 @@ namespace UnityEngine
 				{
 					return;
 				}
-				bool wasActive = g.activeInHierarchy;
-				DestroyTree(g, wasActive);
+				DestroyTree(g, g.activeInHierarchy);
 				g.transform.Detach();
 			}
 			else if (o is Component c && !(c is Transform))

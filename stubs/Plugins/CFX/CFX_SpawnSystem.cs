@@ -27,7 +27,7 @@ public static class CFX_SpawnSystem
 		if (next == null)
 		{
 			prefab = prefab ?? Resources.Load<GameObject>(name) ?? Resources.Load<GameObject>("effects/" + name);
-			next = prefab != null ? (GameObject)Object.Instantiate(prefab) : new GameObject(name);
+			next = prefab != null ? Object.Instantiate(prefab) : new GameObject(name);
 			pool.Add(next);
 		}
 		next.SetActive(activate);
