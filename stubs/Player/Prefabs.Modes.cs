@@ -19,7 +19,7 @@ namespace Player
 			{
 				t.HealthPoints = DigDugBlocker.JELLY_MAX_HEALTH;
 				t.DamageAnimation = Trigger(t.gameObject);
-				t.SpritesInHPOrder = Sprites("DigDugBlocker_", 4);
+				t.SpritesInHPOrder = Sprites("DigDugBlocker_", DigDugBlocker.JELLY_MAX_HEALTH);
 			});
 			table["tiles/toffee"] = () => Tile<ToffeeTile>("toffee", false, t =>
 			{

@@ -4,7 +4,7 @@ namespace UnityEngine
 	public static class Random
 	{
 		static int seed_ = 1;
-		static System.Random rng = new System.Random(1);
+		static System.Random rng = new System.Random(seed_);
 
 		public static int seed
 		{
