@@ -45,7 +45,7 @@ namespace UnityEngine
 			var png = new MemoryStream();
 			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
 			var ihdr = new byte[13];
-			BE(ihdr, 0, width); BE(ihdr, 4, height); ihdr[8] = 8; ihdr[9] = 6;
+			WriteBigEndian(ihdr, 0, width); WriteBigEndian(ihdr, 4, height); ihdr[8] = 8; ihdr[9] = 6;
 			Chunk(png, "IHDR", ihdr); Chunk(png, "IDAT", z.ToArray()); Chunk(png, "IEND", new byte[0]);
 			return png.ToArray();
 		}
@@ -58,9 +58,9 @@ namespace UnityEngine
 			var idat = new MemoryStream();
 			while (pos + 8 <= data.Length)
 			{
-				int len = RBE(data, pos);
+				int len = ReadBigEndian(data, pos);
 				string name = System.Text.Encoding.ASCII.GetString(data, pos + 4, 4);
-				if (name == "IHDR") { w = RBE(data, pos + 8); h = RBE(data, pos + 12); type = data[pos + 17]; if (data[pos + 16] != 8 || data[pos + 20] != 0) return false; }
+				if (name == "IHDR") { w = ReadBigEndian(data, pos + 8); h = ReadBigEndian(data, pos + 12); type = data[pos + 17]; if (data[pos + 16] != 8 || data[pos + 20] != 0) return false; }
 				else if (name == "IDAT") idat.Write(data, pos + 8, len);
 				pos += 12 + len;
 			}
@@ -97,14 +97,14 @@ namespace UnityEngine
 			return true;
 		}
 
-		static void BE(byte[] b, int o, int v) { b[o] = (byte)(v >> 24); b[o + 1] = (byte)(v >> 16); b[o + 2] = (byte)(v >> 8); b[o + 3] = (byte)v; }
-		static int RBE(byte[] b, int o) => b[o] << 24 | b[o + 1] << 16 | b[o + 2] << 8 | b[o + 3];
+		static void WriteBigEndian(byte[] b, int o, int v) { b[o] = (byte)(v >> 24); b[o + 1] = (byte)(v >> 16); b[o + 2] = (byte)(v >> 8); b[o + 3] = (byte)v; }
+		static int ReadBigEndian(byte[] b, int o) => b[o] << 24 | b[o + 1] << 16 | b[o + 2] << 8 | b[o + 3];
 		static void Chunk(Stream s, string name, byte[] data)
 		{
-			var head = new byte[8]; BE(head, 0, data.Length);
+			var head = new byte[8]; WriteBigEndian(head, 0, data.Length);
 			var body = new byte[4 + data.Length];
 			System.Text.Encoding.ASCII.GetBytes(name, 0, 4, body, 0); data.CopyTo(body, 4);
-			var crc = new byte[4]; BE(crc, 0, (int)Crc(body));
+			var crc = new byte[4]; WriteBigEndian(crc, 0, (int)Crc(body));
 			s.Write(head, 0, 4); s.Write(body); s.Write(crc);
 		}
 		static uint Crc(byte[] d)
