@@ -23,7 +23,6 @@ public class BoardTests
 		return data;
 	}
 
-	/// <summary>The screens printed, in order (the text after each "== scene").</summary>
 	/// <summary>The candies of a screen's board, their colour letters sorted.</summary>
 	static string Candies(string screen) => new string(Regex.Match(screen, @"board 7x7[^\n]*\n((?:  .*\n){7})").Groups[1].Value
 		.Where(char.IsUpper).OrderBy(c => c).ToArray());

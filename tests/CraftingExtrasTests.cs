@@ -38,7 +38,7 @@ public class CraftingTests
 	[Fact]
 	public void ARecipeStartsWithItsIngredientsAndFinishesEarlyForCoins()
 	{
-		string output = PlayerRun.Run(FacebookWorld.ToThePromo + "click ConnectToFacebookCanvas(Clone) Connect;wait 3;"
+		string output = PlayerRun.Run(FacebookWorld.Connect
 			+ "click BakeryIcon;wait 2;screen;"
 			+ "click SugarBowl OnDrag;click Bowl1 OnDrop;wait 1;click SugarBowl OnDrag;click Bowl1 OnDrop;wait 1;click SugarBowl OnDrag;click Bowl1 OnDrop;wait 3;screen;"
 			+ "click Bowl1 OnClick;wait 3;screen", PlayerAtTheBakery());
@@ -54,7 +54,7 @@ public class CraftingTests
 	[Fact]
 	public void ARecipeWhoseTimeIsUpIsCollectedWhenTheBakeryOpens()
 	{
-		string output = PlayerRun.Run(FacebookWorld.ToThePromo + "click ConnectToFacebookCanvas(Clone) Connect;wait 3;click BakeryIcon;wait 3;screen", PlayerAtTheBakery("2020-01-01T00:00:00Z"));
+		string output = PlayerRun.Run(FacebookWorld.Connect + "click BakeryIcon;wait 3;screen", PlayerAtTheBakery("2020-01-01T00:00:00Z"));
 		Assert.Contains("[server] 200 /Crafting/CollectRecipie/ {\"Coins\":20", output);
 		Assert.Contains("Description: Recipe complete: +2 Moves!", output);
 		Assert.Contains("{\"BoostId\":7,\"Amount\":2}", output);
@@ -64,7 +64,7 @@ public class CraftingTests
 	public void ABowlStartsNothingWithoutAllItsIngredients()
 	{
 		// Bowl 2 needs two cherries as well: three sugar bowls and a cherry the player lacks start nothing.
-		string output = PlayerRun.Run(FacebookWorld.ToThePromo + "click ConnectToFacebookCanvas(Clone) Connect;wait 3;"
+		string output = PlayerRun.Run(FacebookWorld.Connect
 			+ "click BakeryIcon;wait 2;click Cherry OnDrag;click Bowl2 OnDrop;"
 			+ "click SugarBowl OnDrag;click Bowl2 OnDrop;wait 1;click SugarBowl OnDrag;click Bowl2 OnDrop;wait 1;click SugarBowl OnDrag;click Bowl2 OnDrop;wait 3;screen", PlayerAtTheBakery());
 		Assert.Contains("sound: bakery_ingrediense-to-bowl", output);
@@ -75,11 +75,11 @@ public class CraftingTests
 	[Fact]
 	public void TheBakeryIsLockedBeforeLevel14AndAsksForFacebookWithoutIt()
 	{
-		string output = PlayerRun.Run(FacebookWorld.ToThePromo + "click ConnectToFacebookCanvas(Clone) Close;wait 1;click BakeryIcon;click BakeryIconLocked;wait 1;screen");
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click BakeryIcon;click BakeryIconLocked;wait 1;screen");
 		Assert.Contains("no such object on screen: BakeryIcon", output);
 		Assert.Contains("[SecondaryMechanicLockedCanvas(Clone)]", output);
 
-		output = PlayerRun.Run(FacebookWorld.ToThePromo + "click ConnectToFacebookCanvas(Clone) Close;wait 1;click BakeryIcon;wait 2;screen", PlayerAtTheBakery());
+		output = PlayerRun.Run(PlayerRun.ToTheMap + "click BakeryIcon;wait 2;screen", PlayerAtTheBakery());
 		Assert.DoesNotContain("[SecondaryMechanicCanvas(Clone)]", output);
 		Assert.Contains("[ConnectionInfoCanvas(Clone)]", output);
 	}
@@ -119,7 +119,7 @@ public class ExtrasTests
 	[Fact]
 	public void GooglePlaySignsInFromTheSettingsThenShowsTheAchievementsReported()
 	{
-		string output = PlayerRun.Run("wait 15;click DailyBonusCloseButton;wait 1;click ConnectToFacebookCanvas(Clone) Connect;wait 3;"
+		string output = PlayerRun.Run(FacebookWorld.Connect
 			+ "click SettingsButton;wait 1;screen;click GooglePlay;wait 2;click SettingsButton;wait 1.5;screen;click GooglePlay");
 		Assert.Contains("GooglePlay: Connect to Game Center", output);
 		Assert.Contains("Social: achievement dev_achievement_facebookconnect progress 100", output);

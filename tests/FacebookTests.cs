@@ -109,7 +109,7 @@ public class FacebookFriendsTests
 	[Fact]
 	public void WithoutFacebookTheGiftsPanelAsksToConnect()
 	{
-		string output = PlayerRun.Run(FacebookWorld.ToThePromo + "click ConnectToFacebookCanvas(Clone) Close;wait 1;click GiftingPanel;wait 1;screen");
+		string output = PlayerRun.Run(PlayerRun.ToTheMap + "click GiftingPanel;wait 1;screen");
 		Assert.Contains("HeaderText: Facebook needed", output);
 		Assert.DoesNotContain("[GiftingCanvas(Clone)]", output);
 	}
