@@ -61,6 +61,14 @@ public class BoostersTests
 	}
 
 	[Fact]
+	public void ALockedBoosterTappedShowsWhatItIs()
+	{
+		string output = PlayerRun.Run(PlayLevel3 + "click Booster2;wait 1;screen", Reached(9, 20, "\"22\":3,\"20\":3"));
+		Assert.DoesNotContain("error:", output);
+		Assert.Contains("BoostName: Swap", output);
+	}
+
+	[Fact]
 	public void WithTooFewCoinsNothingIsBought()
 	{
 		string output = PlayerRun.Run(PlayLevel3 + "click Booster1;click BoosterInfoCanvas(Clone) Buy;wait 1;screen", Reached(9, 5, "\"22\":0,\"20\":3"));

@@ -29,11 +29,10 @@ public class BoostButtonUI : MonoBehaviour
     public void SetBoost(IngameBoosts boost)
     {
         BoosterIcon.SetBoost(boost);
+        this.boost = boost;
 
         if (boost != IngameBoosts.None && boost.IsUnlocked())
         {
-            this.boost = boost;
-
             UpdateAmount();
             AmountIconBG.gameObject.SetActive(true);
             Amount.gameObject.SetActive(true);
